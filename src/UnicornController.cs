@@ -1,0 +1,55 @@
+using UnityEngine;
+
+public class UnicornController : PetController
+{
+	public float billDropChance = 0.3f;
+	
+	void Awake()
+	{
+        // find the player
+        GameObject g = GameObject.FindGameObjectWithTag("Player");
+       
+        // if found
+        if (g)
+        {
+            // target the player
+            targetCharacter = g.transform;
+            targetCharacterController = targetCharacter.GetComponent<CPController>();
+            
+            // Places the unicorn one unit to the player's left, facing the same direction.
+            transform.position = g.transform.position + -g.transform.right;
+            transform.rotation = g.transform.rotation;
+        }
+        else
+        {
+        	Debug.LogError("Player not found");
+        }
+		
+		// The navMeshAgent must already be assigned by the base class, or these lines throw.
+		stoppingDistance = 2.0f;
+		speed = 3.0f;
+		navMeshAgent.acceleration = 16.0f;
+		navMeshAgent.autoBraking = false;
+		
+		chaseState = new PetChaseState(this);
+		idleState = new PetIdleState(this);
+		avoidState = new PetAvoidState(this);
+	}
+	
+	void Update()
+	{
+		// if there is an active state
+		if (currentState != null)
+		{
+			currentState.UpdateState();
+		}
+	}
+	
+	public override void PetOnTriggerEnter(Collider other)
+	{
+		if (currentState != null)
+		{
+			currentState.OnTriggerEnter(other);
+		}
+	}
+}
