@@ -247,6 +247,7 @@ namespace UnityEngine
 		{
 			frameCount++;
 			time = frameCount / 60.0;
+			SendMouseEvents();
 			List<MonoBehaviour> live = LiveBehaviours();
 			foreach (MonoBehaviour mb in live)
 			{
@@ -270,6 +271,31 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in LiveBehaviours())
 				if (mb.started && Running(mb)) Message(mb, "LateUpdate");
 			EndOfFrame();
+		}
+
+		static GameObject mouseDownObject;
+
+		// Unity's OnMouseDown goes to the object whose collider is under the mouse when the left button
+		// goes down (ray from the main camera); OnMouseUp goes to that same object on release.
+		static void SendMouseEvents()
+		{
+			if (Input.GetMouseButtonDown(0))
+			{
+				Camera cam = Camera.main;
+				RaycastHit hit;
+				mouseDownObject = null;
+				if (cam != null && Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), out hit, Mathf.Infinity, cam.cullingMask & ~(1 << 2)))
+				{
+					mouseDownObject = hit.collider.gameObject;
+					mouseDownObject.SendMessage("OnMouseDown");
+				}
+			}
+			if (Input.GetMouseButtonUp(0) && mouseDownObject != null)
+			{
+				GameObject go = mouseDownObject;
+				mouseDownObject = null;
+				go.SendMessage("OnMouseUp");
+			}
 		}
 
 		static void EndOfFrame()
@@ -508,6 +534,7 @@ namespace UnityEngine
 			pendingDestroy.Clear();
 			sceneLoads.Clear();
 			pendingLevel = null;
+			mouseDownObject = null;
 			loadedLevelName = "";
 			frameCount = 0;
 			time = 0;

@@ -34,9 +34,6 @@ namespace UnityEngine
 
 		public static Object Load(string path, Type systemTypeInstance)
 		{
-			string key = path + "|" + systemTypeInstance.FullName;
-			Object cached;
-			if (cache.TryGetValue(key, out cached) && cached != null) return cached;
 			if (!Directory.Exists(Root)) return null;
 			foreach (string file in Directory.GetFiles(Root, "*", SearchOption.AllDirectories))
 			{
@@ -45,9 +42,7 @@ namespace UnityEngine
 				string rel = Path.GetRelativePath(Root, file).Replace('\\', '/');
 				if (rel.Substring(0, rel.Length - ext.Length) != path) continue;
 				Object asset = Create(file, ext, systemTypeInstance);
-				if (asset == null) continue;
-				cache[key] = asset;
-				return asset;
+				if (asset != null) return asset;
 			}
 			return null;
 		}
@@ -67,7 +62,9 @@ namespace UnityEngine
 				else type = typeof(TextAsset);
 			}
 			if (type == typeof(Texture)) type = typeof(Texture2D);
+			string key = file + "|" + type.FullName;
 			Object asset;
+			if (cache.TryGetValue(key, out asset) && asset != null) return asset;
 			if (type == typeof(GameObject))
 			{
 				if (ext != ".prefab") return null;
@@ -86,6 +83,7 @@ namespace UnityEngine
 			}
 			else return null;
 			asset.name = name;
+			cache[key] = asset;
 			return asset;
 		}
 
