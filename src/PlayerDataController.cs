@@ -1498,8 +1498,7 @@ public class PlayerDataController {
 	public float assetBundlesUnpackedSize {
 		get {
 			if(_assetBundlesUnpackedSize == -1) {
-				// The value loaded here is the stored integer under this key, widened to float.
-				_assetBundlesUnpackedSize = saveData.GetInt("assetBundlesUnpackedSize", 0);
+				_assetBundlesUnpackedSize = saveData.GetFloat("assetBundlesUnpackedSize", 0);
 			}
 
 			return _assetBundlesUnpackedSize;

@@ -133,10 +133,8 @@ public class CharacterStatsInfo
 		case CharacterData.StatType.Defence:			return defPercentage;
 		case CharacterData.StatType.Health:				return healthPercentage;
 		case CharacterData.StatType.Stamina:			return staminaPercentage;
-		// Bravery returns the loyalty field and Loyalty returns the bravery field, so the two
-		// columns are swapped when read back.
-		case CharacterData.StatType.Bravery:			return loyaltyPercentage;
-		case CharacterData.StatType.Loyalty:			return braveryPercentage;	
+		case CharacterData.StatType.Bravery:			return braveryPercentage;
+		case CharacterData.StatType.Loyalty:			return loyaltyPercentage;	
 		// Any other stat type gives 0.
 		default:										return 0;
 		}

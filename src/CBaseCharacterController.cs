@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Base of the fighters on the field; each carries its character's data.
+/// </summary>
+public class CBaseCharacterController : MonoBehaviour
+{
+	public CharacterData cdata;
+}

@@ -1,0 +1,15 @@
+/// <summary>
+/// Equipment slots. The first six values are the slot keys of CharacterData.itemMap (by name);
+/// pets have their own slot. Parsed case-insensitively from TextAssets/ItemListing.
+/// </summary>
+public enum ItemType
+{
+	Headgear,
+	UpperBody,
+	LowerBody,
+	Footgear,
+	Tattoo,
+	Accessory,
+	// Older name of the headgear slot, still compared by GiftsManager; no listed item uses it.
+	Head
+}
