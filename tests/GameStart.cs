@@ -27,7 +27,6 @@ static class GameStart
 		Directory.CreateDirectory(dir);
 		prefsPath = Path.Combine(dir, "playerprefs.txt");
 		Restart(language);
-		Localization.language = "English";
 	}
 
 	/// <summary>

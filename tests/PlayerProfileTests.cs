@@ -151,10 +151,9 @@ public class PlayerProfileTests
 		Assert.NotNull(pdata);
 		Assert.Equal("Or", Localization.Get("Gold"));
 
-		GameStart.NewPlayer(SystemLanguage.Japanese);
-		PlayerPrefs.SetString("Language", "English");
+		GameStart.Restart(SystemLanguage.Japanese);
 		Assert.NotNull(pdata);
-		Assert.Equal("Gold", Localization.Get("Gold"));
+		Assert.Equal("Or", Localization.Get("Gold"));
 	}
 
 	[Fact]

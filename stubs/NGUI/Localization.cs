@@ -11,28 +11,24 @@ public static class Localization
 	static List<string> _languages = new List<string>();
 	static Dictionary<string, string[]> _dictionary = new Dictionary<string, string[]>();
 	static bool _loaded;
-	static string _language;
-	static int _languageIndex;
-
-	// The selected language; until one is chosen, the first column of the file.
+	// The selected language, kept in PlayerPrefs "Language" as NGUI does; until one is chosen, the
+	// first column of the file.
 	public static string language
 	{
 		get
 		{
 			EnsureLoaded();
-			if (_language == null && _languages.Count > 0)
-				return _languages[0];
-			return _language;
+			string saved = PlayerPrefs.GetString("Language", "");
+			if (_languages.Contains(saved))
+				return saved;
+			return _languages.Count > 0 ? _languages[0] : null;
 		}
 		set
 		{
 			EnsureLoaded();
-			int index = _languages.IndexOf(value);
 			// A language the file does not have leaves the selection as it was.
-			if (index < 0)
-				return;
-			_language = value;
-			_languageIndex = index;
+			if (_languages.Contains(value))
+				PlayerPrefs.SetString("Language", value);
 		}
 	}
 
@@ -40,8 +36,9 @@ public static class Localization
 	{
 		EnsureLoaded();
 		string[] texts;
-		if (key != null && _dictionary.TryGetValue(key, out texts) && _languageIndex < texts.Length && !string.IsNullOrEmpty(texts[_languageIndex]))
-			return texts[_languageIndex];
+		int index = Math.Max(0, _languages.IndexOf(language));
+		if (key != null && _dictionary.TryGetValue(key, out texts) && index < texts.Length && !string.IsNullOrEmpty(texts[index]))
+			return texts[index];
 		return key;
 	}
 
@@ -83,13 +80,6 @@ public static class Localization
 			for (int c = 1; c < row.Count && c < header.Count; ++c)
 				texts[columns[c]] = row[c].Replace("\\n", "\n");
 			_dictionary[row[0]] = texts;
-		}
-		// The chosen language stays chosen if the new file has it.
-		_languageIndex = _language != null ? _languages.IndexOf(_language) : 0;
-		if (_languageIndex < 0)
-		{
-			_language = null;
-			_languageIndex = 0;
 		}
 		return true;
 	}
