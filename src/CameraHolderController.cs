@@ -22,13 +22,13 @@ public class CameraHolderController : MonoBehaviour {
 	
 	// Update is called once per frame
 	public void Update () {
+		GetInput();
 	}
 
     public void GetInput()
     {
-        
-        // Only single-touch input is handled; GetInput has to be called by something else each
-        // frame.
+        if (!canRotateHolder) return;
+        // Only single-touch input is handled.
         if (Input.touchCount == 1)
         {
             Touch touch = Input.GetTouch(0);

@@ -32,7 +32,7 @@ public class CharacterSelectManager : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-        
+        GetInput();
 	}
 
     public void ClearUnselectedCharacters()
