@@ -254,6 +254,7 @@ namespace UnityEngine
 				mb.started = true;
 				Message(mb, "Start");
 			}
+			MouseEvents();
 			foreach (MonoBehaviour mb in live)
 				if (mb.started && Running(mb)) Message(mb, "Update");
 			foreach (GameObject go in objects.ToArray())
@@ -270,6 +271,27 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in LiveBehaviours())
 				if (mb.started && Running(mb)) Message(mb, "LateUpdate");
 			EndOfFrame();
+		}
+
+		static GameObject mouseDownObject;
+
+		// Unity's mouse events: OnMouseDown to the object whose collider is under the mouse, seen from the
+		// main camera, when the left button goes down; OnMouseUp to that same object when it is released.
+		static void MouseEvents()
+		{
+			Camera cam = Camera.main;
+			RaycastHit hit;
+			if (Input.GetMouseButtonDown(0) && cam != null && Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), out hit, float.PositiveInfinity, cam.cullingMask))
+			{
+				mouseDownObject = hit.collider.gameObject;
+				mouseDownObject.SendMessage("OnMouseDown");
+			}
+			if (Input.GetMouseButtonUp(0) && mouseDownObject != null)
+			{
+				GameObject pressed = mouseDownObject;
+				mouseDownObject = null;
+				pressed.SendMessage("OnMouseUp");
+			}
 		}
 
 		static void EndOfFrame()
