@@ -35,13 +35,13 @@ namespace UnityEngine
 
 		#region Messages
 
-		static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
+		static readonly Dictionary<(Type, string, int), MethodInfo> methodCache = new Dictionary<(Type, string, int), MethodInfo>();
 
 		// The method of that name anywhere in the class hierarchy (private too, most derived first),
 		// preferring the given parameter count, else any with at most one parameter.
 		internal static MethodInfo FindMethod(Type type, string name, int paramCount)
 		{
-			string key = type.AssemblyQualifiedName + ":" + name + ":" + paramCount;
+			(Type, string, int) key = (type, name, paramCount);
 			MethodInfo found;
 			if (methodCache.TryGetValue(key, out found)) return found;
 			MethodInfo fallback = null;

@@ -134,9 +134,11 @@ namespace UnityEngine
 			SendMessage(methodName, null);
 		}
 
-		// Calls the method of that name (private too, 0 or 1 parameter) on every script of this object.
+		// Calls the method of that name (private too, 0 or 1 parameter) on every script of this object;
+		// like Unity, nothing is sent to an inactive object.
 		public void SendMessage(string methodName, object value)
 		{
+			if (!activeInHierarchy) return;
 			foreach (Component c in components.ToArray())
 			{
 				MonoBehaviour mb = c as MonoBehaviour;

@@ -89,7 +89,7 @@ namespace UnityEngine
 	// Contact details handed to OnCollisionEnter; nothing here raises collisions.
 	public class Collision
 	{
-		internal Collider _collider;
+		internal Collider _collider = null;
 
 		public Collider collider { get { return _collider; } }
 		public GameObject gameObject { get { return _collider == null ? null : _collider.gameObject; } }
