@@ -35,13 +35,13 @@ namespace UnityEngine
 
 		#region Messages
 
-		static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
+		static readonly Dictionary<(Type, string, int), MethodInfo> methodCache = new Dictionary<(Type, string, int), MethodInfo>();
 
 		// The method of that name anywhere in the class hierarchy (private too, most derived first),
 		// preferring the given parameter count, else any with at most one parameter.
 		internal static MethodInfo FindMethod(Type type, string name, int paramCount)
 		{
-			string key = type.AssemblyQualifiedName + ":" + name + ":" + paramCount;
+			(Type, string, int) key = (type, name, paramCount);
 			MethodInfo found;
 			if (methodCache.TryGetValue(key, out found)) return found;
 			MethodInfo fallback = null;
@@ -247,6 +247,7 @@ namespace UnityEngine
 		{
 			frameCount++;
 			time = frameCount / 60.0;
+			SendMouseEvents();
 			List<MonoBehaviour> live = LiveBehaviours();
 			foreach (MonoBehaviour mb in live)
 			{
@@ -254,7 +255,6 @@ namespace UnityEngine
 				mb.started = true;
 				Message(mb, "Start");
 			}
-			MouseEvents();
 			foreach (MonoBehaviour mb in live)
 				if (mb.started && Running(mb)) Message(mb, "Update");
 			foreach (GameObject go in objects.ToArray())
@@ -275,22 +275,26 @@ namespace UnityEngine
 
 		static GameObject mouseDownObject;
 
-		// Unity's mouse events: OnMouseDown to the object whose collider is under the mouse, seen from the
-		// main camera, when the left button goes down; OnMouseUp to that same object when it is released.
-		static void MouseEvents()
+		// Unity's OnMouseDown goes to the object whose collider is under the mouse when the left button
+		// goes down (ray from the main camera); OnMouseUp goes to that same object on release.
+		static void SendMouseEvents()
 		{
-			Camera cam = Camera.main;
-			RaycastHit hit;
-			if (Input.GetMouseButtonDown(0) && cam != null && Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), out hit, float.PositiveInfinity, cam.cullingMask))
+			if (Input.GetMouseButtonDown(0))
 			{
-				mouseDownObject = hit.collider.gameObject;
-				mouseDownObject.SendMessage("OnMouseDown");
+				Camera cam = Camera.main;
+				RaycastHit hit;
+				mouseDownObject = null;
+				if (cam != null && Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), out hit, Mathf.Infinity, cam.cullingMask & ~(1 << 2)))
+				{
+					mouseDownObject = hit.collider.gameObject;
+					mouseDownObject.SendMessage("OnMouseDown");
+				}
 			}
 			if (Input.GetMouseButtonUp(0) && mouseDownObject != null)
 			{
-				GameObject pressed = mouseDownObject;
+				GameObject go = mouseDownObject;
 				mouseDownObject = null;
-				pressed.SendMessage("OnMouseUp");
+				go.SendMessage("OnMouseUp");
 			}
 		}
 
@@ -530,6 +534,7 @@ namespace UnityEngine
 			pendingDestroy.Clear();
 			sceneLoads.Clear();
 			pendingLevel = null;
+			mouseDownObject = null;
 			loadedLevelName = "";
 			frameCount = 0;
 			time = 0;
