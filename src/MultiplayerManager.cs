@@ -8,4 +8,10 @@ public class MultiplayerManager : MonoSingleton<MultiplayerManager>
 	public static bool isMultiplayer;
 
 	public Opponent selectedOpponent;
+
+	void Awake()
+	{
+		// The opponent picked in one scene is read by the loading scene that follows.
+		DontDestroyOnLoad(gameObject);
+	}
 }
