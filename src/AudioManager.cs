@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Collections.Generic;
 
 /// <summary>
 /// Plays the game's sounds by Resources path: one-shot effects at a position, and one looping
@@ -24,6 +25,8 @@ public class AudioManager : MonoSingleton<AudioManager>
 		}
 	}
 
+	private List<AudioSource> _sfxSources = new List<AudioSource>();
+
 	private string _bgmPath;
 	private float _bgmFadeTime = BGM_FADE_IN_TIME;
 
@@ -37,7 +40,29 @@ public class AudioManager : MonoSingleton<AudioManager>
 		if(clip == null)
 			return;
 
-		AudioSource.PlayClipAtPoint(clip, position, volume);
+		AudioSource source = GetFreeSfxSource();
+		source.transform.position = position;
+		source.clip = clip;
+		source.volume = volume;
+		source.Play();
+	}
+
+	/// <summary>
+	/// A source whose sound has ended is reused; a sound that overlaps the others gets a new one.
+	/// </summary>
+	AudioSource GetFreeSfxSource()
+	{
+		for(int i = 0; i < _sfxSources.Count; i++)
+		{
+			if(!_sfxSources[i].isPlaying)
+				return _sfxSources[i];
+		}
+
+		GameObject sfxObject = new GameObject("SFX");
+		sfxObject.transform.SetParent(transform);
+		AudioSource source = sfxObject.AddComponent<AudioSource>();
+		_sfxSources.Add(source);
+		return source;
 	}
 	#endregion
 
