@@ -33,4 +33,55 @@ public class MainMenuManager : MonoSingleton<MainMenuManager>
 	/// </summary>
 	public Dictionary<string, UnlockableCharacterData> unlockableCharacterDataMap = new Dictionary<string, UnlockableCharacterData>();
 	#endregion
+
+	#region Main Menu Characters
+	/// <summary>
+	/// A character standing on the main menu. Screens that borrow it (the gamble table) move it
+	/// away and bring it back to mainMenuPos / mainMenuRot.
+	/// </summary>
+	public class MainMenuCharacter
+	{
+		public GameObject gameObject;
+		public Vector3 mainMenuPos;
+		public Quaternion mainMenuRot;
+
+		private Animator _animator;
+		private Animator animator
+		{
+			get
+			{
+				if(_animator == null)
+				{
+					_animator = gameObject.GetComponent<Animator>();
+				}
+				return _animator;
+			}
+		}
+
+		/// <summary>
+		/// Back to the main menu's idle loop.
+		/// </summary>
+		public void PlayAnimation()
+		{
+			PlayAnimation(CharacterAnimationType.Idle);
+		}
+
+		public void PlayAnimation(CharacterAnimationType animationType)
+		{
+			animator.SetInteger("animIndex", (int)animationType);
+			animator.SetTrigger("startAnim");
+		}
+	}
+
+	/// <summary>
+	/// Set by the scene, in seat order.
+	/// </summary>
+	public List<MainMenuCharacter> mainMenuCharacters = new List<MainMenuCharacter>();
+
+	/// <summary>
+	/// Cleared while another screen (customization, gamble) is open, so taps there don't focus a
+	/// main-menu character.
+	/// </summary>
+	public bool canSetFocus = true;
+	#endregion
 }
