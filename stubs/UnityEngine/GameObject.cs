@@ -157,7 +157,8 @@ namespace UnityEngine
 			if (path.Count == 0) return null;
 			foreach (GameObject go in Engine.objects.ToArray())
 			{
-				if (go.destroyed || !go.activeInHierarchy || go.name != path[path.Count - 1]) continue;
+				// By a path, the leaf may be inactive as long as the path's first object is active.
+				if (go.destroyed || go.name != path[path.Count - 1] || (path.Count == 1 && !go.activeInHierarchy)) continue;
 				Transform t = go.transform;
 				bool match = true;
 				for (int i = path.Count - 2; i >= 0 && match; i--)
@@ -166,6 +167,7 @@ namespace UnityEngine
 					match = t != null && t.gameObject.name == path[i];
 				}
 				if (match && anchored && t.parentRef != null) match = false;
+				if (match && !t.gameObject.activeInHierarchy) match = false;
 				if (match) return go;
 			}
 			return null;
