@@ -4,7 +4,7 @@ using UnityEngine;
 /// Caches lookups so repeated access skips GetComponent and Camera.main. The new members only hide
 /// Component's, so code holding a plain Component reference gets the uncached ones.
 /// </summary>
-public class S3Monobehaviour : MonoBehaviour {
+public class S3MonoBehaviour : MonoBehaviour {
 
     private Transform _transform;
     public new Transform transform{
