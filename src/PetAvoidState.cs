@@ -5,8 +5,6 @@ using UnityEngine;
 /// </summary>
 public class PetAvoidState : PetState
 {
-	private const float ARRIVED_DISTANCE = 0.05f;//How near the stopping distance counts as there
-
 	public PetAvoidState(PetController pet) : base(pet)
 	{
 	}

@@ -13,7 +13,7 @@ public class PetChaseState : PetState
 	{
 		if (pet.targetCharacter == null) return;
 
-		if (targetDistance <= pet.stoppingDistance)
+		if (targetDistance <= pet.stoppingDistance + ARRIVED_DISTANCE)
 		{
 			pet.currentState = pet.idleState;
 			return;

@@ -5,6 +5,8 @@ using UnityEngine;
 /// </summary>
 public abstract class PetState
 {
+	protected const float ARRIVED_DISTANCE = 0.05f;//How near a distance counts as reached
+
 	protected PetController pet;
 
 	public PetState(PetController pet)

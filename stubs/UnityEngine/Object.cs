@@ -106,7 +106,10 @@ namespace UnityEngine
 					found.Add(c);
 				}
 			}
-			return found.ToArray();
+			// Typed like Unity's, so callers may cast it to e.g. Light[].
+			Object[] result = (Object[])Array.CreateInstance(type, found.Count);
+			found.CopyTo(result);
+			return result;
 		}
 
 		public static T Instantiate<T>(T original) where T : Object
