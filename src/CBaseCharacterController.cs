@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Base of every character on the battle field; holds the character's data record.
+/// Base of the fighters on the field; each carries its character's data.
 /// </summary>
 public class CBaseCharacterController : S3MonoBehaviour
 {
