@@ -6,7 +6,7 @@ using UnityEngine;
 public class CPController : CBaseCharacterController
 {
 	#region Controllers
-	public MonoBehaviour[] controllers;//Input and movement scripts that drive this character
+	public MonoBehaviour[] controllers = new MonoBehaviour[0];//Input and movement scripts that drive this character
 
 	/// <summary>
 	/// Turns the scripts that drive this character on or off, e.g. while a screen takes over.

@@ -30,4 +30,22 @@ public static class StaticUtilities
 
 		return numbers;
 	}
+
+	/// <summary>
+	/// Puts target where source is: same world position, rotation and local scale.
+	/// </summary>
+	public static void CopyTransformValues(Transform target, Transform source)
+	{
+		target.position = source.position;
+		target.rotation = source.rotation;
+		target.localScale = source.localScale;
+	}
+
+	/// <summary>
+	/// Shows or hides the component's whole object.
+	/// </summary>
+	public static void SetGameObjectActive(Component component, bool active)
+	{
+		component.gameObject.SetActive(active);
+	}
 }

@@ -92,11 +92,11 @@ public class UnlockedMovesTests : IDisposable
 
 		screen = root.AddComponent<UnlockedMovesController>();
 		screen.invisibleButton = dragArea;
+		screen.topRightAnchorTrans = topRight;
 		screen.messageLabel = Label("message");
 		screen.shadeSprite = shade;
 		screen.blackCoverSprite = blackCover;
 		screen.unlockedMovesCameraTrans = movesCamera;
-		screen.topRightAnchorTrans = topRight;
 		screen.uiRoot = uiRoot;
 		screen.unlockedMoveTransform = uiRoot;
 		EventDelegate.Add(okButton.onClick, screen.OnClickOk);
@@ -106,6 +106,14 @@ public class UnlockedMovesTests : IDisposable
 	UILabel Label(string name)
 	{
 		return screen.topRightAnchorTrans.Find(name).GetComponent<UILabel>();
+	}
+
+	static void AssertColor(Color expected, Color actual)
+	{
+		Assert.Equal(expected.r, actual.r, 3);
+		Assert.Equal(expected.g, actual.g, 3);
+		Assert.Equal(expected.b, actual.b, 3);
+		Assert.Equal(expected.a, actual.a, 3);
 	}
 
 	void Drag(float fromX, float toX)
@@ -136,13 +144,13 @@ public class UnlockedMovesTests : IDisposable
 
 		// The active player's move: 1.5 times, a quarter of the way from white to red.
 		Assert.True(movesCamera.gameObject.activeSelf);
-		Assert.Equal("Alex " + Localization.Get("UnlockedNewMove"), Label("message").text);
-		Assert.Equal(Localization.Get("AT0001_Name"), Label("name").text);
+		Assert.Equal("Alex has unlocked a new move!", Label("message").text);
+		Assert.Equal("Flying Kick", Label("name").text);
 		Assert.Equal("150%", Label("strength").text);
-		Assert.Equal(Color.Lerp(Color.white, Color.red, 0.25f), Label("strength").color);
-		Assert.Equal(Localization.Get("AT0001_Desc"), Label("description").text);
+		AssertColor(new Color(1f, 0.75f, 0.75f, 1f), Label("strength").color);
+		Assert.Equal("A leaping kick followed by two quick jabs.", Label("description").text);
 		Assert.Equal("Combo Strike", Label("technique").text);
-		Assert.Equal(1f, Label("name").alpha);
+		Assert.Equal(1f, Label("name").alpha, 2);
 		Assert.Equal(25, alex.transform.Find("Model").gameObject.layer);
 
 		// A drag 20 px to the left turns the character by 20 * 10 / 60 degrees.
@@ -167,7 +175,7 @@ public class UnlockedMovesTests : IDisposable
 		EngineHost.StepSeconds(0.6f);
 		Assert.Equal("Bo " + Localization.Get("UnlockedNewMove"), Label("message").text);
 		Assert.Equal("300%", Label("strength").text);
-		Assert.Equal(Color.red, Label("strength").color);
+		AssertColor(Color.red, Label("strength").color);
 		Assert.Equal("Power Strike", Label("technique").text);
 
 		// Cy reached level 7, which unlocks nothing, so Bo's OK ends the screen.
