@@ -9,6 +9,7 @@ public class StoreItemsTests : IDisposable
 {
 	private readonly string prefsDir;
 	private readonly HeaderScript header;
+	private readonly GenericPopupManager popup;
 
 	public StoreItemsTests()
 	{
@@ -22,6 +23,7 @@ public class StoreItemsTests : IDisposable
 		header = new GameObject("Header").AddComponent<HeaderScript>();
 		header.goldLabel = Child<UILabel>(header.gameObject, "Gold");
 		header.cashLabel = Child<UILabel>(header.gameObject, "Cash");
+		popup = Popup();
 	}
 
 	public void Dispose()
@@ -35,6 +37,27 @@ public class StoreItemsTests : IDisposable
 		GameObject go = new GameObject(name);
 		go.transform.parent = parent.transform;
 		return go.AddComponent<T>();
+	}
+
+	/// <summary>The scene's popup with the parts the store's popups use.</summary>
+	private static GenericPopupManager Popup()
+	{
+		GameObject root = new GameObject("GenericPopup");
+		GenericPopupManager popup = root.AddComponent<GenericPopupManager>();
+		popup.backgroundSprite = Child<UI2DSprite>(root, "Background").gameObject;
+		popup.popupPanel = Child<UI2DSprite>(root, "Panel").transform;
+		popup.popupHeaderSprite = Child<UI2DSprite>(root, "HeaderSprite");
+		popup.popupHeaderLineSprite = Child<UI2DSprite>(root, "HeaderLine");
+		popup.HeaderText = Child<UILabel>(root, "Header");
+		popup.TitleText = Child<UILabel>(root, "Title");
+		popup.BodyText = Child<UILabel>(root, "Body");
+		popup.itemSprite = Child<UI2DSprite>(root, "ItemSprite");
+		popup.gachaSprites = new UI2DSprite[] { Child<UI2DSprite>(root, "GachaSprite") };
+		popup.okButton = Child<UIButton>(root, "OKButton").gameObject;
+		popup.yesNoButton = Child<UIButton>(root, "YesNoButton").gameObject;
+		popup.okStoreButton = Child<UIButton>(root, "OKStoreButton").gameObject;
+		popup.yesNoUpgradeButton = Child<UIButton>(root, "YesNoUpgradeButton").gameObject;
+		return popup;
 	}
 
 	private static T Item<T>(string name) where T : StoreItem
@@ -90,9 +113,10 @@ public class StoreItemsTests : IDisposable
 		item.gameObject.SendMessage("OnClick");
 	}
 
-	/// <summary>Reads the saved values back as a new session would.</summary>
-	private static PlayerDataController Reloaded()
+	/// <summary>Reads the saved values back from the PlayerPrefs file, as a new session would.</summary>
+	private PlayerDataController Reloaded()
 	{
+		EngineHost.PlayerPrefsPath = Path.Combine(prefsDir, "prefs");
 		PlayerDataController.instance = null;
 		return PlayerDataController.instance;
 	}
@@ -199,7 +223,8 @@ public class StoreItemsTests : IDisposable
 		Click(cash);
 		EngineHost.Step(30);
 
-		Assert.True(GenericPopupManager.instance.isShown);
+		Assert.True(popup.isShown);
+		Assert.Contains("10", popup.BodyText.text);
 		Assert.Equal(5, PlayerDataController.instance.gold);
 		Assert.Equal(0, PlayerDataController.instance.cash);
 	}
@@ -257,6 +282,7 @@ public class StoreItemsTests : IDisposable
 			UnityStoreKit.Instance.CompletePendingPurchase();
 		}
 
+		Assert.True(popup.isShown);
 		PlayerDataController pdata = Reloaded();
 		Assert.Equal(3, pdata.bonusPlayerLevels);
 		Assert.Equal(2, pdata.bonusCharacterLevels);
