@@ -12,7 +12,6 @@ public class UnityStoreKit
 {
 	public class Product
 	{
-		public string productIdentifier;
 		public float productCost;
 	}
 
@@ -39,12 +38,9 @@ public class UnityStoreKit
 		for (int i = 1; i < lines.Length; ++i)
 		{
 			string[] cols = lines[i].Split(',');
-			if (cols.Length < 2)
-				continue;
 			Product product = new Product();
-			product.productIdentifier = cols[0].Trim();
 			product.productCost = float.Parse(cols[1].Trim(), CultureInfo.InvariantCulture);
-			products[product.productIdentifier] = product;
+			products[cols[0].Trim()] = product;
 		}
 	}
 
