@@ -23,7 +23,8 @@ public class StoreItemsTests : IDisposable
 		header = new GameObject("Header").AddComponent<HeaderScript>();
 		header.goldLabel = Child<UILabel>(header.gameObject, "Gold");
 		header.cashLabel = Child<UILabel>(header.gameObject, "Cash");
-		popup = Popup();
+		BootScenes.BuildPopup();
+		popup = (GenericPopupManager)UnityEngine.Object.FindObjectOfType(typeof(GenericPopupManager));
 	}
 
 	public void Dispose()
@@ -37,27 +38,6 @@ public class StoreItemsTests : IDisposable
 		GameObject go = new GameObject(name);
 		go.transform.parent = parent.transform;
 		return go.AddComponent<T>();
-	}
-
-	/// <summary>The scene's popup with the parts the store's popups use.</summary>
-	private static GenericPopupManager Popup()
-	{
-		GameObject root = new GameObject("GenericPopup");
-		GenericPopupManager popup = root.AddComponent<GenericPopupManager>();
-		popup.backgroundSprite = Child<UI2DSprite>(root, "Background").gameObject;
-		popup.popupPanel = Child<UI2DSprite>(root, "Panel").transform;
-		popup.popupHeaderSprite = Child<UI2DSprite>(root, "HeaderSprite");
-		popup.popupHeaderLineSprite = Child<UI2DSprite>(root, "HeaderLine");
-		popup.HeaderText = Child<UILabel>(root, "Header");
-		popup.TitleText = Child<UILabel>(root, "Title");
-		popup.BodyText = Child<UILabel>(root, "Body");
-		popup.itemSprite = Child<UI2DSprite>(root, "ItemSprite");
-		popup.gachaSprites = new UI2DSprite[] { Child<UI2DSprite>(root, "GachaSprite") };
-		popup.okButton = Child<UIButton>(root, "OKButton").gameObject;
-		popup.yesNoButton = Child<UIButton>(root, "YesNoButton").gameObject;
-		popup.okStoreButton = Child<UIButton>(root, "OKStoreButton").gameObject;
-		popup.yesNoUpgradeButton = Child<UIButton>(root, "YesNoUpgradeButton").gameObject;
-		return popup;
 	}
 
 	private static T Item<T>(string name) where T : StoreItem
