@@ -30,4 +30,12 @@ public static class StaticUtilities
 
 		return numbers;
 	}
+
+	/// <summary>
+	/// Shows or hides the whole object the component is on.
+	/// </summary>
+	public static void SetGameObjectActive(Component component, bool active)
+	{
+		component.gameObject.SetActive(active);
+	}
 }
