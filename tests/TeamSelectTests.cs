@@ -189,7 +189,7 @@ public class TeamSelectTests
 		managerV2.characterButtons[0].SendMessage("OnClick");
 		Assert.True(EngineHost.RunUntil(() => !managerV2.characterPanels[0].activeSelf, 10));
 		Assert.True(managerV2.characterPanels[11].activeSelf);
-		Assert.True(EngineHost.RunUntil(() => !managerV2.characterPanels[11].activeSelf, 120));
+		Assert.True(EngineHost.RunUntil(() => !managerV2.characterPanels[10].activeSelf, 120));
 		Assert.Equal("characterselectv2", Application.loadedLevelName);
 	}
 	#endregion
