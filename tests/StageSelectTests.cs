@@ -1,0 +1,368 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// J5: the stage select screen with two district pages (four points on the first), the district
+/// popup, bet popup, store popup, stat upgrade panel and the generic popup, as its scene holds them.
+/// Taps on the map come through the mouse; buttons get NGUI's OnClick.
+/// </summary>
+public class StageSelectTests
+{
+	StageSelectScreenManagerV2 screen;
+	GenericPopupManager popup;
+	Sprite district1Image = new Sprite { name = "district1" };
+
+	PlayerDataController pdata { get { return PlayerDataController.instance; } }
+
+	static GameObject Make(string name, Transform parent = null, bool active = true)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent;
+		go.SetActive(active);
+		return go;
+	}
+
+	static T Make<T>(string name, Transform parent = null, bool active = true) where T : Component
+	{
+		GameObject go = Make(name, parent);
+		T component = go.AddComponent<T>();
+		go.SetActive(active);
+		return component;
+	}
+
+	static GameObject Button(string name, Transform parent, EventDelegate.Callback onClick)
+	{
+		UIButton button = Make<UIButton>(name, parent);
+		button.gameObject.AddComponent<BoxCollider>();
+		EventDelegate.Add(button.onClick, onClick);
+		return button.gameObject;
+	}
+
+	void BuildPopup()
+	{
+		popup = Make<GenericPopupManager>("GenericPopup");
+		Transform t = popup.transform;
+		popup.popupPanel = Make("Panel", t, false).transform;
+		popup.backgroundSprite = Make("Background", t, false);
+		popup.popupHeaderSprite = Make<UI2DSprite>("HeaderSprite", t);
+		popup.popupHeaderLineSprite = Make<UI2DSprite>("HeaderLine", t);
+		popup.HeaderText = Make<UILabel>("Header", t);
+		popup.TitleText = Make<UILabel>("Title", t);
+		popup.BodyText = Make<UILabel>("Body", t);
+		popup.itemSprite = Make<UI2DSprite>("Item", t);
+		popup.gachaSprites = new UI2DSprite[0];
+		popup.okButton = Make("OKButton", popup.popupPanel);
+		Button("OK", popup.okButton.transform, popup.OnClickOK);
+		popup.yesNoButton = Make("YesNoButton", popup.popupPanel);
+		popup.yesNoButtonYesLabel = Button("Yes", popup.yesNoButton.transform, popup.OnClickYes).AddComponent<UILabel>();
+		popup.yesNoButtonNoLabel = Button("No", popup.yesNoButton.transform, popup.OnClickNo).AddComponent<UILabel>();
+		popup.okStoreButton = Make("OKStoreButton", popup.popupPanel);
+		Button("OK", popup.okStoreButton.transform, popup.OnClickOK);
+		Button("Store", popup.okStoreButton.transform, popup.OnClickStore);
+		popup.yesNoUpgradeButton = Make("YesNoUpgradeButton", popup.popupPanel);
+		Button("Yes", popup.yesNoUpgradeButton.transform, popup.OnClickYes);
+		Button("No", popup.yesNoUpgradeButton.transform, popup.OnClickNo);
+		Button("Upgrade", popup.yesNoUpgradeButton.transform, popup.OnClickUpgrade);
+	}
+
+	MapPoint Point(string name, Transform page, int lineupIndex, int trueSIndex, string cost)
+	{
+		MapPoint point = Make<MapPoint>(name, page);
+		point.frame = Make("Frame", point.transform, false);
+		point.glow = Make<UI2DSprite>("Glow", point.transform);
+		point.ui2dSprite = point.gameObject.AddComponent<UI2DSprite>();
+		point.lblCost = Make<UILabel>("Cost", point.transform);
+		point.lblCost.text = cost;
+		point.lineupIndex = lineupIndex;
+		point.trueSIndex = trueSIndex;
+		return point;
+	}
+
+	Transform Page(string name, string description, Sprite image, float x)
+	{
+		PagePointManager page = Make<PagePointManager>(name, screen.transform);
+		page.transform.localPosition = new Vector3(x, 0, 0);
+		page.districtName = name;
+		page.districtDescription = description;
+		page.districtImage = image;
+		return page.transform;
+	}
+
+	void BuildScreen()
+	{
+		Make<SCAssetBundleLoader>("AssetBundleLoader");
+		BuildPopup();
+		GameObject map = Make("Map");
+		map.tag = "Map";
+		map.layer = 18;
+		map.AddComponent<BoxCollider>().size = new Vector3(20, 20, 1);
+
+		screen = Make<StageSelectScreenManagerV2>("StageSelect");
+		StageSelectScreenManagerV2 s = screen;
+		s.uiCamera = Make<Camera>("UICamera");
+		s.uiCamera.transform.position = new Vector3(0, 0, -10);
+		Transform page1 = Page("Harbor District", "Where it starts.", district1Image, 0);
+		s.pagePoints.Add(page1);
+		s.pagePoints.Add(Page("Market District", "Old streets.", null, 20));
+		s.mapPoints.Add(Point("Mission:Target", page1, 0, 0, "1000"));
+		s.mapPoints.Add(Point("Mission:Challenge", page1, 1, 1, "2000"));
+		s.mapPoints.Add(Point("Mission:Daily", page1, 2, 2, "1000"));
+		s.mapPoints.Add(Point("FightClub:Match", page1, 3, 3, "1000"));
+		s.districtZero = Page("Recruitment Yard", "Prove yourself.", null, 0);
+		s.mapZero = Point("Mission:Recruitment", s.districtZero, 0, 0, "1000");
+
+		Transform t = s.transform;
+		s.pageDots = Make("PageDots", t);
+		s.activeDot = Make("ActiveDot", s.pageDots.transform);
+		s.arrows = Make("Arrows", t, false);
+		s.backButton = Button("Back", t, s.ReturnToMainMenu);
+		s.proceedButton = Button("Proceed", t, s.Proceed);
+		s.proceedButton.SetActive(false);
+		s.pagePointShade = Make("PagePointShade", t, false);
+		s.shade = Make("Shade", t, false);
+		s.header = Make<HeaderScript>("Header");
+		s.header.goldLabel = Make<UILabel>("Gold", s.header.transform);
+		s.header.cashLabel = Make<UILabel>("Cash", s.header.transform);
+		s.locationLabel = Make("Location", t);
+		s.districtPopUp = Make("DistrictPopUp", t, false);
+		s.districtName = Make<UILabel>("Name", s.districtPopUp.transform);
+		s.districtDescription = Make<UILabel>("Description", s.districtPopUp.transform);
+		s.districtImage = Make<UI2DSprite>("Image", s.districtPopUp.transform);
+		s.districtArrowL = Make("DistrictArrowL", t);
+		s.districtArrowR = Make("DistrictArrowR", t);
+		s.betPopUp = Make("BetPopUp", t, false);
+		s.betAmount = Make<UILabel>("Bet", s.betPopUp.transform);
+		s.lowerBet = Make<UILabel>("Lower", s.betPopUp.transform);
+		s.upperBet = Make<UILabel>("Upper", s.betPopUp.transform);
+		s.reward = Make<UILabel>("Reward", s.betPopUp.transform);
+		Button("BetUp", s.betPopUp.transform, s.IncreaseBetAmount);
+		Button("BetDown", s.betPopUp.transform, s.DecreaseBetAmount);
+
+		s.storePopUp = Make<UI2DSprite>("StorePopUp", t, false).gameObject;
+		s.bucksPanel = Make("BucksPanel", s.storePopUp.transform);
+		s.goldPanel = Make("GoldPanel", s.storePopUp.transform);
+		s.bucksItems = new List<GameObject>();
+		s.goldItems = new List<GameObject>();
+		for (int i = 0; i < 2; i++)
+		{
+			s.itemPositions.Add(Make("ItemPosition" + i, s.storePopUp.transform).transform);
+			s.itemPositions[i].position = new Vector3(i, -1, 0);
+			s.bucksItems.Add(Make<UI2DSprite>("Bucks" + i, s.bucksPanel.transform).gameObject);
+			s.goldItems.Add(Make<UI2DSprite>("Gold" + i, s.goldPanel.transform).gameObject);
+		}
+
+		StatsUpgradeController stats = Make<StatsUpgradeController>("StatsUpgrade", t, false);
+		for (int i = 0; i < CharacterData.STAT_COUNT; i++)
+		{
+			CharacterData.StatType type = (CharacterData.StatType)i;
+			stats.statLabels[i] = Make<UILabel>(type + "Stat", stats.transform);
+			stats.priceLabels[i] = Make<UILabel>(type + "Price", stats.transform);
+			Button(type + "Upgrade", stats.transform, () => screen.UpgradeStats(type));
+		}
+		s.statsUpgradeController = stats;
+	}
+
+	/// <summary>A player past stage 0 (unless stage0) with one active member of gang 0.</summary>
+	void StartPlayer(int stageLevel, bool stage0 = false)
+	{
+		GameStart.NewPlayer();
+		// The boot has already fetched the server's bundles (version 1), so the loader asks nothing.
+		pdata.cachedAssetBundleManifestVersion = 1;
+		if (!stage0)
+		{
+			pdata.gangIndex = 0;
+			pdata.AddMember(0, "Max Power");
+			pdata.isStage0 = false;
+			pdata.stageLevel = stageLevel;
+		}
+		EngineHost.RegisterScene("stageselect", BuildScreen);
+		OpenScreen();
+	}
+
+	void OpenScreen()
+	{
+		EngineHost.LoadScene("stageselect");
+		Assert.True(EngineHost.RunUntil(() => screen.enableClick && !screen.isAnimating && !screen.isMoving, 2000));
+	}
+
+	void Click(string path)
+	{
+		GameObject.Find(path).SendMessage("OnClick");
+	}
+
+	void Select(string point)
+	{
+		Click("StageSelect/Harbor District/" + point);
+		EngineHost.StepSeconds(0.7f);
+	}
+
+	void PopupClick(string path)
+	{
+		popup.popupPanel.Find(path).gameObject.SendMessage("OnClick");
+		EngineHost.StepSeconds(0.2f);
+	}
+
+	void TapMap()
+	{
+		EngineHost.SetMouse(new Vector3(3, 3, 0));
+		EngineHost.SetMouseButton(0, true);
+		EngineHost.Step();
+		EngineHost.SetMouseButton(0, false);
+		EngineHost.Step();
+	}
+
+	[Fact]
+	public void J5_NewPlayerOpensOnTheFirstDistrictAndStage0GoesThroughLoading()
+	{
+		StartPlayer(0, true);
+		Assert.True(screen.districtPopUp.activeSelf);
+		Assert.Equal("Recruitment Yard", screen.districtName.text);
+		Assert.Equal("Prove yourself.", screen.districtDescription.text);
+		Assert.Equal(new List<MapPoint> { screen.mapZero }, screen.mapPoints);
+
+		Click("StageSelect/Recruitment Yard/Mission:Recruitment");
+		Assert.Same(screen.mapZero, screen.selectedPoint);
+		screen.proceedButton.SendMessage("OnClick");
+		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == TransitionManager.LOADING_SCENE, 10));
+		Assert.Equal("Stage0-Recruitment", TransitionManager.instance.sceneToBeLoaded);
+		Assert.Equal(1, pdata.selectedStageDistrict);
+	}
+
+	[Fact]
+	public void J5_SelectBetTapBackAndProceedToTheTargetStageWhichIsSelectedNextTime()
+	{
+		StartPlayer(3);
+		Assert.Equal("Harbor District", screen.districtName.text);
+		Assert.Same(district1Image, screen.districtImage.sprite2D);
+
+		Select("Mission:Target");
+		Assert.True(screen.betPopUp.activeSelf && screen.proceedButton.activeSelf);
+		Assert.False(screen.districtPopUp.activeSelf);
+		Assert.Equal("1000", screen.betAmount.text);
+		Assert.Equal("2000", screen.upperBet.text);
+		Assert.Equal("1500", screen.reward.text);
+
+		TapMap();
+		Assert.True(!popup.isShown, "DBG " + popup.HeaderText.text + "|" + popup.BodyText.text + "|" + typeof(SCAssetBundleLoader).GetField("loadingErrorMsg", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(GameObject.Find("AssetBundleLoader").GetComponent<SCAssetBundleLoader>()));
+		Assert.Null(screen.selectedPoint);
+		Assert.False(screen.proceedButton.activeSelf);
+		EngineHost.StepSeconds(0.5f);
+		Assert.True(screen.districtPopUp.activeSelf);
+
+		Select("Mission:Target");
+		screen.proceedButton.SendMessage("OnClick");
+		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == TransitionManager.LOADING_SCENE, 10));
+		string stage = StageListingData.instance.GetStage(0).sceneName;
+		Assert.Equal(stage, TransitionManager.instance.sceneToBeLoaded);
+		Assert.Same(StageListingData.instance.GetStage(0), StageListingData.instance.GetCurrentStage());
+
+		OpenScreen();
+		Assert.Same(screen.mapPoints[0], screen.selectedPoint);
+		Assert.True(screen.betPopUp.activeSelf);
+	}
+
+	[Fact]
+	public void BetMovesBy1000Between1000And10000AndAChallengePaysDouble()
+	{
+		StartPlayer(3);
+		Select("Mission:Challenge");
+		Assert.Equal("4000", screen.reward.text);
+		Click("StageSelect/BetPopUp/BetDown");
+		Click("StageSelect/BetPopUp/BetDown");
+		Assert.Equal("1000", screen.betAmount.text);
+		Assert.Equal("", screen.lowerBet.text);
+		Assert.Equal("2000", screen.reward.text);
+		for (int i = 0; i < 10; i++)
+		{
+			Click("StageSelect/BetPopUp/BetUp");
+		}
+		Assert.Equal("10000", screen.betAmount.text);
+		Assert.Equal("", screen.upperBet.text);
+		Assert.Equal("9000", screen.lowerBet.text);
+		Assert.Equal("20000", screen.reward.text);
+	}
+
+	[Fact]
+	public void AChallengeTakesTheBetOrOffersTheStore()
+	{
+		StartPlayer(3);
+		pdata.cash = 1500;
+		Select("Mission:Challenge");
+		screen.proceedButton.SendMessage("OnClick");
+		Assert.True(popup.isShown);
+		Assert.Equal("Insufficient Cash", popup.HeaderText.text);
+		PopupClick("OKStoreButton/Store");
+		Assert.True(screen.storePopUp.activeSelf && screen.bucksPanel.activeSelf);
+		Assert.False(screen.goldPanel.activeSelf);
+		Assert.Equal(screen.itemPositions[1].position, screen.bucksItems[1].transform.position);
+		screen.ShowGoldItems();
+		EngineHost.Step();
+		Assert.True(screen.goldPanel.activeSelf);
+		Assert.False(screen.bucksPanel.activeSelf);
+		screen.HideStorePopUp();
+
+		pdata.cash = 2500;
+		screen.proceedButton.SendMessage("OnClick");
+		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == "Stage_ChallengeMode", 10));
+		Assert.Equal(500, pdata.cash);
+	}
+
+	[Fact]
+	public void ATargetBelowTheRecommendedStatAsksYesOrUpgrade()
+	{
+		StartPlayer(3);
+		pdata.cash = 250;
+		Select("Mission:Target");
+		screen.proceedButton.SendMessage("OnClick");
+		Stage stage = StageListingData.instance.GetStage(0);
+		Assert.True(popup.isShown);
+		Assert.StartsWith("Recommended " + stage.recommendedStatType + ": " + stage.recommendedStatValue, popup.BodyText.text);
+
+		PopupClick("YesNoUpgradeButton/Upgrade");
+		Assert.True(screen.statsUpgradeController.gameObject.activeSelf);
+		CharacterData member = pdata.GetActiveMember(0);
+		Click("StageSelect/StatsUpgrade/HealthUpgrade");
+		Assert.Equal(150, pdata.cash);
+		Assert.Equal(1, member.statUpgrades["Health"]);
+		Assert.Equal("200", screen.statsUpgradeController.priceLabels[(int)CharacterData.StatType.Health].text);
+
+		member.AddStatUpgrade(CharacterData.StatType.Defence, CharacterData.MAX_STAT_UPGRADES);
+		pdata.cash = 5000;
+		Click("StageSelect/StatsUpgrade/DefenceUpgrade");
+		Assert.Equal(5000, pdata.cash);
+		Assert.Equal("Upgrade Maxed", popup.HeaderText.text);
+		PopupClick("OKButton/OK");
+
+		screen.statsUpgradeController.gameObject.SetActive(false);
+		screen.proceedButton.SendMessage("OnClick");
+		PopupClick("YesNoUpgradeButton/Yes");
+		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == TransitionManager.LOADING_SCENE, 10));
+		Assert.Equal(stage.sceneName, TransitionManager.instance.sceneToBeLoaded);
+	}
+
+	[Fact]
+	public void MatchDailyAndGdapPointsLoadTheirOwnScenes()
+	{
+		string[,] cases = { { "FightClub:Match", "Stage_MatchFight" }, { "Mission:Daily", "District1" }, { "Mission:Target", "Stage3" } };
+		for (int i = 0; i < cases.GetLength(0); i++)
+		{
+			StartPlayer(3);
+			pdata.isGDAPMode = cases[i, 1] == "Stage3";
+			pdata.dailyMatchTime = System.DateTime.Now.AddDays(-2);
+			Select(cases[i, 0]);
+			screen.StartProceed();
+			EngineHost.Step(2);
+			string reached = Application.loadedLevelName == TransitionManager.LOADING_SCENE ? TransitionManager.instance.sceneToBeLoaded : Application.loadedLevelName;
+			Assert.Equal(cases[i, 1], reached);
+		}
+	}
+
+	[Fact]
+	public void BackGoesToTheMainMenu()
+	{
+		StartPlayer(3);
+		Click("StageSelect/Back");
+		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == "mainmenu", 30));
+	}
+}
