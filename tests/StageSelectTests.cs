@@ -244,14 +244,17 @@ public class StageSelectTests
 		Assert.Equal("1500", screen.reward.text);
 
 		TapMap();
-		Assert.True(!popup.isShown, "DBG " + popup.HeaderText.text + "|" + popup.BodyText.text + "|" + typeof(SCAssetBundleLoader).GetField("loadingErrorMsg", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(GameObject.Find("AssetBundleLoader").GetComponent<SCAssetBundleLoader>()));
 		Assert.Null(screen.selectedPoint);
 		Assert.False(screen.proceedButton.activeSelf);
 		EngineHost.StepSeconds(0.5f);
 		Assert.True(screen.districtPopUp.activeSelf);
+		Assert.True(EngineHost.RunUntil(() => !screen.isAnimating, 120));
 
+		// A member strong enough for any stage: no recommended-stat question.
+		pdata.userLevel = 100;
 		Select("Mission:Target");
 		screen.proceedButton.SendMessage("OnClick");
+		Assert.False(popup.isShown);
 		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == TransitionManager.LOADING_SCENE, 10));
 		string stage = StageListingData.instance.GetStage(0).sceneName;
 		Assert.Equal(stage, TransitionManager.instance.sceneToBeLoaded);
