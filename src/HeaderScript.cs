@@ -8,6 +8,7 @@ public class HeaderScript : MonoSingleton<HeaderScript>
 {
 	public UILabel goldLabel;
 	public UILabel cashLabel;
+	public Collider[] headerButtons = new Collider[0];
 
 	public void UpdateCash()
 	{
@@ -18,5 +19,17 @@ public class HeaderScript : MonoSingleton<HeaderScript>
 	public void UpdateHeaderDisplay()
 	{
 		UpdateCash();
+	}
+
+	/// <summary>
+	/// Turns the header's buttons on or off (their colliders take no taps while off), e.g. while a
+	/// popup covers the screen.
+	/// </summary>
+	public void EnableHeaderButtons(bool enable)
+	{
+		for(int i = 0; i < headerButtons.Length; i++)
+		{
+			headerButtons[i].enabled = enable;
+		}
 	}
 }
