@@ -1461,7 +1461,21 @@ public class CharacterCustomizationManager : MonoBehaviour
 	}
 	#endregion
 
+	/// <summary>
+	/// Gives the player one copy of every listed item and pet, and saves both.
+	/// </summary>
 	public void CheatAddAllItemsAndPets()
 	{
+		foreach (KeyValuePair<string, Item> item in items)
+		{
+			playerDataController.AddItemToInventory(item.Key);
+		}
+		playerDataController.SaveInventory();
+
+		foreach (KeyValuePair<string, Companion> pet in PetListingData.instance.GetPets())
+		{
+			playerDataController.AddPet(pet.Key);
+		}
+		playerDataController.SaveOwnedPets();
 	}
 }

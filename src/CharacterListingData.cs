@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
@@ -173,4 +174,33 @@ public class CharacterListingData
 		cdata.baseStats = (float[])leader.baseStats.Clone();
 		return cdata;
 	}
+
+	#region Character Customization
+	public const string CHARACTER_CUSTOMIZATION_UMA_NAME = "CharacterCustomization_";
+
+	/// <summary>
+	/// Builds the character's UMA model (its default recipe and equipped items) for the customization
+	/// view, or null when the scene has no UMA maker.
+	/// </summary>
+	public GameObject InstantiateCharacterCustomizationUMACharacter(CharacterData cdata)
+	{
+		if (UMAMakerLegacy.instance == null)
+		{
+			return null;
+		}
+		return UMAMakerLegacy.instance.GenerateUMA(CHARACTER_CUSTOMIZATION_UMA_NAME + cdata.uid, cdata);
+	}
+
+	/// <summary>
+	/// Keeps the new model hidden until UMAMakerLegacy has swapped its shaders (two frames after it
+	/// was generated), so it is never seen half set up.
+	/// </summary>
+	public IEnumerator SetupCharacterCustomizationUMACharacter(GameObject uma, CharacterData cdata)
+	{
+		uma.SetActive(false);
+		yield return new WaitForEndOfFrame();
+		yield return new WaitForEndOfFrame();
+		uma.SetActive(true);
+	}
+	#endregion
 }

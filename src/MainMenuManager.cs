@@ -27,6 +27,18 @@ public class MainMenuManager : MonoSingleton<MainMenuManager>
 	}
 	#endregion
 
+	#region Popups
+	/// <summary>
+	/// Closes the character customization screen (after its Back button saved the outfit) and lets
+	/// taps focus main-menu characters again.
+	/// </summary>
+	public void HideCharacterCustomizationPopup()
+	{
+		CharacterCustomizationManager.instance.Hide();
+		canSetFocus = true;
+	}
+	#endregion
+
 	#region Inspector
 	/// <summary>
 	/// Filled by the scene; PlayerDataController seeds its unlock flags from the values.

@@ -4,7 +4,7 @@
 // per bundle, named exactly like the bundle, listing its assets one a line as "name,type[,payload]":
 //   type     GameObject, Sprite, Texture, Texture2D, AudioClip, SlotDataAsset, OverlayDataAsset, or Scene
 //            (a level LoadLevelAsync may load);
-//   payload  SlotDataAsset: its slotName (default: the asset name);
+//   payload  SlotDataAsset: its slotName, OverlayDataAsset: its overlayName (default: the asset name);
 //   a GameObject line may be followed by lines starting with a tab: its prefab in the engine's prefab
 //   text format, one tab removed (default: an empty object named after the asset).
 // serverURL is the environment variable ASSETBUNDLE_SERVER_URL when set, else "file://" + the folder
@@ -208,6 +208,10 @@ namespace AssetBundles
 					if(asset is UMA.SlotDataAsset)
 					{
 						((UMA.SlotDataAsset)asset).slotName = payload ?? name;
+					}
+					if(asset is UMA.OverlayDataAsset)
+					{
+						((UMA.OverlayDataAsset)asset).overlayName = payload ?? name;
 					}
 				}
 				bundle.assets.Add(asset);

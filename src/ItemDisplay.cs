@@ -1,0 +1,143 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// One entry of a customization tab: a single item id, holding every inventory copy of it and whether
+/// each copy is equipped (by any character). Shows the item's sprite, how many copies are still free
+/// and, when it is worn by the current character, a selected border.
+/// </summary>
+public class ItemDisplay : MonoBehaviour
+{
+	public const string BORDER_PATH = "Border";
+	public const string COUNT_LABEL_PATH = "CountLabel";
+
+	public Item item;
+	public ItemType itemType;
+
+	/// <summary>
+	/// Inventory ID to equipped state of each copy of this item.
+	/// </summary>
+	public Dictionary<string, bool> items = new Dictionary<string, bool>();
+
+	private string _currentItemEquippedInventoryID;
+	/// <summary>
+	/// The copy the current character wears, or null.
+	/// </summary>
+	public string currentItemEquippedInventoryID
+	{
+		get { return _currentItemEquippedInventoryID; }
+		set { _currentItemEquippedInventoryID = value; }
+	}
+
+	#region Components
+	private UI2DSprite _sprite;
+	public UI2DSprite sprite
+	{
+		get { return _sprite ?? (_sprite = GetComponent<UI2DSprite>()); }
+	}
+
+	private GameObject _border;
+	protected GameObject border
+	{
+		get { return _border ?? (_border = transform.Find(BORDER_PATH).gameObject); }
+	}
+
+	private UILabel _countLabel;
+	protected UILabel countLabel
+	{
+		get { return _countLabel ?? (_countLabel = transform.Find(COUNT_LABEL_PATH).GetComponent<UILabel>()); }
+	}
+
+	public CharacterCustomizationManager ccManager
+	{
+		get { return CharacterCustomizationManager.instance; }
+	}
+	#endregion
+
+	public void SetItemDisplay(Item item)
+	{
+		this.item = item;
+		itemType = item.type;
+		SetDisplaySprite();
+		SetItemCountLabel();
+	}
+
+	/// <summary>
+	/// Adds one inventory copy of this item, with whether it is already equipped.
+	/// </summary>
+	public void AddItem(string inventoryId, bool isEquipped)
+	{
+		items[inventoryId] = isEquipped;
+		SetItemCountLabel();
+	}
+
+	public int GetAvailableItemsCount()
+	{
+		int count = 0;
+		foreach (KeyValuePair<string, bool> pair in items)
+		{
+			if (!pair.Value)
+			{
+				count++;
+			}
+		}
+		return count;
+	}
+
+	/// <summary>
+	/// The first copy nobody wears, or null when all are equipped.
+	/// </summary>
+	public string GetInventoryIDOfNextAvailableItem()
+	{
+		foreach (KeyValuePair<string, bool> pair in items)
+		{
+			if (!pair.Value)
+			{
+				return pair.Key;
+			}
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// Records the worn copy in the current character's slot for this item type.
+	/// </summary>
+	public virtual void SaveAttachedItem(string inventoryId)
+	{
+		ccManager.currentCharacterData.SetItem(itemType, inventoryId);
+	}
+
+	/// <summary>
+	/// Frees the copy the current character wore.
+	/// </summary>
+	public void SetUnequipped()
+	{
+		if (currentItemEquippedInventoryID != null && items.ContainsKey(currentItemEquippedInventoryID))
+		{
+			items[currentItemEquippedInventoryID] = false;
+		}
+		currentItemEquippedInventoryID = null;
+		SetItemCountLabel();
+	}
+
+	public void SetBorderAsSelected(bool isSelected)
+	{
+		border.SetActive(isSelected);
+	}
+
+	/// <summary>
+	/// Shows the number of free copies, e.g. "x2".
+	/// </summary>
+	public void SetItemCountLabel()
+	{
+		countLabel.text = "x" + GetAvailableItemsCount();
+	}
+
+	protected virtual void SetDisplaySprite()
+	{
+	}
+
+	public virtual void OnClick()
+	{
+	}
+}
