@@ -26,7 +26,7 @@ public class ListingsTests
 
 		List<string> drawn = Enumerable.Range(0, 300).Select(i => items.GetRandomItem().id).ToList();
 		Assert.Empty(drawn.Intersect(NeverDrawn));
-		Assert.Equal(8, drawn.Distinct().Count());
+		Assert.Equal(items.GetItems().Count - NeverDrawn.Length, drawn.Distinct().Count());
 		Assert.DoesNotContain(items.GetRandomItem(ItemType.Headgear).id, NeverDrawn);
 	}
 
