@@ -112,10 +112,7 @@ public class ItemDisplay : MonoBehaviour
 	/// </summary>
 	public void SetUnequipped()
 	{
-		if (currentItemEquippedInventoryID != null && items.ContainsKey(currentItemEquippedInventoryID))
-		{
-			items[currentItemEquippedInventoryID] = false;
-		}
+		items[currentItemEquippedInventoryID] = false;
 		currentItemEquippedInventoryID = null;
 		SetItemCountLabel();
 	}
