@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UMA;
 using UnityEngine;
 using Xunit;
@@ -15,6 +16,9 @@ public class CharacterCustomizationTests
 	// customization view and the (closed) customization popup with its buttons wired.
 	static CharacterCustomizationManager BuildScene(CharacterData character)
 	{
+		// A new launch starts with the loader's static list of bundles to unload empty, as a new
+		// process would (an earlier test's list would unload bundles in the middle of this one's loads).
+		((List<string>)typeof(SCAssetBundleLoader).GetField("loadedAssetBundles", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 		new GameObject("AssetBundleLoader").AddComponent<SCAssetBundleLoader>();
 
 		GameObject kit = new GameObject("UMAKit Legacy");
