@@ -29,7 +29,16 @@ public class CharacterCustomizationTests
 		maker.raceLibrary = kit.AddComponent<RaceLibrary>();
 		maker.raceLibrary.raceElementList = new[] { new RaceData { raceName = "HumanMale" }, new RaceData { raceName = "HumanFemale" } };
 
-		new GameObject("StatsUpgrade").AddComponent<StatsUpgradeController>().currentCharacter = character;
+		GameObject statsUpgrade = new GameObject("StatsUpgrade");
+		statsUpgrade.SetActive(false);
+		StatsUpgradeController stats = statsUpgrade.AddComponent<StatsUpgradeController>();
+		stats.currentCharacter = character;
+		for (int i = 0; i < CharacterData.STAT_COUNT; i++)
+		{
+			stats.statLabels[i] = new GameObject("Stat" + i).AddComponent<UILabel>();
+			stats.priceLabels[i] = new GameObject("Price" + i).AddComponent<UILabel>();
+		}
+		statsUpgrade.SetActive(true);
 
 		GameObject view = new GameObject("CharacterCustomizationView");
 		At(view, "Container").SetActive(false);
