@@ -1,3 +1,5 @@
+using UnityEngine;
+
 /// <summary>
 /// A pet: its catalogue entry from TextAssets/PetListing, or, with inventoryID set, one owned copy.
 /// </summary>
@@ -57,5 +59,14 @@ public class Companion
 		costCash = pet.costCash;
 		costGold = pet.costGold;
 		SetPetEffects(pet.attack, pet.defence, pet.health, pet.stamina, pet.loyalty, pet.bravery, pet.specialEffect);
+	}
+
+	/// <summary>
+	/// The pet's picture in the store and its popups (Resources "Textures/UI/" + petManagerSpriteName);
+	/// null when there is none.
+	/// </summary>
+	public Sprite GetSprite()
+	{
+		return Resources.Load<Sprite>("Textures/UI/" + petManagerSpriteName);
 	}
 }

@@ -152,7 +152,7 @@ public class GiftsManager: MonoBehaviour
         }
         // Any item type other than these four leaves the sprite null.
         Sprite itemSprite = null;
-        if (receivedItem.type == ItemType.Head)
+        if (receivedItem.type == ItemType.Headgear)
         {
             itemSprite = Resources.Load<Sprite>("Textures/UI/Headgear/" + receivedItem.shopSpriteName);
         }

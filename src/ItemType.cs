@@ -9,7 +9,5 @@ public enum ItemType
 	LowerBody,
 	Footgear,
 	Tattoo,
-	Accessory,
-	// Older name of the headgear slot, still compared by GiftsManager; no listed item uses it.
-	Head
+	Accessory
 }
