@@ -37,6 +37,47 @@ public class MainMenuManager : MonoSingleton<MainMenuManager>
 		CharacterCustomizationManager.instance.Hide();
 		canSetFocus = true;
 	}
+
+	/// <summary>
+	/// The store the insufficient-cash popup's Store button leads to; set by the scene.
+	/// </summary>
+	public GameObject storePopup;
+
+	private bool willShowStore;
+
+	/// <summary>
+	/// OK only closes the popup; the screen that showed it restores its own view in its close callback.
+	/// </summary>
+	public void OnClickInsufficientCashOK()
+	{
+		GenericPopupManager.instance.HidePopup();
+	}
+
+	/// <summary>
+	/// The store opens once the popup has closed (OnCloseInsufficientCashPopup), not over it.
+	/// </summary>
+	public void OnClickInsufficientCashStore()
+	{
+		willShowStore = true;
+		GenericPopupManager.instance.HidePopup();
+	}
+
+	public void OnCloseInsufficientCashPopup()
+	{
+		if (willShowStore)
+		{
+			willShowStore = false;
+			storePopup.SetActive(true);
+		}
+	}
+
+	/// <summary>
+	/// Closes the pet store over the customization screen (its Back button then reloads the tab).
+	/// </summary>
+	public void HidePetStorePopup()
+	{
+		PetManager.instance.HidePetPanel();
+	}
 	#endregion
 
 	#region Inspector

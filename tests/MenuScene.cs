@@ -1,0 +1,152 @@
+using System;
+using UMA;
+using UnityEngine;
+
+/// <summary>
+/// The main menu's part the gacha and the pet store sit on, as the scene holds it: header, popup,
+/// main menu with its store, the bundle loader, the UMA kit, the customization view and screen (with
+/// the gacha button's ItemGachaManager and the pet store button wired) and the pet store popup.
+/// </summary>
+class MenuScene
+{
+	public CharacterCustomizationManager customization;
+	public PetManager petStore;
+	public GameObject storePopup;
+
+	public GenericPopupManager popup { get { return GenericPopupManager.instance; } }
+	public GameObject viewCamera { get { return customization.characterCustomizationViewCamera.gameObject; } }
+
+	public MenuScene()
+	{
+		BootScenes.BuildPopup();
+		new GameObject("AssetBundleLoader").AddComponent<SCAssetBundleLoader>();
+
+		HeaderScript header = new GameObject("Header").AddComponent<HeaderScript>();
+		header.goldLabel = At(header.gameObject, "Gold", typeof(UILabel)).GetComponent<UILabel>();
+		header.cashLabel = At(header.gameObject, "Cash", typeof(UILabel)).GetComponent<UILabel>();
+
+		MainMenuManager menu = new GameObject("MainMenu").AddComponent<MainMenuManager>();
+		storePopup = At(menu.gameObject, "StorePopup");
+		storePopup.SetActive(false);
+		menu.storePopup = storePopup;
+
+		GameObject kit = new GameObject("UMAKit Legacy");
+		UMAMakerLegacy maker = kit.AddComponent<UMAMakerLegacy>();
+		maker.generator = kit.AddComponent<UMAGeneratorBase>();
+		maker.slotLibraray = kit.AddComponent<SlotLibrary>();
+		maker.overlayLibrary = kit.AddComponent<OverlayLibrary>();
+		maker.raceLibrary = kit.AddComponent<RaceLibrary>();
+		maker.raceLibrary.raceElementList = new[] { new RaceData { raceName = "HumanMale" }, new RaceData { raceName = "HumanFemale" } };
+
+		CharacterData character = PlayerDataController.instance.AddMember(1, "Rocco");
+		new GameObject("StatsUpgrade").AddComponent<StatsUpgradeController>().currentCharacter = character;
+
+		GameObject view = new GameObject("CharacterCustomizationView");
+		At(view, "Container").SetActive(false);
+		At(view, "Container/Camera", typeof(Camera));
+
+		GameObject screen = new GameObject("CharacterCustomization");
+		screen.SetActive(false);
+		At(screen, "LeftAnchor/ItemMenu/PreviewPanel/SelectedItemSprite", typeof(UI2DSprite));
+		foreach (string child in new[] { "ItemName", "ItemEffects", "SetEffects" })
+			At(screen, "LeftAnchor/ItemMenu/PreviewPanel/" + child, typeof(UILabel));
+		At(screen, "LeftAnchor/ItemMenu/PreviewPanel", typeof(ItemPreviewPanel));
+		At(screen, "RightAnchor/ItemToCharacterStatDetailsPanel/Name", typeof(UILabel));
+		foreach (string stat in new[] { "Attack", "Defence", "Health", "Stamina", "Loyalty", "Bravery" })
+		{
+			At(screen, "RightAnchor/ItemToCharacterStatDetailsPanel/" + stat + "/BaseStat", typeof(UILabel));
+			At(screen, "RightAnchor/ItemToCharacterStatDetailsPanel/" + stat + "/UpgradeStat", typeof(UILabel));
+		}
+		At(screen, "RightAnchor/ItemToCharacterStatDetailsPanel", typeof(ItemToCharacterStatDetailsPanel));
+		At(screen, "LeftAnchor/ItemMenu/ComingSoon");
+		At(screen, "BottomAnchor/ItemGachaButton/ItemGachaLabel", typeof(UILabel));
+		At(screen, "BottomAnchor/ItemGachaButton", typeof(ItemGachaManager));
+		At(screen, "BottomAnchor/PetStoreButton", typeof(UIButton));
+		At(screen, "LeftAnchor/SpinnerSprite");
+		string[] tabs = { "Headgear", "UpperBody", "LowerBody", "Footgear", "Pet" };
+		string[] panels = { "Headgears", "UpperBodies", "LowerBodies", "Footgears", "Pets" };
+		for (int i = 0; i < tabs.Length; i++)
+		{
+			At(screen, "LeftAnchor/ItemMenu/" + tabs[i] + "Tab/Label", typeof(UILabel));
+			At(screen, "LeftAnchor/ItemMenu/ItemsPanel/" + panels[i], typeof(UITable)).SetActive(false);
+		}
+		customization = screen.AddComponent<CharacterCustomizationManager>();
+		EventDelegate.Add(At(screen, "LeftAnchor/ItemMenu/PetTab", typeof(UIButton)).GetComponent<UIButton>().onClick, customization.OnClickPetTab);
+
+		GameObject store = new GameObject("PetStore");
+		GameObject panel = At(store, "PetPanel");
+		At(store, "PetPanel/BottomAnchor/SetAsActivePetButton/SetAsActivePetLabel", typeof(UILabel), typeof(UIButton));
+		At(store, "PetPanel/BottomAnchor/CloseButton/CloseButtonIcon", typeof(UIButton));
+		At(store, "PetPanel/RightAnchor/Arrows/ArrowLeft", typeof(UIButton), typeof(BoxCollider));
+		At(store, "PetPanel/RightAnchor/Arrows/ArrowRight", typeof(UIButton), typeof(BoxCollider));
+		foreach (string label in new[] { "Name", "BonusStat/Attack", "BonusStat/Defence", "BonusStat/Health", "BonusStat/Stamina",
+			"BonusStat/Loyalty", "BonusStat/Bravery", "SpecialEffectLabel", "SpecialEffectLabel/SpecialEffect", "OwnedLabel/Owned", "Cost/Price" })
+			At(store, "PetPanel/LeftAnchor/PetDetails/" + label, typeof(UILabel));
+		At(store, "PetPanel/LeftAnchor/PetDetails/Cost/GoldSprite");
+		At(store, "PetPanel/LeftAnchor/PetDetails/Cost/CashSprite");
+		panel.SetActive(false);
+		petStore = store.AddComponent<PetManager>();
+		EventDelegate.Add(screen.transform.Find("BottomAnchor/PetStoreButton").GetComponent<UIButton>().onClick, petStore.ShowPetPanel);
+		EngineHost.Step();
+	}
+
+	static GameObject At(GameObject root, string path, params Type[] components)
+	{
+		Transform t = root.transform;
+		foreach (string part in path.Split('/'))
+		{
+			Transform child = t.Find(part);
+			if (child == null)
+			{
+				child = new GameObject(part).transform;
+				child.SetParent(t);
+			}
+			t = child;
+		}
+		foreach (Type type in components) t.gameObject.AddComponent(type);
+		return t.gameObject;
+	}
+
+	/// <summary>
+	/// The player opens the customization screen and waits for it to load.
+	/// </summary>
+	public void OpenCustomization()
+	{
+		customization.Show();
+		if (!EngineHost.RunUntil(() => !customization.isLoading, 600))
+			throw new TimeoutException("customization screen still loading");
+	}
+
+	/// <summary>
+	/// A tap as NGUI delivers it, on a path under the customization screen or the pet store, then a
+	/// few frames.
+	/// </summary>
+	public void Click(string path)
+	{
+		Transform t = customization.transform.Find(path) ?? petStore.transform.Find(path);
+		t.gameObject.SendMessage("OnClick");
+		EngineHost.Step(3);
+	}
+
+	/// <summary>
+	/// A popup button ("OK", "Yes", "No", "Store"), then the frames the popup's closing takes.
+	/// </summary>
+	public void Answer(string button)
+	{
+		GameObject target = popup.okButton.activeSelf && button == "OK" ? popup.okButton
+			: popup.yesNoButton.activeSelf ? popup.yesNoButton.transform.Find(button).gameObject
+			: popup.okStoreButton.transform.Find(button).gameObject;
+		target.SendMessage("OnClick");
+		EngineHost.StepSeconds(0.3f);
+	}
+
+	public string PetLabel(string path)
+	{
+		return petStore.transform.Find("PetPanel/LeftAnchor/PetDetails/" + path).GetComponent<UILabel>().text;
+	}
+
+	public bool PetShown(string path)
+	{
+		return petStore.transform.Find("PetPanel/" + path).gameObject.activeInHierarchy;
+	}
+}
