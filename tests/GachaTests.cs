@@ -100,7 +100,7 @@ public class GachaTests
 		Assert.False(scene.popup.isShown);
 		Assert.True(scene.viewCamera.activeSelf);
 		Assert.Equal(5, pdata.gold);
-		Assert.Equal(1, pdata.inventory.Count);
+		Assert.Single(pdata.inventory);
 	}
 
 	[Fact]
