@@ -112,6 +112,7 @@ public class GenericPopupManager : MonoSingleton<GenericPopupManager>
 	// A handler replaces the default hide, so it must close the popup itself.
 	void RunOrHide(System.Action callback)
 	{
+		AudioManager.instance.play_sfx("Audio/SFX/Button1", Vector3.zero, 1);
 		if (callback != null)
 		{
 			callback();

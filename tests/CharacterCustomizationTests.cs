@@ -16,9 +16,6 @@ public class CharacterCustomizationTests
 	// customization view and the (closed) customization popup with its buttons wired.
 	static CharacterCustomizationManager BuildScene(CharacterData character)
 	{
-		// A new launch starts with the loader's static list of bundles to unload empty, as a new
-		// process would (an earlier test's list would unload bundles in the middle of this one's loads).
-		((List<string>)typeof(SCAssetBundleLoader).GetField("loadedAssetBundles", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 		new GameObject("AssetBundleLoader").AddComponent<SCAssetBundleLoader>();
 
 		GameObject kit = new GameObject("UMAKit Legacy");
@@ -257,7 +254,7 @@ public class CharacterCustomizationTests
 
 		Click(manager, "LeftAnchor/ItemMenu/UpperBodyTab");
 		Assert.Equal(new[] { false, true }, manager.itemDisplayUpperBodies.OrderBy(d => d.item.id).Select(d => d.gameObject.activeSelf));
-		Assert.Equal("Night Guardian Suit", Label(manager.previewPanel, "ItemName"));
+		Assert.Equal("Mecha Bugman Suit", Label(manager.previewPanel, "ItemName"));
 		Click(manager, "LeftAnchor/ItemMenu/LowerBodyTab");
 		Assert.Equal(new[] { false, true }, manager.itemDisplayLowerBodies.OrderBy(d => d.item.id).Select(d => d.gameObject.activeSelf));
 

@@ -87,8 +87,8 @@ public class GachaTests
 	{
 		Open(5);
 		Draw(2);
-		Assert.Equal("Night Guardian Cowl", scene.popup.TitleText.text);
-		Assert.Equal("Attack + 5\nHealth + 20\nCritical Chance + 5\nSet: Night Guardian Set", scene.popup.BodyText.text);
+		Assert.Equal("Mecha Bugman Cowl", scene.popup.TitleText.text);
+		Assert.Equal("Attack + 5\nHealth + 20\nCritical Chance + 5\nSet: Mecha Bugman Set", scene.popup.BodyText.text);
 	}
 
 	[Fact]

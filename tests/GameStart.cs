@@ -44,5 +44,7 @@ static class GameStart
 		{
 			listing.GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 		}
+		// The loader's static list of bundles to unload starts empty in a new process.
+		((System.Collections.Generic.List<string>)typeof(SCAssetBundleLoader).GetField("loadedAssetBundles", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
 	}
 }

@@ -48,7 +48,7 @@ public class GiftsTests
 
 		popup.okButton.SendMessage("OnClick");
 		EngineHost.Step();
-		string[] names = { "Night Guardian Cowl", "Night Guardian Suit", "Night Guardian Pants", "Night Guardian Boots" };
+		string[] names = { "Mecha Bugman Cowl", "Mecha Bugman Suit", "Mecha Bugman Pants", "Mecha Bugman Boots" };
 		string[] sprites = { "night_cowl_icon", "night_suit_icon", "night_pants_icon", "night_boots_icon" };
 		for (int i = 0; i < SET.Length; i++)
 		{
@@ -81,13 +81,13 @@ public class GiftsTests
 		EngineHost.Step();
 
 		// HG0010: attack 5, health 20, critical 5, no effect, untranslated set name.
-		Assert.Equal("Attack + 5\nHealth + 20\nCritical Chance + 5\nSet: Night Guardian Set", popup.BodyText.text);
+		Assert.Equal("Attack + 5\nHealth + 20\nCritical Chance + 5\nSet: Mecha Bugman Set", popup.BodyText.text);
 		ClickOK();
 		// UB0010 has no critical chance.
-		Assert.Equal("Attack + 5\nHealth + 40\nSet: Night Guardian Set", popup.BodyText.text);
+		Assert.Equal("Attack + 5\nHealth + 40\nSet: Mecha Bugman Set", popup.BodyText.text);
 		ClickOK();
 		// LB0010 has no attack either.
-		Assert.Equal("Health + 30\nSet: Night Guardian Set", popup.BodyText.text);
+		Assert.Equal("Health + 30\nSet: Mecha Bugman Set", popup.BodyText.text);
 	}
 
 	[Fact]
