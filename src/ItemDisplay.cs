@@ -10,6 +10,7 @@ public class ItemDisplay : MonoBehaviour
 {
 	public const string BORDER_PATH = "Border";
 	public const string COUNT_LABEL_PATH = "CountLabel";
+	public const string DISPLAY_SPRITE_PATH = "Textures/UI/";
 
 	public Item item;
 	public ItemType itemType;
@@ -130,11 +131,47 @@ public class ItemDisplay : MonoBehaviour
 		countLabel.text = "x" + GetAvailableItemsCount();
 	}
 
+	/// <summary>
+	/// Shows the item's shop sprite from "Textures/UI/" + the item type's folder, its longer side
+	/// pinned to 75 (the fragment's ItemDisplayUpperBody does the same for its own slot).
+	/// </summary>
 	protected virtual void SetDisplaySprite()
 	{
+		sprite.sprite2D = Resources.Load<Sprite>(DISPLAY_SPRITE_PATH + itemType + "/" + item.shopSpriteName);
+		sprite.keepAspectRatio = UIWidget.AspectRatioSource.Free;
+		sprite.MakePixelPerfect();
+		if (sprite.width > sprite.height)
+		{
+			sprite.keepAspectRatio = UIWidget.AspectRatioSource.BasedOnWidth;
+			sprite.width = 75;
+		}
+		else
+		{
+			sprite.keepAspectRatio = UIWidget.AspectRatioSource.BasedOnHeight;
+			sprite.height = 75;
+		}
 	}
 
+	/// <summary>
+	/// Equips a free copy onto the current character; refused when no copy is free or the character
+	/// already wears this item.
+	/// </summary>
 	public virtual void OnClick()
 	{
+		ItemDisplay worn = ccManager.currentCharacterItems[itemType.ToString()];
+		if (GetAvailableItemsCount() <= 0 || (worn != null && worn.item != null && worn.item.id == item.id))
+		{
+			AudioManager.instance.play_sfx("Audio/SFX2.0/Delete Character", Vector3.zero, 1);
+			Debug.LogError("All " + item.name + " have been equipped or it is already equipped");
+			return;
+		}
+		ccManager.Equip(this);
+		// The copy is picked after Equip, which frees the one worn before.
+		currentItemEquippedInventoryID = GetInventoryIDOfNextAvailableItem();
+		items[currentItemEquippedInventoryID] = true;
+		SaveAttachedItem(currentItemEquippedInventoryID);
+		SetItemCountLabel();
+		SetBorderAsSelected(true);
+		ccManager.previewPanel.SetPreview(item);
 	}
 }
