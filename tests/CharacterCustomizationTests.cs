@@ -11,94 +11,10 @@ public class CharacterCustomizationTests
 {
 	const int TYLER = 1, ALLIE = 4;
 
-	// The main menu's part the customization screen uses, as the scene holds it: the stats upgrade
-	// screen with its current character, the UMA kit, the bundle loader that survived the boot, the
-	// customization view and the (closed) customization popup with its buttons wired.
-	static CharacterCustomizationManager BuildScene(CharacterData character)
-	{
-		new GameObject("AssetBundleLoader").AddComponent<SCAssetBundleLoader>();
-
-		GameObject kit = new GameObject("UMAKit Legacy");
-		UMAMakerLegacy maker = kit.AddComponent<UMAMakerLegacy>();
-		maker.generator = kit.AddComponent<UMAGeneratorBase>();
-		maker.slotLibraray = kit.AddComponent<SlotLibrary>();
-		maker.overlayLibrary = kit.AddComponent<OverlayLibrary>();
-		maker.raceLibrary = kit.AddComponent<RaceLibrary>();
-		maker.raceLibrary.raceElementList = new[] { new RaceData { raceName = "HumanMale" }, new RaceData { raceName = "HumanFemale" } };
-
-		MenuScene.BuildStatsUpgrade(character);
-
-		GameObject view = new GameObject("CharacterCustomizationView");
-		At(view, "Container").SetActive(false);
-		At(view, "Container/Camera", typeof(Camera));
-
-		GameObject screen = new GameObject("CharacterCustomization");
-		screen.SetActive(false);
-		foreach (string child in new[] { "SelectedItemSprite" })
-			At(screen, "LeftAnchor/ItemMenu/PreviewPanel/" + child, typeof(UI2DSprite));
-		foreach (string child in new[] { "ItemName", "ItemEffects", "SetEffects" })
-			At(screen, "LeftAnchor/ItemMenu/PreviewPanel/" + child, typeof(UILabel));
-		At(screen, "LeftAnchor/ItemMenu/PreviewPanel", typeof(ItemPreviewPanel));
-		At(screen, "RightAnchor/ItemToCharacterStatDetailsPanel/Name", typeof(UILabel));
-		foreach (string stat in new[] { "Attack", "Defence", "Health", "Stamina", "Loyalty", "Bravery" })
-		{
-			At(screen, "RightAnchor/ItemToCharacterStatDetailsPanel/" + stat + "/BaseStat", typeof(UILabel));
-			At(screen, "RightAnchor/ItemToCharacterStatDetailsPanel/" + stat + "/UpgradeStat", typeof(UILabel));
-		}
-		At(screen, "RightAnchor/ItemToCharacterStatDetailsPanel", typeof(ItemToCharacterStatDetailsPanel));
-		At(screen, "LeftAnchor/ItemMenu/ComingSoon");
-		At(screen, "BottomAnchor/ItemGachaButton/ItemGachaLabel", typeof(UILabel));
-		At(screen, "BottomAnchor/PetStoreButton");
-		At(screen, "LeftAnchor/SpinnerSprite");
-		string[] tabs = { "Headgear", "UpperBody", "LowerBody", "Footgear", "Pet" };
-		string[] panels = { "Headgears", "UpperBodies", "LowerBodies", "Footgears", "Pets" };
-		for (int i = 0; i < tabs.Length; i++)
-		{
-			At(screen, "LeftAnchor/ItemMenu/" + tabs[i] + "Tab/Label", typeof(UILabel));
-			At(screen, "LeftAnchor/ItemMenu/" + tabs[i] + "Tab", typeof(UIButton));
-			At(screen, "LeftAnchor/ItemMenu/ItemsPanel/" + panels[i], typeof(UITable)).SetActive(false);
-		}
-		At(screen, "BottomAnchor/UnEquipButton", typeof(UIButton));
-		At(screen, "BottomAnchor/BackButton", typeof(UIButton));
-		CharacterCustomizationManager manager = screen.AddComponent<CharacterCustomizationManager>();
-
-		Wire(screen, "LeftAnchor/ItemMenu/HeadgearTab", manager.OnClickHeadgearTab);
-		Wire(screen, "LeftAnchor/ItemMenu/UpperBodyTab", manager.OnClickUpperBodyTab);
-		Wire(screen, "LeftAnchor/ItemMenu/LowerBodyTab", manager.OnClickLowerBodyTab);
-		Wire(screen, "LeftAnchor/ItemMenu/FootgearTab", manager.OnClickFootgearTab);
-		Wire(screen, "LeftAnchor/ItemMenu/PetTab", manager.OnClickPetTab);
-		Wire(screen, "BottomAnchor/UnEquipButton", manager.OnClickUnEquip);
-		Wire(screen, "BottomAnchor/BackButton", manager.OnClickBack);
-		EngineHost.Step();
-		return manager;
-	}
-
-	static GameObject At(GameObject root, string path, params Type[] components)
-	{
-		Transform t = root.transform;
-		foreach (string part in path.Split('/'))
-		{
-			Transform child = t.Find(part);
-			if (child == null)
-			{
-				child = new GameObject(part).transform;
-				child.SetParent(t);
-			}
-			t = child;
-		}
-		foreach (Type type in components) t.gameObject.AddComponent(type);
-		return t.gameObject;
-	}
-
-	static void Wire(GameObject screen, string path, EventDelegate.Callback handler)
-	{
-		EventDelegate.Add(screen.transform.Find(path).GetComponent<UIButton>().onClick, handler);
-	}
-
 	// The player opens the screen from the stats upgrade screen and waits for it to load.
 	static CharacterCustomizationManager Open(CharacterData character)
 	{
-		CharacterCustomizationManager manager = BuildScene(character);
+		CharacterCustomizationManager manager = MenuScene.BuildCustomization(character);
 		manager.Show();
 		Assert.True(EngineHost.RunUntil(() => !manager.isLoading, 600));
 		return manager;

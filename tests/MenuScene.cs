@@ -4,7 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// The main menu's part the gacha and the pet store sit on, as the scene holds it: header, popup,
-/// main menu with its store, the bundle loader, the UMA kit, the customization view and screen (with
+/// main menu with its store, the customization part (BuildCustomization, with
 /// the gacha button's ItemGachaManager and the pet store button wired) and the pet store popup.
 /// </summary>
 class MenuScene
@@ -16,9 +16,23 @@ class MenuScene
 	public GenericPopupManager popup { get { return GenericPopupManager.instance; } }
 	public GameObject viewCamera { get { return customization.characterCustomizationViewCamera.gameObject; } }
 
-	/// <summary>The stats upgrade panel the customization screen is opened from, showing character.</summary>
-	public static void BuildStatsUpgrade(CharacterData character)
+	/// <summary>
+	/// The main menu's part the customization screen uses, as the scene holds it: the bundle loader that
+	/// survived the boot, the UMA kit, the stats upgrade screen with its current character, the
+	/// customization view and the (closed) customization screen with its buttons wired.
+	/// </summary>
+	public static CharacterCustomizationManager BuildCustomization(CharacterData character)
 	{
+		new GameObject("AssetBundleLoader").AddComponent<SCAssetBundleLoader>();
+
+		GameObject kit = new GameObject("UMAKit Legacy");
+		UMAMakerLegacy maker = kit.AddComponent<UMAMakerLegacy>();
+		maker.generator = kit.AddComponent<UMAGeneratorBase>();
+		maker.slotLibraray = kit.AddComponent<SlotLibrary>();
+		maker.overlayLibrary = kit.AddComponent<OverlayLibrary>();
+		maker.raceLibrary = kit.AddComponent<RaceLibrary>();
+		maker.raceLibrary.raceElementList = new[] { new RaceData { raceName = "HumanMale" }, new RaceData { raceName = "HumanFemale" } };
+
 		GameObject statsUpgrade = new GameObject("StatsUpgrade");
 		statsUpgrade.SetActive(false);
 		StatsUpgradeController stats = statsUpgrade.AddComponent<StatsUpgradeController>();
@@ -29,32 +43,6 @@ class MenuScene
 			stats.priceLabels[i] = new GameObject("Price" + i).AddComponent<UILabel>();
 		}
 		statsUpgrade.SetActive(true);
-	}
-
-	public MenuScene()
-	{
-		BootScenes.BuildPopup();
-		new GameObject("AssetBundleLoader").AddComponent<SCAssetBundleLoader>();
-
-		HeaderScript header = new GameObject("Header").AddComponent<HeaderScript>();
-		header.goldLabel = At(header.gameObject, "Gold", typeof(UILabel)).GetComponent<UILabel>();
-		header.cashLabel = At(header.gameObject, "Cash", typeof(UILabel)).GetComponent<UILabel>();
-
-		MainMenuManager menu = new GameObject("MainMenu").AddComponent<MainMenuManager>();
-		storePopup = At(menu.gameObject, "StorePopup");
-		storePopup.SetActive(false);
-		menu.storePopup = storePopup;
-
-		GameObject kit = new GameObject("UMAKit Legacy");
-		UMAMakerLegacy maker = kit.AddComponent<UMAMakerLegacy>();
-		maker.generator = kit.AddComponent<UMAGeneratorBase>();
-		maker.slotLibraray = kit.AddComponent<SlotLibrary>();
-		maker.overlayLibrary = kit.AddComponent<OverlayLibrary>();
-		maker.raceLibrary = kit.AddComponent<RaceLibrary>();
-		maker.raceLibrary.raceElementList = new[] { new RaceData { raceName = "HumanMale" }, new RaceData { raceName = "HumanFemale" } };
-
-		CharacterData character = PlayerDataController.instance.AddMember(1, "Rocco");
-		BuildStatsUpgrade(character);
 
 		GameObject view = new GameObject("CharacterCustomizationView");
 		At(view, "Container").SetActive(false);
@@ -83,10 +71,41 @@ class MenuScene
 		for (int i = 0; i < tabs.Length; i++)
 		{
 			At(screen, "LeftAnchor/ItemMenu/" + tabs[i] + "Tab/Label", typeof(UILabel));
+			At(screen, "LeftAnchor/ItemMenu/" + tabs[i] + "Tab", typeof(UIButton));
 			At(screen, "LeftAnchor/ItemMenu/ItemsPanel/" + panels[i], typeof(UITable)).SetActive(false);
 		}
-		customization = screen.AddComponent<CharacterCustomizationManager>();
-		EventDelegate.Add(At(screen, "LeftAnchor/ItemMenu/PetTab", typeof(UIButton)).GetComponent<UIButton>().onClick, customization.OnClickPetTab);
+		At(screen, "BottomAnchor/UnEquipButton", typeof(UIButton));
+		At(screen, "BottomAnchor/BackButton", typeof(UIButton));
+		CharacterCustomizationManager manager = screen.AddComponent<CharacterCustomizationManager>();
+		Wire(screen, "LeftAnchor/ItemMenu/HeadgearTab", manager.OnClickHeadgearTab);
+		Wire(screen, "LeftAnchor/ItemMenu/UpperBodyTab", manager.OnClickUpperBodyTab);
+		Wire(screen, "LeftAnchor/ItemMenu/LowerBodyTab", manager.OnClickLowerBodyTab);
+		Wire(screen, "LeftAnchor/ItemMenu/FootgearTab", manager.OnClickFootgearTab);
+		Wire(screen, "LeftAnchor/ItemMenu/PetTab", manager.OnClickPetTab);
+		Wire(screen, "BottomAnchor/UnEquipButton", manager.OnClickUnEquip);
+		Wire(screen, "BottomAnchor/BackButton", manager.OnClickBack);
+		EngineHost.Step();
+		return manager;
+	}
+
+	static void Wire(GameObject screen, string path, EventDelegate.Callback handler)
+	{
+		EventDelegate.Add(screen.transform.Find(path).GetComponent<UIButton>().onClick, handler);
+	}
+
+	public MenuScene()
+	{
+		BootScenes.BuildPopup();
+		HeaderScript header = new GameObject("Header").AddComponent<HeaderScript>();
+		header.goldLabel = At(header.gameObject, "Gold", typeof(UILabel)).GetComponent<UILabel>();
+		header.cashLabel = At(header.gameObject, "Cash", typeof(UILabel)).GetComponent<UILabel>();
+
+		MainMenuManager menu = new GameObject("MainMenu").AddComponent<MainMenuManager>();
+		storePopup = At(menu.gameObject, "StorePopup");
+		storePopup.SetActive(false);
+		menu.storePopup = storePopup;
+
+		customization = BuildCustomization(PlayerDataController.instance.AddMember(1, "Rocco"));
 
 		GameObject store = new GameObject("PetStore");
 		GameObject panel = At(store, "PetPanel");
@@ -101,7 +120,7 @@ class MenuScene
 		At(store, "PetPanel/LeftAnchor/PetDetails/Cost/CashSprite");
 		panel.SetActive(false);
 		petStore = store.AddComponent<PetManager>();
-		EventDelegate.Add(screen.transform.Find("BottomAnchor/PetStoreButton").GetComponent<UIButton>().onClick, petStore.ShowPetPanel);
+		EventDelegate.Add(customization.transform.Find("BottomAnchor/PetStoreButton").GetComponent<UIButton>().onClick, petStore.ShowPetPanel);
 		EngineHost.Step();
 	}
 
