@@ -236,4 +236,21 @@ public class CharacterCustomizationTests
 		Click(manager, "BottomAnchor/UnEquipButton");
 		Assert.Equal(builds, Model(manager).buildCount);
 	}
+
+	[Fact]
+	public void TheCheatGivesOneOfEachItemAndPetAndSavesThem()
+	{
+		GameStart.NewPlayer();
+		CharacterCustomizationManager manager = Open(PlayerDataController.instance.AddMember(TYLER, "Rocco"));
+		List<string> items = PlayerDataController.instance.inventory.Values.ToList();
+		List<string> pets = PlayerDataController.instance.ownedPets.Values.ToList();
+		manager.CheatAddAllItemsAndPets();
+
+		GameStart.Restart();
+		PlayerDataController pdata = PlayerDataController.instance;
+		items.AddRange(ItemListingData.instance.GetItems().Keys);
+		pets.AddRange(PetListingData.instance.GetPets().Keys);
+		Assert.Equal(items.OrderBy(id => id), pdata.inventory.Values.OrderBy(id => id));
+		Assert.Equal(pets.OrderBy(id => id), pdata.ownedPets.Values.OrderBy(id => id));
+	}
 }
