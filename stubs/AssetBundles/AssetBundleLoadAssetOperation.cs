@@ -5,7 +5,6 @@
 // asset null.
 using System;
 using System.Collections;
-using UnityEngine;
 
 namespace AssetBundles
 {
@@ -56,7 +55,7 @@ namespace AssetBundles
 			yield return AssetBundleManager.LoadAssetBundle(assetBundleName, onDownloadProgress, (msg) => error = msg);
 			if(error != null)
 			{
-				Fail(error);
+				AssetBundleManager.ReportError(onError, error);
 				yield break;
 			}
 
@@ -72,19 +71,7 @@ namespace AssetBundles
 			asset = AssetBundleManager.FindAsset(assetBundleName, assetName, type);
 			if(asset == null)
 			{
-				Fail("Asset " + assetName + " (" + type.Name + ") is not in asset bundle " + assetBundleName);
-			}
-		}
-
-		private void Fail(string message)
-		{
-			if(onError != null)
-			{
-				onError(message);
-			}
-			else
-			{
-				Debug.LogError(message);
+				AssetBundleManager.ReportError(onError, "Asset " + assetName + " (" + type.Name + ") is not in asset bundle " + assetBundleName);
 			}
 		}
 	}

@@ -34,15 +34,7 @@ namespace AssetBundles
 			yield return www;
 			if(www.error != null)
 			{
-				string message = "Failed to download asset bundle details from " + url + ": " + www.error;
-				if(onError != null)
-				{
-					onError(message);
-				}
-				else
-				{
-					Debug.LogError(message);
-				}
+				AssetBundleManager.ReportError(onError, "Failed to download asset bundle details from " + url + ": " + www.error);
 				yield break;
 			}
 

@@ -157,6 +157,21 @@ namespace AssetBundles
 			m.loadedAssetBundles[assetBundleName] = ParseAssetBundle(www.text);
 		}
 
+		/// <summary>
+		/// Hands the error to the caller's onError, or logs it when there is none.
+		/// </summary>
+		internal static void ReportError(Action<string> onError, string message)
+		{
+			if(onError != null)
+			{
+				onError(message);
+			}
+			else
+			{
+				Debug.LogError(message);
+			}
+		}
+
 		internal static UnityEngine.Object FindAsset(string assetBundleName, string assetName, Type type)
 		{
 			LoadedAssetBundle bundle;
