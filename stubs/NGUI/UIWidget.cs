@@ -81,7 +81,7 @@ public class UIWidget : MonoBehaviour
 			_aspectRatio = (float)w / h;
 	}
 
-	// A plain widget has no native size; sprites override this.
+	// Nothing is drawn, so no widget has a native size to take: the size stays as set.
 	public virtual void MakePixelPerfect()
 	{
 	}
