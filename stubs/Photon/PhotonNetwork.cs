@@ -1,11 +1,8 @@
 // Stand-in for Photon's PhotonNetwork (multiplayer server client, not available here): no server is
-// reached; it only keeps whether the client counts as connected.
+// reached, so there is no connection for Disconnect to close.
 public static class PhotonNetwork
 {
-	public static bool connected;
-
 	public static void Disconnect()
 	{
-		connected = false;
 	}
 }
