@@ -132,12 +132,20 @@ public class ItemDisplay : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Shows the item's shop sprite from "Textures/UI/" + the item type's folder, its longer side
-	/// pinned to 75 (the fragment's ItemDisplayUpperBody does the same for its own slot).
+	/// Shows the item's shop sprite from "Textures/UI/" + the item type's folder (the fragment's
+	/// ItemDisplayUpperBody does the same for its own slot).
 	/// </summary>
 	protected virtual void SetDisplaySprite()
 	{
-		sprite.sprite2D = Resources.Load<Sprite>(DISPLAY_SPRITE_PATH + itemType + "/" + item.shopSpriteName);
+		ShowDisplaySprite(Resources.Load<Sprite>(DISPLAY_SPRITE_PATH + itemType + "/" + item.shopSpriteName));
+	}
+
+	/// <summary>
+	/// Shows the sprite at its own size, its longer side pinned to 75.
+	/// </summary>
+	protected void ShowDisplaySprite(Sprite displaySprite)
+	{
+		sprite.sprite2D = displaySprite;
 		sprite.keepAspectRatio = UIWidget.AspectRatioSource.Free;
 		sprite.MakePixelPerfect();
 		if (sprite.width > sprite.height)

@@ -7,8 +7,6 @@ using UnityEngine;
 /// </summary>
 public class ItemDisplayPet : ItemDisplay
 {
-	// path to sprites for display
-	public const string PET_DISPLAY_SPRITE_PATH = "Textures/UI/";
 	public const string PET_PREFABS_ASSET_BUNDLE = "pet-prefabs-bundle";
 	// where the pet stands, relative to the character in the view
 	public static readonly Vector3 PET_OFFSET = new Vector3(0.6f, 0f, 0f);
@@ -33,20 +31,7 @@ public class ItemDisplayPet : ItemDisplay
 	// update display sprite
 	protected override void SetDisplaySprite()
 	{
-		Sprite sprite = Resources.Load<Sprite>(PET_DISPLAY_SPRITE_PATH + pet.petManagerSpriteName);
-		this.sprite.sprite2D = sprite;
-		this.sprite.keepAspectRatio = UIWidget.AspectRatioSource.Free;
-		this.sprite.MakePixelPerfect();
-		if (this.sprite.width > this.sprite.height)
-		{
-			this.sprite.keepAspectRatio = UIWidget.AspectRatioSource.BasedOnWidth;
-			this.sprite.width = 75;
-		}
-		else
-		{
-			this.sprite.keepAspectRatio = UIWidget.AspectRatioSource.BasedOnHeight;
-			this.sprite.height = 75;
-		}
+		ShowDisplaySprite(pet.GetSprite());
 	}
 
 	/// <summary>
