@@ -174,12 +174,20 @@ public class ItemDisplay : MonoBehaviour
 			return;
 		}
 		ccManager.Equip(this);
-		// The copy is picked after Equip, which frees the one worn before.
+		WearNextAvailableItem();
+		ccManager.previewPanel.SetPreview(item);
+	}
+
+	/// <summary>
+	/// Marks the next free copy as the one the current character wears and saves it. Called after
+	/// the copy worn before was freed, so that one can be picked again.
+	/// </summary>
+	protected void WearNextAvailableItem()
+	{
 		currentItemEquippedInventoryID = GetInventoryIDOfNextAvailableItem();
 		items[currentItemEquippedInventoryID] = true;
 		SaveAttachedItem(currentItemEquippedInventoryID);
 		SetItemCountLabel();
 		SetBorderAsSelected(true);
-		ccManager.previewPanel.SetPreview(item);
 	}
 }

@@ -59,11 +59,7 @@ public class ItemDisplayPet : ItemDisplay
 			ccManager.UnequipPet();
 		}
 		ccManager.EquipPet(this);
-		currentItemEquippedInventoryID = GetInventoryIDOfNextAvailableItem();
-		items[currentItemEquippedInventoryID] = true;
-		SaveAttachedItem(currentItemEquippedInventoryID);
-		SetItemCountLabel();
-		SetBorderAsSelected(true);
+		WearNextAvailableItem();
 
 		ccManager.StartCoroutine(ShowPet());
 
