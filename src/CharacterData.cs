@@ -109,12 +109,19 @@ public class CharacterData
 
 	#region Stats
 	/// <summary>
+	/// Base stat grown to the given level.
+	/// </summary>
+	private float GetLevelStat(StatType type, int atLevel)
+	{
+		return baseStats[(int)type] * (1f + (atLevel - 1) * LEVEL_STAT_GROWTH);
+	}
+
+	/// <summary>
 	/// Base stat grown to the given level, plus bought upgrades.
 	/// </summary>
 	private float GetComputedStat(StatType type, int atLevel)
 	{
-		float stat = baseStats[(int)type] * (1f + (atLevel - 1) * LEVEL_STAT_GROWTH);
-		return stat + statUpgrades[type.ToString()] * STAT_PER_UPGRADE;
+		return GetLevelStat(type, atLevel) + statUpgrades[type.ToString()] * STAT_PER_UPGRADE;
 	}
 
 	/// <summary>
@@ -122,7 +129,7 @@ public class CharacterData
 	/// </summary>
 	public float GetCurrentLevelStatRatio(StatType type)
 	{
-		return Mathf.Clamp01(baseStats[(int)type] * (1f + (level - 1) * LEVEL_STAT_GROWTH) / MAX_STAT_VALUE);
+		return Mathf.Clamp01(GetLevelStat(type, level) / MAX_STAT_VALUE);
 	}
 
 	/// <summary>
