@@ -76,42 +76,35 @@ public class GenericPopupManager : MonoSingleton<GenericPopupManager>
 
 	public void OnClickOK()
 	{
-		System.Action callback = onClickOK;
-		onClickOK = null;
-		RunOrHide(callback);
+		RunOrHide(ref onClickOK);
 	}
 
 	public void OnClickYes()
 	{
-		System.Action callback = onClickYes;
-		onClickYes = null;
-		RunOrHide(callback);
+		RunOrHide(ref onClickYes);
 	}
 
 	public void OnClickNo()
 	{
-		System.Action callback = onClickNo;
-		onClickNo = null;
-		RunOrHide(callback);
+		RunOrHide(ref onClickNo);
 	}
 
 	public void OnClickStore()
 	{
-		System.Action callback = onClickStore;
-		onClickStore = null;
-		RunOrHide(callback);
+		RunOrHide(ref onClickStore);
 	}
 
 	public void OnClickUpgrade()
 	{
-		System.Action callback = onClickUpgrade;
-		onClickUpgrade = null;
-		RunOrHide(callback);
+		RunOrHide(ref onClickUpgrade);
 	}
 
-	// A handler replaces the default hide, so it must close the popup itself.
-	void RunOrHide(System.Action callback)
+	// The handler is cleared before it runs. A handler replaces the default hide, so it must close
+	// the popup itself.
+	void RunOrHide(ref System.Action handler)
 	{
+		System.Action callback = handler;
+		handler = null;
 		AudioManager.instance.play_sfx("Audio/SFX/Button1", Vector3.zero, 1);
 		if (callback != null)
 		{
