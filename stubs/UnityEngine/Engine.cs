@@ -137,8 +137,8 @@ namespace UnityEngine
 			Message(mb, should ? "OnEnable" : "OnDisable");
 		}
 
-		// Runs a change (SetActive, reparenting) and sends Awake/OnEnable or OnDisable to every object of
-		// the subtree whose activeInHierarchy it flipped; objects that go inactive lose their coroutines.
+		// Runs a change (SetActive, reparenting, a copy joining the scene) and sends Awake/OnEnable or OnDisable
+		// to every object of the subtree it made live or not live; objects that go inactive lose their coroutines.
 		internal static void ChangeActivation(GameObject root, Action change)
 		{
 			List<GameObject> nodes = Subtree(root);
@@ -391,21 +391,14 @@ namespace UnityEngine
 				Component c = copy as Component;
 				if (c != null && !(c is Transform)) RemapFields(c, map);
 			}
-			List<GameObject> nodes = Subtree(root);
-			foreach (GameObject g in nodes)
+			ChangeActivation(root, delegate
 			{
-				g.inScene = true;
-				objects.Add(g);
-			}
-			foreach (GameObject g in nodes)
-			{
-				foreach (Component c in g.components.ToArray())
+				foreach (GameObject g in Subtree(root))
 				{
-					if (!Live(g)) break;
-					MonoBehaviour mb = c as MonoBehaviour;
-					if (mb != null) Wake(mb);
+					g.inScene = true;
+					objects.Add(g);
 				}
-			}
+			});
 			return root;
 		}
 
