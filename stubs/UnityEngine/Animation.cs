@@ -1,6 +1,6 @@
 // Stand-in for Unity's animation types (Unity engine, not available here): nothing moves any bones;
-// Animator keeps its parameters and a state time that advances each frame, Animation plays named clips
-// for their length, AnimationCurve evaluates linearly between its keys.
+// Animator keeps its parameters and the triggers set, Animation plays named clips for their length,
+// AnimationCurve evaluates linearly between its keys.
 using System;
 using System.Collections.Generic;
 
@@ -63,14 +63,11 @@ namespace UnityEngine
 		public float normalizedTime { get; internal set; }
 	}
 
-	// States are one second long; a trigger starts a new state (its time back at 0).
+	// No transitions run, so a trigger once set stays set.
 	public class Animator : Behaviour
 	{
 		readonly Dictionary<string, int> integers = new Dictionary<string, int>();
 		readonly HashSet<string> triggers = new HashSet<string>();
-		float stateTime;
-
-		public float speed { get; set; } = 1f;
 
 		public void SetInteger(string name, int value) { integers[name] = value; }
 
@@ -80,22 +77,7 @@ namespace UnityEngine
 			return integers.TryGetValue(name, out v) ? v : 0;
 		}
 
-		public void SetTrigger(string name)
-		{
-			triggers.Add(name);
-			stateTime = 0f;
-		}
-
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
-		{
-			return new AnimatorStateInfo { normalizedTime = stateTime };
-		}
-
-		internal override void EngineUpdate()
-		{
-			stateTime += Time.deltaTime * speed;
-			triggers.Clear();
-		}
+		public void SetTrigger(string name) { triggers.Add(name); }
 	}
 
 	public struct Keyframe

@@ -16,7 +16,6 @@ namespace UnityEngine
 		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1f;
 		public bool loop { get; set; }
-		public bool mute { get; set; }
 		public bool isPlaying { get { return playing; } }
 
 		public void Play()
@@ -26,10 +25,6 @@ namespace UnityEngine
 		}
 
 		public void Stop() { playing = false; }
-
-		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
-
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 
 		internal override void EngineUpdate()
 		{

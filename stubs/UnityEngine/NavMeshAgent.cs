@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine's NavMeshAgent (Unity engine, not available here): no navigation mesh; each
-// frame an enabled, unstopped agent moves its transform straight toward its destination at its speed,
-// facing the way it goes, and stops within stoppingDistance.
+// frame an enabled agent moves its transform straight toward its destination at its speed, facing the
+// way it goes, and stops within stoppingDistance.
 namespace UnityEngine
 {
 	public class NavMeshAgent : Behaviour
@@ -12,20 +12,6 @@ namespace UnityEngine
 		public float acceleration { get; set; } = 8f;
 		public bool autoBraking { get; set; } = true;
 		public float stoppingDistance { get; set; }
-		public float angularSpeed { get; set; } = 120f;
-		public bool isStopped { get; set; }
-		public Vector3 velocity { get; private set; }
-
-		public Vector3 destination
-		{
-			get { return hasDestination ? _destination : transform.position; }
-			set { SetDestination(value); }
-		}
-
-		public float remainingDistance
-		{
-			get { return hasDestination ? Vector3.Distance(transform.position, _destination) : 0f; }
-		}
 
 		public bool SetDestination(Vector3 target)
 		{
@@ -34,24 +20,15 @@ namespace UnityEngine
 			return true;
 		}
 
-		public bool Warp(Vector3 newPosition)
-		{
-			transform.position = newPosition;
-			hasDestination = false;
-			return true;
-		}
-
 		internal override void EngineUpdate()
 		{
-			velocity = Vector3.zero;
-			if (!hasDestination || isStopped) return;
+			if (!hasDestination) return;
 			Vector3 to = _destination - transform.position;
 			float distance = to.magnitude;
 			if (distance <= stoppingDistance || distance < 1e-4f) return;
 			Vector3 dir = to / distance;
 			float step = System.Math.Min(speed * Time.deltaTime, distance - stoppingDistance);
 			transform.position = transform.position + dir * step;
-			velocity = dir * speed;
 			Vector3 flat = new Vector3(dir.x, 0f, dir.z);
 			if (flat.sqrMagnitude > 1e-6f) transform.rotation = Quaternion.LookRotation(flat);
 		}

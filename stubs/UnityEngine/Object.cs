@@ -22,8 +22,6 @@ namespace UnityEngine
 		internal virtual string GetName() { return _name; }
 		internal virtual void SetName(string value) { _name = value; }
 
-		public int GetInstanceID() { return instanceId; }
-
 		public override string ToString()
 		{
 			return destroyed ? "null" : name + " (" + GetType().FullName + ")";
