@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Component and UnityEngine.Behaviour (Unity engine, not available here): a part
 // attached to a GameObject, forwarding lookups to it; a Behaviour can be enabled or disabled.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -19,7 +18,6 @@ namespace UnityEngine
 		public bool CompareTag(string tag) { return go.CompareTag(tag); }
 
 		public T GetComponent<T>() { return go == null ? default(T) : go.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return go == null ? null : go.GetComponent(type); }
 		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
 		public void GetComponents<T>(List<T> results) { go.GetComponents(results); }
 		public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }

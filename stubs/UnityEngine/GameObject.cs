@@ -15,8 +15,6 @@ namespace UnityEngine
 		readonly Transform _transform;
 		string _tag = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name) : this(name, true) { }
 
 		public GameObject(string name, params Type[] components) : this(name, true)
@@ -83,13 +81,6 @@ namespace UnityEngine
 			foreach (Component c in components)
 				if (!c.destroyed && c is T) return (T)(object)c;
 			return default(T);
-		}
-
-		public Component GetComponent(Type type)
-		{
-			foreach (Component c in components)
-				if (!c.destroyed && type.IsInstanceOfType(c)) return c;
-			return null;
 		}
 
 		public T[] GetComponents<T>()

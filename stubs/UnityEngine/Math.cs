@@ -250,9 +250,8 @@ namespace UnityEngine
 
 	public static class Random
 	{
-		// Integer form: max is exclusive (min when max <= min).
+		// max is exclusive (min when max <= min).
 		public static int Range(int min, int max) { return max <= min ? min : Engine.random.Next(min, max); }
-		public static float Range(float min, float max) { return min + (max - min) * (float)Engine.random.NextDouble(); }
 		public static float value { get { return (float)Engine.random.NextDouble(); } }
 	}
 

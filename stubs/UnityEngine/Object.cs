@@ -83,11 +83,6 @@ namespace UnityEngine
 			return found.Length > 0 ? found[0] : null;
 		}
 
-		public static T FindObjectOfType<T>() where T : Object
-		{
-			return (T)FindObjectOfType(typeof(T));
-		}
-
 		// Objects in the scene whose GameObject is active; behaviours only when enabled.
 		public static Object[] FindObjectsOfType(Type type)
 		{
