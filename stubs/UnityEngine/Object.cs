@@ -22,8 +22,6 @@ namespace UnityEngine
 		internal virtual string GetName() { return _name; }
 		internal virtual void SetName(string value) { _name = value; }
 
-		public int GetInstanceID() { return instanceId; }
-
 		public override string ToString()
 		{
 			return destroyed ? "null" : name + " (" + GetType().FullName + ")";
@@ -83,11 +81,6 @@ namespace UnityEngine
 		{
 			Object[] found = FindObjectsOfType(type);
 			return found.Length > 0 ? found[0] : null;
-		}
-
-		public static T FindObjectOfType<T>() where T : Object
-		{
-			return (T)FindObjectOfType(typeof(T));
 		}
 
 		// Objects in the scene whose GameObject is active; behaviours only when enabled.
