@@ -40,6 +40,7 @@ static class GameStart
 		EngineHost.SystemLanguage = language;
 		EngineHost.SeedRandom(1234);
 		PlayerDataController.instance = null;
+		PromotionManager.currentPromotion = null;
 		foreach (Type listing in Listings)
 		{
 			listing.GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);

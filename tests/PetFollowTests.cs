@@ -4,16 +4,11 @@ using UnityEngine;
 using Xunit;
 
 // J17: pets placed beside the "Player" follow it and wait within their stopping distance.
-public class PetFollowTests : IDisposable
+public class PetFollowTests
 {
 	public PetFollowTests()
 	{
-		EngineHost.Reset();
-	}
-
-	public void Dispose()
-	{
-		EngineHost.Reset();
+		GameStart.NewPlayer();
 	}
 
 	static CPController Player()

@@ -1,10 +1,9 @@
-using System;
 using RootMotion.FinalIK;
 using UnityEngine;
 using Xunit;
 
 // J18: punch hits drive the FinalIK effector and aim by hand each frame.
-public class PunchTests : IDisposable
+public class PunchTests
 {
 	Punch punch;
 	FullBodyBipedIK ik;
@@ -13,7 +12,7 @@ public class PunchTests : IDisposable
 
 	public PunchTests()
 	{
-		EngineHost.Reset();
+		GameStart.NewPlayer();
 		GameObject fighter = new GameObject("Fighter");
 		ik = fighter.AddComponent<FullBodyBipedIK>();
 		aim = fighter.AddComponent<AimIK>();
@@ -30,11 +29,6 @@ public class PunchTests : IDisposable
 		target.position = new Vector3(0, 1, 2);
 		punch.target = target;
 		EngineHost.Step(1);
-	}
-
-	public void Dispose()
-	{
-		EngineHost.Reset();
 	}
 
 	IKEffector hand

@@ -1,19 +1,13 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
 // J22: a sensor passes on only the triggers from the layers in its filter.
-public class SensorTests : IDisposable
+public class SensorTests
 {
 	public SensorTests()
 	{
-		EngineHost.Reset();
-	}
-
-	public void Dispose()
-	{
-		EngineHost.Reset();
+		GameStart.NewPlayer();
 	}
 
 	static Collider Body(string name, int layer)

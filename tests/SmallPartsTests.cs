@@ -7,24 +7,13 @@ using Xunit;
 
 // J19, J20, J23-J26: the small parts, each driven as Unity would (frames stepped, input set through
 // EngineHost), then the rules and branches they rest on.
-public class SmallPartsTests : IDisposable
+public class SmallPartsTests
 {
 	private const string RIG_HEAD = "mixamorig:Hips/mixamorig:Spine/mixamorig:Spine1/mixamorig:Spine2/mixamorig:Neck/mixamorig:Head";
 
-	private readonly string prefsDir;
-
 	public SmallPartsTests()
 	{
-		prefsDir = Path.Combine(Path.GetTempPath(), "smallparts-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(prefsDir);
-		EngineHost.PlayerPrefsPath = Path.Combine(prefsDir, "prefs.txt");
-		EngineHost.Reset();
-	}
-
-	public void Dispose()
-	{
-		EngineHost.Reset();
-		Directory.Delete(prefsDir, true);
+		GameStart.NewPlayer();
 	}
 
 	#region helpers

@@ -1,36 +1,21 @@
-using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
 // J11 store items, driven as the player does: the store's buttons get NGUI's OnClick, frames step,
 // and purchases reach the billing stand-in, which answers unpaid unless a test completes one.
-public class StoreItemsTests : IDisposable
+public class StoreItemsTests
 {
-	private readonly string prefsDir;
 	private readonly HeaderScript header;
 	private readonly GenericPopupManager popup;
 
 	public StoreItemsTests()
 	{
-		EngineHost.Reset();
-		prefsDir = Path.Combine(Path.GetTempPath(), "store-tests-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(prefsDir);
-		EngineHost.PlayerPrefsPath = Path.Combine(prefsDir, "prefs");
-		PlayerDataController.instance = null;
-		PromotionManager.currentPromotion = null;
-
+		GameStart.NewPlayer();
 		header = new GameObject("Header").AddComponent<HeaderScript>();
 		header.goldLabel = Child<UILabel>(header.gameObject, "Gold");
 		header.cashLabel = Child<UILabel>(header.gameObject, "Cash");
 		BootScenes.BuildPopup();
 		popup = (GenericPopupManager)UnityEngine.Object.FindObjectOfType(typeof(GenericPopupManager));
-	}
-
-	public void Dispose()
-	{
-		PromotionManager.currentPromotion = null;
-		Directory.Delete(prefsDir, true);
 	}
 
 	private static T Child<T>(GameObject parent, string name) where T : Component
@@ -93,10 +78,10 @@ public class StoreItemsTests : IDisposable
 		item.gameObject.SendMessage("OnClick");
 	}
 
-	/// <summary>Reads the saved values back from the PlayerPrefs file, as a new session would.</summary>
+	/// <summary>Reads the saved values back from the PlayerPrefs file (setting the file reads it again), as a new session would.</summary>
 	private PlayerDataController Reloaded()
 	{
-		EngineHost.PlayerPrefsPath = Path.Combine(prefsDir, "prefs");
+		EngineHost.PlayerPrefsPath = EngineHost.PlayerPrefsPath;
 		PlayerDataController.instance = null;
 		return PlayerDataController.instance;
 	}

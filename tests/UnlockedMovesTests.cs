@@ -1,12 +1,9 @@
-using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
 // J14: after a battle, each levelled-up field member whose new level unlocks a move is shown with it.
-public class UnlockedMovesTests : IDisposable
+public class UnlockedMovesTests
 {
-	string prefsPath = Path.GetTempFileName();
 	Light sceneLight;
 	CBattleManager battle;
 	FixCameraFollow battleCamera;
@@ -20,17 +17,8 @@ public class UnlockedMovesTests : IDisposable
 
 	public UnlockedMovesTests()
 	{
-		EngineHost.PlayerPrefsPath = prefsPath;
-		EngineHost.Reset();
-		PlayerDataController.instance = null;
+		GameStart.NewPlayer();
 		EngineHost.RegisterScene("stageselect", () => stageSelectBuilt = true);
-	}
-
-	public void Dispose()
-	{
-		EngineHost.Reset();
-		PlayerDataController.instance = null;
-		File.Delete(prefsPath);
 	}
 
 	static Transform Child(Transform parent, string name)
