@@ -15,64 +15,13 @@ public class StageSelectTests
 
 	PlayerDataController pdata { get { return PlayerDataController.instance; } }
 
-	static GameObject Make(string name, Transform parent = null, bool active = true)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent;
-		go.SetActive(active);
-		return go;
-	}
-
-	static T Make<T>(string name, Transform parent = null, bool active = true) where T : Component
-	{
-		GameObject go = Make(name, parent);
-		T component = go.AddComponent<T>();
-		go.SetActive(active);
-		return component;
-	}
-
-	static GameObject Button(string name, Transform parent, EventDelegate.Callback onClick)
-	{
-		UIButton button = Make<UIButton>(name, parent);
-		button.gameObject.AddComponent<BoxCollider>();
-		EventDelegate.Add(button.onClick, onClick);
-		return button.gameObject;
-	}
-
-	void BuildPopup()
-	{
-		popup = Make<GenericPopupManager>("GenericPopup");
-		Transform t = popup.transform;
-		popup.popupPanel = Make("Panel", t, false).transform;
-		popup.backgroundSprite = Make("Background", t, false);
-		popup.popupHeaderSprite = Make<UI2DSprite>("HeaderSprite", t);
-		popup.popupHeaderLineSprite = Make<UI2DSprite>("HeaderLine", t);
-		popup.HeaderText = Make<UILabel>("Header", t);
-		popup.TitleText = Make<UILabel>("Title", t);
-		popup.BodyText = Make<UILabel>("Body", t);
-		popup.itemSprite = Make<UI2DSprite>("Item", t);
-		popup.gachaSprites = new UI2DSprite[0];
-		popup.okButton = Make("OKButton", popup.popupPanel);
-		Button("OK", popup.okButton.transform, popup.OnClickOK);
-		popup.yesNoButton = Make("YesNoButton", popup.popupPanel);
-		popup.yesNoButtonYesLabel = Button("Yes", popup.yesNoButton.transform, popup.OnClickYes).AddComponent<UILabel>();
-		popup.yesNoButtonNoLabel = Button("No", popup.yesNoButton.transform, popup.OnClickNo).AddComponent<UILabel>();
-		popup.okStoreButton = Make("OKStoreButton", popup.popupPanel);
-		Button("OK", popup.okStoreButton.transform, popup.OnClickOK);
-		Button("Store", popup.okStoreButton.transform, popup.OnClickStore);
-		popup.yesNoUpgradeButton = Make("YesNoUpgradeButton", popup.popupPanel);
-		Button("Yes", popup.yesNoUpgradeButton.transform, popup.OnClickYes);
-		Button("No", popup.yesNoUpgradeButton.transform, popup.OnClickNo);
-		Button("Upgrade", popup.yesNoUpgradeButton.transform, popup.OnClickUpgrade);
-	}
-
 	MapPoint Point(string name, Transform page, int lineupIndex, int trueSIndex, string cost)
 	{
-		MapPoint point = Make<MapPoint>(name, page);
-		point.frame = Make("Frame", point.transform, false);
-		point.glow = Make<UI2DSprite>("Glow", point.transform);
+		MapPoint point = UiTest.Add<MapPoint>(name, page);
+		point.frame = UiTest.Obj("Frame", point.transform, false);
+		point.glow = UiTest.Add<UI2DSprite>("Glow", point.transform);
 		point.ui2dSprite = point.gameObject.AddComponent<UI2DSprite>();
-		point.lblCost = Make<UILabel>("Cost", point.transform);
+		point.lblCost = UiTest.Add<UILabel>("Cost", point.transform);
 		point.lblCost.text = cost;
 		point.lineupIndex = lineupIndex;
 		point.trueSIndex = trueSIndex;
@@ -81,7 +30,7 @@ public class StageSelectTests
 
 	Transform Page(string name, string description, Sprite image, float x)
 	{
-		PagePointManager page = Make<PagePointManager>(name, screen.transform);
+		PagePointManager page = UiTest.Add<PagePointManager>(name, screen.transform);
 		page.transform.localPosition = new Vector3(x, 0, 0);
 		page.districtName = name;
 		page.districtDescription = description;
@@ -91,16 +40,17 @@ public class StageSelectTests
 
 	void BuildScreen()
 	{
-		Make<SCAssetBundleLoader>("AssetBundleLoader");
-		BuildPopup();
-		GameObject map = Make("Map");
+		UiTest.Add<SCAssetBundleLoader>("AssetBundleLoader", null);
+		BootScenes.BuildPopup();
+		popup = GenericPopupManager.instance;
+		GameObject map = UiTest.Obj("Map");
 		map.tag = "Map";
 		map.layer = 18;
 		map.AddComponent<BoxCollider>().size = new Vector3(20, 20, 1);
 
-		screen = Make<StageSelectScreenManagerV2>("StageSelect");
+		screen = UiTest.Add<StageSelectScreenManagerV2>("StageSelect", null);
 		StageSelectScreenManagerV2 s = screen;
-		s.uiCamera = Make<Camera>("UICamera");
+		s.uiCamera = UiTest.Add<Camera>("UICamera", null);
 		s.uiCamera.transform.position = new Vector3(0, 0, -10);
 		Transform page1 = Page("Harbor District", "Where it starts.", district1Image, 0);
 		s.pagePoints.Add(page1);
@@ -113,52 +63,52 @@ public class StageSelectTests
 		s.mapZero = Point("Mission:Recruitment", s.districtZero, 0, 0, "1000");
 
 		Transform t = s.transform;
-		s.pageDots = Make("PageDots", t);
-		s.activeDot = Make("ActiveDot", s.pageDots.transform);
-		s.arrows = Make("Arrows", t, false);
-		s.backButton = Button("Back", t, s.ReturnToMainMenu);
-		s.proceedButton = Button("Proceed", t, s.Proceed);
+		s.pageDots = UiTest.Obj("PageDots", t);
+		s.activeDot = UiTest.Obj("ActiveDot", s.pageDots.transform);
+		s.arrows = UiTest.Obj("Arrows", t, false);
+		s.backButton = UiTest.Button("Back", t, s.ReturnToMainMenu).gameObject;
+		s.proceedButton = UiTest.Button("Proceed", t, s.Proceed).gameObject;
 		s.proceedButton.SetActive(false);
-		s.pagePointShade = Make("PagePointShade", t, false);
-		s.shade = Make("Shade", t, false);
-		s.header = Make<HeaderScript>("Header");
-		s.header.goldLabel = Make<UILabel>("Gold", s.header.transform);
-		s.header.cashLabel = Make<UILabel>("Cash", s.header.transform);
-		s.locationLabel = Make("Location", t);
-		s.districtPopUp = Make("DistrictPopUp", t, false);
-		s.districtName = Make<UILabel>("Name", s.districtPopUp.transform);
-		s.districtDescription = Make<UILabel>("Description", s.districtPopUp.transform);
-		s.districtImage = Make<UI2DSprite>("Image", s.districtPopUp.transform);
-		s.districtArrowL = Make("DistrictArrowL", t);
-		s.districtArrowR = Make("DistrictArrowR", t);
-		s.betPopUp = Make("BetPopUp", t, false);
-		s.betAmount = Make<UILabel>("Bet", s.betPopUp.transform);
-		s.lowerBet = Make<UILabel>("Lower", s.betPopUp.transform);
-		s.upperBet = Make<UILabel>("Upper", s.betPopUp.transform);
-		s.reward = Make<UILabel>("Reward", s.betPopUp.transform);
-		Button("BetUp", s.betPopUp.transform, s.IncreaseBetAmount);
-		Button("BetDown", s.betPopUp.transform, s.DecreaseBetAmount);
+		s.pagePointShade = UiTest.Obj("PagePointShade", t, false);
+		s.shade = UiTest.Obj("Shade", t, false);
+		s.header = UiTest.Add<HeaderScript>("Header", null);
+		s.header.goldLabel = UiTest.Add<UILabel>("Gold", s.header.transform);
+		s.header.cashLabel = UiTest.Add<UILabel>("Cash", s.header.transform);
+		s.locationLabel = UiTest.Obj("Location", t);
+		s.districtPopUp = UiTest.Obj("DistrictPopUp", t, false);
+		s.districtName = UiTest.Add<UILabel>("Name", s.districtPopUp.transform);
+		s.districtDescription = UiTest.Add<UILabel>("Description", s.districtPopUp.transform);
+		s.districtImage = UiTest.Add<UI2DSprite>("Image", s.districtPopUp.transform);
+		s.districtArrowL = UiTest.Obj("DistrictArrowL", t);
+		s.districtArrowR = UiTest.Obj("DistrictArrowR", t);
+		s.betPopUp = UiTest.Obj("BetPopUp", t, false);
+		s.betAmount = UiTest.Add<UILabel>("Bet", s.betPopUp.transform);
+		s.lowerBet = UiTest.Add<UILabel>("Lower", s.betPopUp.transform);
+		s.upperBet = UiTest.Add<UILabel>("Upper", s.betPopUp.transform);
+		s.reward = UiTest.Add<UILabel>("Reward", s.betPopUp.transform);
+		UiTest.Button("BetUp", s.betPopUp.transform, s.IncreaseBetAmount);
+		UiTest.Button("BetDown", s.betPopUp.transform, s.DecreaseBetAmount);
 
-		s.storePopUp = Make<UI2DSprite>("StorePopUp", t, false).gameObject;
-		s.bucksPanel = Make("BucksPanel", s.storePopUp.transform);
-		s.goldPanel = Make("GoldPanel", s.storePopUp.transform);
+		s.storePopUp = UiTest.Add<UI2DSprite>("StorePopUp", t, false).gameObject;
+		s.bucksPanel = UiTest.Obj("BucksPanel", s.storePopUp.transform);
+		s.goldPanel = UiTest.Obj("GoldPanel", s.storePopUp.transform);
 		s.bucksItems = new List<GameObject>();
 		s.goldItems = new List<GameObject>();
 		for (int i = 0; i < 2; i++)
 		{
-			s.itemPositions.Add(Make("ItemPosition" + i, s.storePopUp.transform).transform);
+			s.itemPositions.Add(UiTest.Obj("ItemPosition" + i, s.storePopUp.transform).transform);
 			s.itemPositions[i].position = new Vector3(i, -1, 0);
-			s.bucksItems.Add(Make<UI2DSprite>("Bucks" + i, s.bucksPanel.transform).gameObject);
-			s.goldItems.Add(Make<UI2DSprite>("Gold" + i, s.goldPanel.transform).gameObject);
+			s.bucksItems.Add(UiTest.Add<UI2DSprite>("Bucks" + i, s.bucksPanel.transform).gameObject);
+			s.goldItems.Add(UiTest.Add<UI2DSprite>("Gold" + i, s.goldPanel.transform).gameObject);
 		}
 
-		StatsUpgradeController stats = Make<StatsUpgradeController>("StatsUpgrade", t, false);
+		StatsUpgradeController stats = UiTest.Add<StatsUpgradeController>("StatsUpgrade", t, false);
 		for (int i = 0; i < CharacterData.STAT_COUNT; i++)
 		{
 			CharacterData.StatType type = (CharacterData.StatType)i;
-			stats.statLabels[i] = Make<UILabel>(type + "Stat", stats.transform);
-			stats.priceLabels[i] = Make<UILabel>(type + "Price", stats.transform);
-			Button(type + "Upgrade", stats.transform, () => screen.UpgradeStats(type));
+			stats.statLabels[i] = UiTest.Add<UILabel>(type + "Stat", stats.transform);
+			stats.priceLabels[i] = UiTest.Add<UILabel>(type + "Price", stats.transform);
+			UiTest.Button(type + "Upgrade", stats.transform, () => screen.UpgradeStats(type));
 		}
 		s.statsUpgradeController = stats;
 	}
@@ -335,7 +285,7 @@ public class StageSelectTests
 		Click("StageSelect/StatsUpgrade/DefenceUpgrade");
 		Assert.Equal(5000, pdata.cash);
 		Assert.Equal("Upgrade Maxed", popup.HeaderText.text);
-		PopupClick("OKButton/OK");
+		PopupClick("OKButton");
 
 		screen.statsUpgradeController.gameObject.SetActive(false);
 		screen.proceedButton.SendMessage("OnClick");
