@@ -45,37 +45,37 @@ class MenuScene
 		statsUpgrade.SetActive(true);
 
 		GameObject view = new GameObject("CharacterCustomizationView");
-		At(view, "Container").SetActive(false);
-		At(view, "Container/Camera", typeof(Camera));
+		UiTest.At(view, "Container").SetActive(false);
+		UiTest.At(view, "Container/Camera", typeof(Camera));
 
 		GameObject screen = new GameObject("CharacterCustomization");
 		screen.SetActive(false);
-		At(screen, "LeftAnchor/ItemMenu/PreviewPanel/SelectedItemSprite", typeof(UI2DSprite));
+		UiTest.At(screen, "LeftAnchor/ItemMenu/PreviewPanel/SelectedItemSprite", typeof(UI2DSprite));
 		foreach (string child in new[] { "ItemName", "ItemEffects", "SetEffects" })
-			At(screen, "LeftAnchor/ItemMenu/PreviewPanel/" + child, typeof(UILabel));
-		At(screen, "LeftAnchor/ItemMenu/PreviewPanel", typeof(ItemPreviewPanel));
-		At(screen, "RightAnchor/ItemToCharacterStatDetailsPanel/Name", typeof(UILabel));
+			UiTest.At(screen, "LeftAnchor/ItemMenu/PreviewPanel/" + child, typeof(UILabel));
+		UiTest.At(screen, "LeftAnchor/ItemMenu/PreviewPanel", typeof(ItemPreviewPanel));
+		UiTest.At(screen, "RightAnchor/ItemToCharacterStatDetailsPanel/Name", typeof(UILabel));
 		foreach (string stat in new[] { "Attack", "Defence", "Health", "Stamina", "Loyalty", "Bravery" })
 		{
-			At(screen, "RightAnchor/ItemToCharacterStatDetailsPanel/" + stat + "/BaseStat", typeof(UILabel));
-			At(screen, "RightAnchor/ItemToCharacterStatDetailsPanel/" + stat + "/UpgradeStat", typeof(UILabel));
+			UiTest.At(screen, "RightAnchor/ItemToCharacterStatDetailsPanel/" + stat + "/BaseStat", typeof(UILabel));
+			UiTest.At(screen, "RightAnchor/ItemToCharacterStatDetailsPanel/" + stat + "/UpgradeStat", typeof(UILabel));
 		}
-		At(screen, "RightAnchor/ItemToCharacterStatDetailsPanel", typeof(ItemToCharacterStatDetailsPanel));
-		At(screen, "LeftAnchor/ItemMenu/ComingSoon");
-		At(screen, "BottomAnchor/ItemGachaButton/ItemGachaLabel", typeof(UILabel));
-		At(screen, "BottomAnchor/ItemGachaButton", typeof(ItemGachaManager));
-		At(screen, "BottomAnchor/PetStoreButton", typeof(UIButton));
-		At(screen, "LeftAnchor/SpinnerSprite");
+		UiTest.At(screen, "RightAnchor/ItemToCharacterStatDetailsPanel", typeof(ItemToCharacterStatDetailsPanel));
+		UiTest.At(screen, "LeftAnchor/ItemMenu/ComingSoon");
+		UiTest.At(screen, "BottomAnchor/ItemGachaButton/ItemGachaLabel", typeof(UILabel));
+		UiTest.At(screen, "BottomAnchor/ItemGachaButton", typeof(ItemGachaManager));
+		UiTest.At(screen, "BottomAnchor/PetStoreButton", typeof(UIButton));
+		UiTest.At(screen, "LeftAnchor/SpinnerSprite");
 		string[] tabs = { "Headgear", "UpperBody", "LowerBody", "Footgear", "Pet" };
 		string[] panels = { "Headgears", "UpperBodies", "LowerBodies", "Footgears", "Pets" };
 		for (int i = 0; i < tabs.Length; i++)
 		{
-			At(screen, "LeftAnchor/ItemMenu/" + tabs[i] + "Tab/Label", typeof(UILabel));
-			At(screen, "LeftAnchor/ItemMenu/" + tabs[i] + "Tab", typeof(UIButton));
-			At(screen, "LeftAnchor/ItemMenu/ItemsPanel/" + panels[i], typeof(UITable)).SetActive(false);
+			UiTest.At(screen, "LeftAnchor/ItemMenu/" + tabs[i] + "Tab/Label", typeof(UILabel));
+			UiTest.At(screen, "LeftAnchor/ItemMenu/" + tabs[i] + "Tab", typeof(UIButton));
+			UiTest.At(screen, "LeftAnchor/ItemMenu/ItemsPanel/" + panels[i], typeof(UITable)).SetActive(false);
 		}
-		At(screen, "BottomAnchor/UnEquipButton", typeof(UIButton));
-		At(screen, "BottomAnchor/BackButton", typeof(UIButton));
+		UiTest.At(screen, "BottomAnchor/UnEquipButton", typeof(UIButton));
+		UiTest.At(screen, "BottomAnchor/BackButton", typeof(UIButton));
 		CharacterCustomizationManager manager = screen.AddComponent<CharacterCustomizationManager>();
 		Wire(screen, "LeftAnchor/ItemMenu/HeadgearTab", manager.OnClickHeadgearTab);
 		Wire(screen, "LeftAnchor/ItemMenu/UpperBodyTab", manager.OnClickUpperBodyTab);
@@ -97,48 +97,31 @@ class MenuScene
 	{
 		BootScenes.BuildPopup();
 		HeaderScript header = new GameObject("Header").AddComponent<HeaderScript>();
-		header.goldLabel = At(header.gameObject, "Gold", typeof(UILabel)).GetComponent<UILabel>();
-		header.cashLabel = At(header.gameObject, "Cash", typeof(UILabel)).GetComponent<UILabel>();
+		header.goldLabel = UiTest.Add<UILabel>("Gold", header.transform);
+		header.cashLabel = UiTest.Add<UILabel>("Cash", header.transform);
 
 		MainMenuManager menu = new GameObject("MainMenu").AddComponent<MainMenuManager>();
-		storePopup = At(menu.gameObject, "StorePopup");
+		storePopup = UiTest.At(menu.gameObject, "StorePopup");
 		storePopup.SetActive(false);
 		menu.storePopup = storePopup;
 
 		customization = BuildCustomization(PlayerDataController.instance.AddMember(1, "Rocco"));
 
 		GameObject store = new GameObject("PetStore");
-		GameObject panel = At(store, "PetPanel");
-		At(store, "PetPanel/BottomAnchor/SetAsActivePetButton/SetAsActivePetLabel", typeof(UILabel), typeof(UIButton));
-		At(store, "PetPanel/BottomAnchor/CloseButton/CloseButtonIcon", typeof(UIButton));
-		At(store, "PetPanel/RightAnchor/Arrows/ArrowLeft", typeof(UIButton), typeof(BoxCollider));
-		At(store, "PetPanel/RightAnchor/Arrows/ArrowRight", typeof(UIButton), typeof(BoxCollider));
+		GameObject panel = UiTest.At(store, "PetPanel");
+		UiTest.At(store, "PetPanel/BottomAnchor/SetAsActivePetButton/SetAsActivePetLabel", typeof(UILabel), typeof(UIButton));
+		UiTest.At(store, "PetPanel/BottomAnchor/CloseButton/CloseButtonIcon", typeof(UIButton));
+		UiTest.At(store, "PetPanel/RightAnchor/Arrows/ArrowLeft", typeof(UIButton), typeof(BoxCollider));
+		UiTest.At(store, "PetPanel/RightAnchor/Arrows/ArrowRight", typeof(UIButton), typeof(BoxCollider));
 		foreach (string label in new[] { "Name", "BonusStat/Attack", "BonusStat/Defence", "BonusStat/Health", "BonusStat/Stamina",
 			"BonusStat/Loyalty", "BonusStat/Bravery", "SpecialEffectLabel", "SpecialEffectLabel/SpecialEffect", "OwnedLabel/Owned", "Cost/Price" })
-			At(store, "PetPanel/LeftAnchor/PetDetails/" + label, typeof(UILabel));
-		At(store, "PetPanel/LeftAnchor/PetDetails/Cost/GoldSprite");
-		At(store, "PetPanel/LeftAnchor/PetDetails/Cost/CashSprite");
+			UiTest.At(store, "PetPanel/LeftAnchor/PetDetails/" + label, typeof(UILabel));
+		UiTest.At(store, "PetPanel/LeftAnchor/PetDetails/Cost/GoldSprite");
+		UiTest.At(store, "PetPanel/LeftAnchor/PetDetails/Cost/CashSprite");
 		panel.SetActive(false);
 		petStore = store.AddComponent<PetManager>();
 		EventDelegate.Add(customization.transform.Find("BottomAnchor/PetStoreButton").GetComponent<UIButton>().onClick, petStore.ShowPetPanel);
 		EngineHost.Step();
-	}
-
-	static GameObject At(GameObject root, string path, params Type[] components)
-	{
-		Transform t = root.transform;
-		foreach (string part in path.Split('/'))
-		{
-			Transform child = t.Find(part);
-			if (child == null)
-			{
-				child = new GameObject(part).transform;
-				child.SetParent(t);
-			}
-			t = child;
-		}
-		foreach (Type type in components) t.gameObject.AddComponent(type);
-		return t.gameObject;
 	}
 
 	/// <summary>

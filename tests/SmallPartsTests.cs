@@ -18,23 +18,6 @@ public class SmallPartsTests
 
 	#region helpers
 
-	private static GameObject Child(Transform parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		if (parent != null)
-			go.transform.SetParent(parent);
-		return go;
-	}
-
-	// Builds the rig path under root and returns its last bone.
-	private static Transform Rig(Transform root, string path)
-	{
-		Transform bone = root;
-		foreach (string part in path.Split('/'))
-			bone = bone.Find(part) ?? Child(bone, part).transform;
-		return bone;
-	}
-
 	// What the inspector would set on a serialized field.
 	private static void Inspect(object target, string field, object value)
 	{
@@ -149,7 +132,7 @@ public class SmallPartsTests
 		GameObject model = new GameObject("MM_Model");
 		string[] names = { "Pants", "Pants_02", "Pants_Prem_01", "Shoes", "Shoes_Upper", "Shoes_03", "Torso", "Torso_04", "Prem_Headgear_01", "Body" };
 		foreach (string name in names)
-			Child(model.transform, name).AddComponent<SkinnedMeshRenderer>().sharedMaterial = new Material();
+			UiTest.Add<SkinnedMeshRenderer>(name, model.transform).sharedMaterial = new Material();
 		MainMenuModelSetupAndComponentCopier tool = model.AddComponent<MainMenuModelSetupAndComponentCopier>();
 		EngineHost.Step();
 
@@ -181,7 +164,7 @@ public class SmallPartsTests
 	public void J20_SetupModelLeavesPiecesThatAlreadyHaveTheirItem()
 	{
 		GameObject model = new GameObject("MM_Model");
-		GameObject pants = Child(model.transform, "Pants_02");
+		GameObject pants = UiTest.Obj("Pants_02", model.transform);
 		pants.AddComponent<SkinnedMeshRenderer>().sharedMaterial = new Material();
 		pants.AddComponent<CharacterItemLowerBody>();
 		MainMenuModelSetupAndComponentCopier tool = model.AddComponent<MainMenuModelSetupAndComponentCopier>();
@@ -204,20 +187,20 @@ public class SmallPartsTests
 		source.AddComponent<CapsuleCollider>().radius = 0.3f;
 		source.AddComponent<CharacterCostumeLoader>();
 		source.AddComponent<BoxCollider>();
-		Transform sourceTop = Rig(source.transform, RIG_HEAD + "/mixamorig:HeadTop_End");
-		GameObject cap = Child(sourceTop, "Cap_01");
+		Transform sourceTop = UiTest.At(source, RIG_HEAD + "/mixamorig:HeadTop_End").transform;
+		GameObject cap = UiTest.Obj("Cap_01", sourceTop);
 		cap.transform.localPosition = new Vector3(0f, 0.1f, 0.2f);
 		cap.transform.localScale = new Vector3(2f, 2f, 2f);
 		cap.layer = 9;
-		GameObject hat = Child(sourceTop, "Hat_02");
+		GameObject hat = UiTest.Obj("Hat_02", sourceTop);
 		hat.tag = "Headgear";
 		hat.transform.localPosition = new Vector3(0f, 0.5f, 0f);
 		hat.transform.localScale = new Vector3(3f, 3f, 3f);
 
 		GameObject model = new GameObject("MM_Model");
 		model.AddComponent<BoxCollider>();
-		Transform modelTop = Rig(model.transform, RIG_HEAD + "/mixamorig:HeadTop_End");
-		GameObject ownHat = Child(modelTop, "Hat_02");
+		Transform modelTop = UiTest.At(model, RIG_HEAD + "/mixamorig:HeadTop_End").transform;
+		GameObject ownHat = UiTest.Obj("Hat_02", modelTop);
 		ownHat.layer = 9;
 		MainMenuModelSetupAndComponentCopier tool = model.AddComponent<MainMenuModelSetupAndComponentCopier>();
 		EngineHost.Step();
@@ -283,7 +266,7 @@ public class SmallPartsTests
 	public void J23_TattooAttachesUnderTheHeadWithItsOffsets()
 	{
 		GameObject character = new GameObject("Player");
-		Transform head = Rig(character.transform, RIG_HEAD);
+		Transform head = UiTest.At(character, RIG_HEAD).transform;
 		GameObject tattooObject = new GameObject("Tattoo_01");
 		Tattoo tattoo = tattooObject.AddComponent<Tattoo>();
 		Inspect(tattoo, "position", new Vector3(0f, 0.1f, 0.05f));

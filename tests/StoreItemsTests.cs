@@ -12,17 +12,10 @@ public class StoreItemsTests
 	{
 		GameStart.NewPlayer();
 		header = new GameObject("Header").AddComponent<HeaderScript>();
-		header.goldLabel = Child<UILabel>(header.gameObject, "Gold");
-		header.cashLabel = Child<UILabel>(header.gameObject, "Cash");
+		header.goldLabel = UiTest.Add<UILabel>("Gold", header.transform);
+		header.cashLabel = UiTest.Add<UILabel>("Cash", header.transform);
 		BootScenes.BuildPopup();
 		popup = (GenericPopupManager)UnityEngine.Object.FindObjectOfType(typeof(GenericPopupManager));
-	}
-
-	private static T Child<T>(GameObject parent, string name) where T : Component
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go.AddComponent<T>();
 	}
 
 	private static T Item<T>(string name) where T : StoreItem
@@ -31,9 +24,9 @@ public class StoreItemsTests
 		go.AddComponent<BoxCollider>();
 		go.AddComponent<UI2DSprite>();
 		T item = go.AddComponent<T>();
-		item.itemSprite = Child<UI2DSprite>(go, "Sprite");
-		item.valueLabel = Child<UILabel>(go, "Value");
-		item.costLabel = Child<UILabel>(go, "Cost");
+		item.itemSprite = UiTest.Add<UI2DSprite>("Sprite", go.transform);
+		item.valueLabel = UiTest.Add<UILabel>("Value", go.transform);
+		item.costLabel = UiTest.Add<UILabel>("Cost", go.transform);
 		return item;
 	}
 
@@ -42,7 +35,7 @@ public class StoreItemsTests
 		StoreItemGold gold = Item<StoreItemGold>("Gold");
 		gold.iapID = "gold_1000";
 		gold.value = value;
-		gold.saleLabel = Child<UILabel>(gold.gameObject, "Sale");
+		gold.saleLabel = UiTest.Add<UILabel>("Sale", gold.transform);
 		return gold;
 	}
 
@@ -50,7 +43,7 @@ public class StoreItemsTests
 	{
 		StoreItemLevels levels = Item<StoreItemLevels>("Levels");
 		levels.iapID = "level_pack";
-		levels.titleLabel = Child<UILabel>(levels.gameObject, "Title");
+		levels.titleLabel = UiTest.Add<UILabel>("Title", levels.transform);
 		levels.additionalPlayerLevels = 3;
 		levels.additionalCharacterLevels = 2;
 		return levels;
@@ -60,7 +53,7 @@ public class StoreItemsTests
 	{
 		StoreItemMoves moves = Item<StoreItemMoves>("Moves");
 		moves.iapID = "moves_pack";
-		moves.titleLabel = Child<UILabel>(moves.gameObject, "Title");
+		moves.titleLabel = UiTest.Add<UILabel>("Title", moves.transform);
 		return moves;
 	}
 
@@ -68,7 +61,7 @@ public class StoreItemsTests
 	{
 		StoreItemHeadgearGacha gacha = Item<StoreItemHeadgearGacha>("Headgear");
 		gacha.iapID = "headgear_gacha";
-		gacha.titleLabel = Child<UILabel>(gacha.gameObject, "Title");
+		gacha.titleLabel = UiTest.Add<UILabel>("Title", gacha.transform);
 		gacha.headgearIDsForGacha.Add(ItemListingData.instance.GetRandomItem(ItemType.Headgear).id);
 		return gacha;
 	}

@@ -12,13 +12,6 @@ public class TeamSelectTests
 
 	PlayerDataController pdata { get { return PlayerDataController.instance; } }
 
-	static GameObject Child(string name, Transform parent)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent;
-		return go;
-	}
-
 	void Start(string scene, System.Action build)
 	{
 		GameStart.NewPlayer();
@@ -44,7 +37,7 @@ public class TeamSelectTests
 		{
 			GameObject icon = new GameObject("character_" + i);
 			icon.AddComponent<CharacterSelectButtonScript>().characterDetails = new GameObject("details_" + i);
-			Child("outline", icon.transform);
+			UiTest.Obj("outline", icon.transform);
 			manager.characterIcons.Add(icon);
 			manager.characterDetails.Add(icon.GetComponent<CharacterSelectButtonScript>().characterDetails);
 		}
@@ -123,11 +116,11 @@ public class TeamSelectTests
 
 			GameObject button = new GameObject("Team" + i);
 			button.AddComponent<CharacterSelectButtonScriptV2>().GangID = (Leader)i;
-			Child("Name", button.transform).AddComponent<UILabel>();
-			GameObject stats = Child("Stats", button.transform);
+			UiTest.Add<UILabel>("Name", button.transform);
+			GameObject stats = UiTest.Obj("Stats", button.transform);
 			for (int s = 0; s < 4; s++)
 			{
-				Child("Stat" + s, stats.transform).AddComponent<UISlider>();
+				UiTest.Add<UISlider>("Stat" + s, stats.transform);
 			}
 			button.SetActive(false);
 			managerV2.characterButtons.Add(button);

@@ -1,9 +1,9 @@
+using System;
 using UnityEngine;
 using Xunit;
 
-// Scene building for the UI screen tests (gamble, new-feature popup, boss warning, two-bar slider):
-// objects as a scene file holds them, and taps delivered as NGUI delivers them. GameStart gives
-// the fresh engine and PlayerPrefs file.
+// Scene building for the tests: objects as a scene file holds them, and taps delivered as NGUI
+// delivers them. GameStart gives the fresh engine and PlayerPrefs file.
 static class UiTest
 {
 	public static GameObject Obj(string name, Transform parent = null, bool active = true)
@@ -18,6 +18,17 @@ static class UiTest
 	public static T Add<T>(string name, Transform parent, bool active = true) where T : Component
 	{
 		return Obj(name, parent, active).AddComponent<T>();
+	}
+
+	// The object at a path under root, made where missing, with these components added.
+	public static GameObject At(GameObject root, string path, params Type[] components)
+	{
+		Transform t = root.transform;
+		foreach (string part in path.Split('/'))
+			t = t.Find(part) ?? Obj(part, t).transform;
+		foreach (Type type in components)
+			t.gameObject.AddComponent(type);
+		return t.gameObject;
 	}
 
 	public static UIButton Button(string name, Transform parent, EventDelegate.Callback onClick)

@@ -21,17 +21,10 @@ public class UnlockedMovesTests
 		EngineHost.RegisterScene("stageselect", () => stageSelectBuilt = true);
 	}
 
-	static Transform Child(Transform parent, string name)
-	{
-		Transform t = new GameObject(name).transform;
-		t.SetParent(parent);
-		return t;
-	}
-
 	static CPController Member(string name, int level, bool didLevelUp)
 	{
 		GameObject go = new GameObject(name);
-		Child(go.transform, "Model");
+		UiTest.Obj("Model", go.transform);
 		CPController p = go.AddComponent<CPController>();
 		p.cdata = new CharacterData();
 		p.cdata.userName = name;
@@ -58,24 +51,24 @@ public class UnlockedMovesTests
 		endScreen.fixCameraFollow = battleCamera;
 
 		joyStick = new GameObject("JoyStick").AddComponent<JoyStickController>();
-		Child(joyStick.transform, "Stick").gameObject.AddComponent<BoxCollider>();
+		UiTest.Add<BoxCollider>("Stick", joyStick.transform);
 
 		GameObject root = new GameObject("UnlockedMoves");
-		Child(root.transform, "Camera").gameObject.AddComponent<FixCameraFollow>();
-		movesCamera = Child(root.transform, "UnlockedMovesCamera");
+		UiTest.Add<FixCameraFollow>("Camera", root.transform);
+		movesCamera = UiTest.Obj("UnlockedMovesCamera", root.transform).transform;
 		movesCamera.gameObject.SetActive(false);
-		Transform uiRoot = Child(root.transform, "UI Root");
-		blackCover = Child(uiRoot, "BlackCover").gameObject.AddComponent<UISprite>();
-		UIWidget shade = Child(uiRoot, "Shade").gameObject.AddComponent<UISprite>();
+		Transform uiRoot = UiTest.Obj("UI Root", root.transform).transform;
+		blackCover = UiTest.Add<UISprite>("BlackCover", uiRoot);
+		UIWidget shade = UiTest.Add<UISprite>("Shade", uiRoot);
 		shade.gameObject.SetActive(false);
-		Transform topRight = Child(uiRoot, "TopRightAnchor");
+		Transform topRight = UiTest.Obj("TopRightAnchor", uiRoot).transform;
 		foreach (string label in new string[] { "message", "name", "strength", "description", "technique" })
 		{
-			Child(topRight, label).gameObject.AddComponent<UILabel>();
+			UiTest.Add<UILabel>(label, topRight);
 		}
-		dragArea = Child(uiRoot, "InvisibleButton").gameObject.AddComponent<SButton>();
+		dragArea = UiTest.Add<SButton>("InvisibleButton", uiRoot);
 		dragArea.gameObject.AddComponent<BoxCollider>();
-		okButton = Child(uiRoot, "OkButton").gameObject.AddComponent<UIButton>();
+		okButton = UiTest.Add<UIButton>("OkButton", uiRoot);
 		okButton.gameObject.AddComponent<BoxCollider>();
 
 		screen = root.AddComponent<UnlockedMovesController>();
