@@ -1,8 +1,5 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using UMA;
 using UnityEngine;
 using Xunit;
@@ -60,15 +57,6 @@ public class CharacterCustomizationTests
 		return display.transform.Find("Border").gameObject.activeSelf;
 	}
 
-	static string Capture(Action action)
-	{
-		TextWriter previous = Console.Out;
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
-		try { action(); } finally { Console.SetOut(previous); }
-		return log.ToString();
-	}
-
 	[Fact]
 	public void J6_TheCharacterIsDressedFromItsItemsAndKeepsTheOutfitAfterARestart()
 	{
@@ -80,7 +68,7 @@ public class CharacterCustomizationTests
 		pdata.SaveOwnedPets();
 
 		CharacterCustomizationManager manager = null;
-		string log = Capture(() =>
+		string log = UiTest.Capture(() =>
 		{
 			manager = Open(tyler);
 
@@ -141,7 +129,7 @@ public class CharacterCustomizationTests
 		tyler = PlayerDataController.instance.GetMember(0);
 		Assert.Equal(tyler.uid, PlayerDataController.instance.itemCharacterMap[santaCopy]);
 		Assert.Equal(tyler.uid, PlayerDataController.instance.petOwners[petCopy]);
-		log = Capture(() =>
+		log = UiTest.Capture(() =>
 		{
 			manager = Open(tyler);
 			Assert.Equal("santa_hat_slot", Slot(manager, 5));

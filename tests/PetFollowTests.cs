@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -81,21 +80,14 @@ public class PetFollowTests
 	[Fact]
 	public void WithNoPlayerThePetLogsTheErrorAndStaysPut()
 	{
-		StringWriter log = new StringWriter();
-		TextWriter console = Console.Out;
-		Console.SetOut(log);
-		PetController pet;
-		try
+		PetController pet = null;
+		string log = UiTest.Capture(() =>
 		{
 			pet = new GameObject("Spider").AddComponent<SpiderController>();
 			EngineHost.Step(10);
-		}
-		finally
-		{
-			Console.SetOut(console);
-		}
+		});
 
-		Assert.Contains("Player not found", log.ToString());
+		Assert.Contains("Player not found", log);
 		Assert.Null(pet.targetCharacter);
 		Assert.Same(pet.idleState, pet.currentState);
 		Assert.Equal(Vector3.zero, pet.transform.position);

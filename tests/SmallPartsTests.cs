@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Reflection;
 using System.Collections.Generic;
 using UnityEngine;
@@ -240,20 +239,13 @@ public class SmallPartsTests
 		MainMenuModelSetupAndComponentCopier tool = model.AddComponent<MainMenuModelSetupAndComponentCopier>();
 		EngineHost.Step();
 
-		TextWriter console = Console.Out;
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
-		try
+		string log = UiTest.Capture(() =>
 		{
 			tool.applyCopy = true;
 			EngineHost.Step();
-		}
-		finally
-		{
-			Console.SetOut(console);
-		}
+		});
 
-		Assert.Contains("Error: No object to copy from", log.ToString());
+		Assert.Contains("Error: No object to copy from", log);
 		Assert.NotNull(model.GetComponent<BoxCollider>());
 		Assert.False(tool.applyCopy);
 	}

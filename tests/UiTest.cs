@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -47,6 +48,16 @@ static class UiTest
 		Collider collider = target.GetComponent<Collider>();
 		Assert.True(collider == null || collider.enabled, target.name + " does not take taps now");
 		target.gameObject.SendMessage("OnClick");
+	}
+
+	// What the game writes to the console (its Debug.Log lines) while the action runs.
+	public static string Capture(Action action)
+	{
+		TextWriter previous = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		try { action(); } finally { Console.SetOut(previous); }
+		return log.ToString();
 	}
 
 	// Whether a sound effect with this clip is playing now.
