@@ -66,11 +66,6 @@ public class StoreItemsTests
 		return gacha;
 	}
 
-	private static void Click(StoreItem item)
-	{
-		item.gameObject.SendMessage("OnClick");
-	}
-
 	/// <summary>Reads the saved values back from the PlayerPrefs file (setting the file reads it again), as a new session would.</summary>
 	private PlayerDataController Reloaded()
 	{
@@ -91,16 +86,16 @@ public class StoreItemsTests
 
 		Assert.Equal("$0.99", gold.costLabel.text);
 
-		Click(cash);
+		UiTest.Click(cash);
 		Assert.Equal(20, PlayerDataController.instance.gold);
 		Assert.Equal(500, PlayerDataController.instance.cash);
 		Assert.Equal("500", header.cashLabel.text);
 
-		Click(gold);
+		UiTest.Click(gold);
 		EngineHost.Step(2);
 		Assert.Equal(20, PlayerDataController.instance.gold);
 
-		Click(gold);
+		UiTest.Click(gold);
 		UnityStoreKit.Instance.CompletePendingPurchase();
 		Assert.Equal(120, Reloaded().gold);
 		Assert.Equal("120", header.goldLabel.text);
@@ -160,7 +155,7 @@ public class StoreItemsTests
 		Assert.True(gold.saleLabel.gameObject.activeSelf);
 
 		int before = PlayerDataController.instance.gold;
-		Click(gold);
+		UiTest.Click(gold);
 		UnityStoreKit.Instance.CompletePendingPurchase();
 		Assert.Equal(before + 1250, Reloaded().gold);
 
@@ -178,7 +173,7 @@ public class StoreItemsTests
 		cash.cashAmount = 500;
 		EngineHost.Step(1);
 
-		Click(cash);
+		UiTest.Click(cash);
 		EngineHost.Step(30);
 
 		Assert.True(popup.isShown);
@@ -194,7 +189,7 @@ public class StoreItemsTests
 		free.cashAmount = 50;
 		EngineHost.Step(1);
 
-		Click(free);
+		UiTest.Click(free);
 
 		Assert.Equal(50, Reloaded().cash);
 		Assert.Equal("50", header.cashLabel.text);
@@ -213,7 +208,7 @@ public class StoreItemsTests
 
 		foreach (StoreItem item in new StoreItem[] { gold, levels, moves, gacha })
 		{
-			Click(item);
+			UiTest.Click(item);
 			EngineHost.Step(1);
 		}
 		UnityStoreKit.Instance.CompletePendingPurchase();
@@ -236,7 +231,7 @@ public class StoreItemsTests
 
 		foreach (StoreItem item in new StoreItem[] { levels, moves, gacha })
 		{
-			Click(item);
+			UiTest.Click(item);
 			UnityStoreKit.Instance.CompletePendingPurchase();
 		}
 
@@ -257,7 +252,7 @@ public class StoreItemsTests
 		EngineHost.Step(1);
 		Assert.Equal("5 moves", moves.valueLabel.text);
 
-		Click(moves);
+		UiTest.Click(moves);
 		UnityStoreKit.Instance.CompletePendingPurchase();
 
 		Assert.Equal("All moves\nhas been unlocked", moves.valueLabel.text);
