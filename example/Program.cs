@@ -19,7 +19,6 @@ public static class Program
 		{
 			prefs = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "asset-bundle-boot", "PlayerPrefs.txt");
 		}
-		Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(prefs)));
 
 		EngineHost.Reset();
 		EngineHost.PlayerPrefsPath = prefs;
@@ -118,9 +117,11 @@ public static class BootScenes
 		return Child(parent, name).AddComponent<T>();
 	}
 
-	static void Button(GameObject parent, string name, EventDelegate.Callback onClick)
+	static GameObject Button(GameObject parent, string name, EventDelegate.Callback onClick)
 	{
-		EventDelegate.Add(Child<UIButton>(parent, name).onClick, onClick);
+		UIButton button = Child<UIButton>(parent, name);
+		EventDelegate.Add(button.onClick, onClick);
+		return button.gameObject;
 	}
 
 	public static void BuildDownloadScreen()
@@ -150,14 +151,11 @@ public static class BootScenes
 			popup.gachaSprites[i] = Child<UI2DSprite>(panel, "GachaSprite" + i);
 		}
 
-		popup.okButton = Child<UIButton>(panel, "OKButton").gameObject;
-		EventDelegate.Add(popup.okButton.GetComponent<UIButton>().onClick, popup.OnClickOK);
+		popup.okButton = Button(panel, "OKButton", popup.OnClickOK);
 		popup.okButtonOkLabel = Child<UILabel>(popup.okButton, "Label");
 		popup.yesNoButton = Child(panel, "YesNoButton");
-		Button(popup.yesNoButton, "Yes", popup.OnClickYes);
-		Button(popup.yesNoButton, "No", popup.OnClickNo);
-		popup.yesNoButtonYesLabel = Child<UILabel>(popup.yesNoButton.transform.Find("Yes").gameObject, "Label");
-		popup.yesNoButtonNoLabel = Child<UILabel>(popup.yesNoButton.transform.Find("No").gameObject, "Label");
+		popup.yesNoButtonYesLabel = Child<UILabel>(Button(popup.yesNoButton, "Yes", popup.OnClickYes), "Label");
+		popup.yesNoButtonNoLabel = Child<UILabel>(Button(popup.yesNoButton, "No", popup.OnClickNo), "Label");
 		popup.okStoreButton = Child(panel, "OKStoreButton");
 		Button(popup.okStoreButton, "OK", popup.OnClickOK);
 		Button(popup.okStoreButton, "Store", popup.OnClickStore);
