@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Reflection;
 using System.Collections.Generic;
 using UnityEngine;
@@ -7,44 +6,16 @@ using Xunit;
 
 // J19, J20, J23-J26: the small parts, each driven as Unity would (frames stepped, input set through
 // EngineHost), then the rules and branches they rest on.
-public class SmallPartsTests : IDisposable
+public class SmallPartsTests
 {
 	private const string RIG_HEAD = "mixamorig:Hips/mixamorig:Spine/mixamorig:Spine1/mixamorig:Spine2/mixamorig:Neck/mixamorig:Head";
 
-	private readonly string prefsDir;
-
 	public SmallPartsTests()
 	{
-		prefsDir = Path.Combine(Path.GetTempPath(), "smallparts-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(prefsDir);
-		EngineHost.PlayerPrefsPath = Path.Combine(prefsDir, "prefs.txt");
-		EngineHost.Reset();
-	}
-
-	public void Dispose()
-	{
-		EngineHost.Reset();
-		Directory.Delete(prefsDir, true);
+		GameStart.NewPlayer();
 	}
 
 	#region helpers
-
-	private static GameObject Child(Transform parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		if (parent != null)
-			go.transform.SetParent(parent);
-		return go;
-	}
-
-	// Builds the rig path under root and returns its last bone.
-	private static Transform Rig(Transform root, string path)
-	{
-		Transform bone = root;
-		foreach (string part in path.Split('/'))
-			bone = bone.Find(part) ?? Child(bone, part).transform;
-		return bone;
-	}
 
 	// What the inspector would set on a serialized field.
 	private static void Inspect(object target, string field, object value)
@@ -160,7 +131,7 @@ public class SmallPartsTests : IDisposable
 		GameObject model = new GameObject("MM_Model");
 		string[] names = { "Pants", "Pants_02", "Pants_Prem_01", "Shoes", "Shoes_Upper", "Shoes_03", "Torso", "Torso_04", "Prem_Headgear_01", "Body" };
 		foreach (string name in names)
-			Child(model.transform, name).AddComponent<SkinnedMeshRenderer>().sharedMaterial = new Material();
+			UiTest.Add<SkinnedMeshRenderer>(name, model.transform).sharedMaterial = new Material();
 		MainMenuModelSetupAndComponentCopier tool = model.AddComponent<MainMenuModelSetupAndComponentCopier>();
 		EngineHost.Step();
 
@@ -192,7 +163,7 @@ public class SmallPartsTests : IDisposable
 	public void J20_SetupModelLeavesPiecesThatAlreadyHaveTheirItem()
 	{
 		GameObject model = new GameObject("MM_Model");
-		GameObject pants = Child(model.transform, "Pants_02");
+		GameObject pants = UiTest.Obj("Pants_02", model.transform);
 		pants.AddComponent<SkinnedMeshRenderer>().sharedMaterial = new Material();
 		pants.AddComponent<CharacterItemLowerBody>();
 		MainMenuModelSetupAndComponentCopier tool = model.AddComponent<MainMenuModelSetupAndComponentCopier>();
@@ -215,20 +186,20 @@ public class SmallPartsTests : IDisposable
 		source.AddComponent<CapsuleCollider>().radius = 0.3f;
 		source.AddComponent<CharacterCostumeLoader>();
 		source.AddComponent<BoxCollider>();
-		Transform sourceTop = Rig(source.transform, RIG_HEAD + "/mixamorig:HeadTop_End");
-		GameObject cap = Child(sourceTop, "Cap_01");
+		Transform sourceTop = UiTest.At(source, RIG_HEAD + "/mixamorig:HeadTop_End").transform;
+		GameObject cap = UiTest.Obj("Cap_01", sourceTop);
 		cap.transform.localPosition = new Vector3(0f, 0.1f, 0.2f);
 		cap.transform.localScale = new Vector3(2f, 2f, 2f);
 		cap.layer = 9;
-		GameObject hat = Child(sourceTop, "Hat_02");
+		GameObject hat = UiTest.Obj("Hat_02", sourceTop);
 		hat.tag = "Headgear";
 		hat.transform.localPosition = new Vector3(0f, 0.5f, 0f);
 		hat.transform.localScale = new Vector3(3f, 3f, 3f);
 
 		GameObject model = new GameObject("MM_Model");
 		model.AddComponent<BoxCollider>();
-		Transform modelTop = Rig(model.transform, RIG_HEAD + "/mixamorig:HeadTop_End");
-		GameObject ownHat = Child(modelTop, "Hat_02");
+		Transform modelTop = UiTest.At(model, RIG_HEAD + "/mixamorig:HeadTop_End").transform;
+		GameObject ownHat = UiTest.Obj("Hat_02", modelTop);
 		ownHat.layer = 9;
 		MainMenuModelSetupAndComponentCopier tool = model.AddComponent<MainMenuModelSetupAndComponentCopier>();
 		EngineHost.Step();
@@ -268,20 +239,13 @@ public class SmallPartsTests : IDisposable
 		MainMenuModelSetupAndComponentCopier tool = model.AddComponent<MainMenuModelSetupAndComponentCopier>();
 		EngineHost.Step();
 
-		TextWriter console = Console.Out;
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
-		try
+		string log = UiTest.Capture(() =>
 		{
 			tool.applyCopy = true;
 			EngineHost.Step();
-		}
-		finally
-		{
-			Console.SetOut(console);
-		}
+		});
 
-		Assert.Contains("Error: No object to copy from", log.ToString());
+		Assert.Contains("Error: No object to copy from", log);
 		Assert.NotNull(model.GetComponent<BoxCollider>());
 		Assert.False(tool.applyCopy);
 	}
@@ -294,7 +258,7 @@ public class SmallPartsTests : IDisposable
 	public void J23_TattooAttachesUnderTheHeadWithItsOffsets()
 	{
 		GameObject character = new GameObject("Player");
-		Transform head = Rig(character.transform, RIG_HEAD);
+		Transform head = UiTest.At(character, RIG_HEAD).transform;
 		GameObject tattooObject = new GameObject("Tattoo_01");
 		Tattoo tattoo = tattooObject.AddComponent<Tattoo>();
 		Inspect(tattoo, "position", new Vector3(0f, 0.1f, 0.05f));

@@ -1,43 +1,21 @@
-using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
 // J11 store items, driven as the player does: the store's buttons get NGUI's OnClick, frames step,
 // and purchases reach the billing stand-in, which answers unpaid unless a test completes one.
-public class StoreItemsTests : IDisposable
+public class StoreItemsTests
 {
-	private readonly string prefsDir;
 	private readonly HeaderScript header;
 	private readonly GenericPopupManager popup;
 
 	public StoreItemsTests()
 	{
-		EngineHost.Reset();
-		prefsDir = Path.Combine(Path.GetTempPath(), "store-tests-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(prefsDir);
-		EngineHost.PlayerPrefsPath = Path.Combine(prefsDir, "prefs");
-		PlayerDataController.instance = null;
-		PromotionManager.currentPromotion = null;
-
+		GameStart.NewPlayer();
 		header = new GameObject("Header").AddComponent<HeaderScript>();
-		header.goldLabel = Child<UILabel>(header.gameObject, "Gold");
-		header.cashLabel = Child<UILabel>(header.gameObject, "Cash");
+		header.goldLabel = UiTest.Add<UILabel>("Gold", header.transform);
+		header.cashLabel = UiTest.Add<UILabel>("Cash", header.transform);
 		BootScenes.BuildPopup();
 		popup = (GenericPopupManager)UnityEngine.Object.FindObjectOfType(typeof(GenericPopupManager));
-	}
-
-	public void Dispose()
-	{
-		PromotionManager.currentPromotion = null;
-		Directory.Delete(prefsDir, true);
-	}
-
-	private static T Child<T>(GameObject parent, string name) where T : Component
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go.AddComponent<T>();
 	}
 
 	private static T Item<T>(string name) where T : StoreItem
@@ -46,9 +24,9 @@ public class StoreItemsTests : IDisposable
 		go.AddComponent<BoxCollider>();
 		go.AddComponent<UI2DSprite>();
 		T item = go.AddComponent<T>();
-		item.itemSprite = Child<UI2DSprite>(go, "Sprite");
-		item.valueLabel = Child<UILabel>(go, "Value");
-		item.costLabel = Child<UILabel>(go, "Cost");
+		item.itemSprite = UiTest.Add<UI2DSprite>("Sprite", go.transform);
+		item.valueLabel = UiTest.Add<UILabel>("Value", go.transform);
+		item.costLabel = UiTest.Add<UILabel>("Cost", go.transform);
 		return item;
 	}
 
@@ -57,7 +35,7 @@ public class StoreItemsTests : IDisposable
 		StoreItemGold gold = Item<StoreItemGold>("Gold");
 		gold.iapID = "gold_1000";
 		gold.value = value;
-		gold.saleLabel = Child<UILabel>(gold.gameObject, "Sale");
+		gold.saleLabel = UiTest.Add<UILabel>("Sale", gold.transform);
 		return gold;
 	}
 
@@ -65,7 +43,7 @@ public class StoreItemsTests : IDisposable
 	{
 		StoreItemLevels levels = Item<StoreItemLevels>("Levels");
 		levels.iapID = "level_pack";
-		levels.titleLabel = Child<UILabel>(levels.gameObject, "Title");
+		levels.titleLabel = UiTest.Add<UILabel>("Title", levels.transform);
 		levels.additionalPlayerLevels = 3;
 		levels.additionalCharacterLevels = 2;
 		return levels;
@@ -75,7 +53,7 @@ public class StoreItemsTests : IDisposable
 	{
 		StoreItemMoves moves = Item<StoreItemMoves>("Moves");
 		moves.iapID = "moves_pack";
-		moves.titleLabel = Child<UILabel>(moves.gameObject, "Title");
+		moves.titleLabel = UiTest.Add<UILabel>("Title", moves.transform);
 		return moves;
 	}
 
@@ -83,20 +61,15 @@ public class StoreItemsTests : IDisposable
 	{
 		StoreItemHeadgearGacha gacha = Item<StoreItemHeadgearGacha>("Headgear");
 		gacha.iapID = "headgear_gacha";
-		gacha.titleLabel = Child<UILabel>(gacha.gameObject, "Title");
+		gacha.titleLabel = UiTest.Add<UILabel>("Title", gacha.transform);
 		gacha.headgearIDsForGacha.Add(ItemListingData.instance.GetRandomItem(ItemType.Headgear).id);
 		return gacha;
 	}
 
-	private static void Click(StoreItem item)
-	{
-		item.gameObject.SendMessage("OnClick");
-	}
-
-	/// <summary>Reads the saved values back from the PlayerPrefs file, as a new session would.</summary>
+	/// <summary>Reads the saved values back from the PlayerPrefs file (setting the file reads it again), as a new session would.</summary>
 	private PlayerDataController Reloaded()
 	{
-		EngineHost.PlayerPrefsPath = Path.Combine(prefsDir, "prefs");
+		EngineHost.PlayerPrefsPath = EngineHost.PlayerPrefsPath;
 		PlayerDataController.instance = null;
 		return PlayerDataController.instance;
 	}
@@ -113,16 +86,16 @@ public class StoreItemsTests : IDisposable
 
 		Assert.Equal("$0.99", gold.costLabel.text);
 
-		Click(cash);
+		UiTest.Click(cash);
 		Assert.Equal(20, PlayerDataController.instance.gold);
 		Assert.Equal(500, PlayerDataController.instance.cash);
 		Assert.Equal("500", header.cashLabel.text);
 
-		Click(gold);
+		UiTest.Click(gold);
 		EngineHost.Step(2);
 		Assert.Equal(20, PlayerDataController.instance.gold);
 
-		Click(gold);
+		UiTest.Click(gold);
 		UnityStoreKit.Instance.CompletePendingPurchase();
 		Assert.Equal(120, Reloaded().gold);
 		Assert.Equal("120", header.goldLabel.text);
@@ -182,7 +155,7 @@ public class StoreItemsTests : IDisposable
 		Assert.True(gold.saleLabel.gameObject.activeSelf);
 
 		int before = PlayerDataController.instance.gold;
-		Click(gold);
+		UiTest.Click(gold);
 		UnityStoreKit.Instance.CompletePendingPurchase();
 		Assert.Equal(before + 1250, Reloaded().gold);
 
@@ -200,7 +173,7 @@ public class StoreItemsTests : IDisposable
 		cash.cashAmount = 500;
 		EngineHost.Step(1);
 
-		Click(cash);
+		UiTest.Click(cash);
 		EngineHost.Step(30);
 
 		Assert.True(popup.isShown);
@@ -216,7 +189,7 @@ public class StoreItemsTests : IDisposable
 		free.cashAmount = 50;
 		EngineHost.Step(1);
 
-		Click(free);
+		UiTest.Click(free);
 
 		Assert.Equal(50, Reloaded().cash);
 		Assert.Equal("50", header.cashLabel.text);
@@ -235,7 +208,7 @@ public class StoreItemsTests : IDisposable
 
 		foreach (StoreItem item in new StoreItem[] { gold, levels, moves, gacha })
 		{
-			Click(item);
+			UiTest.Click(item);
 			EngineHost.Step(1);
 		}
 		UnityStoreKit.Instance.CompletePendingPurchase();
@@ -258,7 +231,7 @@ public class StoreItemsTests : IDisposable
 
 		foreach (StoreItem item in new StoreItem[] { levels, moves, gacha })
 		{
-			Click(item);
+			UiTest.Click(item);
 			UnityStoreKit.Instance.CompletePendingPurchase();
 		}
 
@@ -279,7 +252,7 @@ public class StoreItemsTests : IDisposable
 		EngineHost.Step(1);
 		Assert.Equal("5 moves", moves.valueLabel.text);
 
-		Click(moves);
+		UiTest.Click(moves);
 		UnityStoreKit.Instance.CompletePendingPurchase();
 
 		Assert.Equal("All moves\nhas been unlocked", moves.valueLabel.text);
