@@ -29,13 +29,9 @@ public class StorePopupController : MonoSingleton<StorePopupController>
 		SaveAndUpdateHeader();
 	}
 
-	/// <summary>
-	/// The free cash is claimed once: the item is switched off after the grant.
-	/// </summary>
 	public void GetFreeCash(StoreItemFreeCash item)
 	{
 		PlayerDataController.instance.cash += item.cashAmount;
-		item.isEnabled = false;
 		SaveAndUpdateHeader();
 	}
 	#endregion
@@ -63,12 +59,6 @@ public class StorePopupController : MonoSingleton<StorePopupController>
 		Purchase(item.iapID, delegate
 		{
 			PlayerDataController.instance.iapUnlockedMovesCount += item.additionalMoves;
-			// With every move unlocked there is nothing left to sell; switching the item off also
-			// shows its notice.
-			if (PlayerDataController.instance.isAllMovesUnlocked)
-			{
-				item.isEnabled = false;
-			}
 		});
 	}
 

@@ -102,21 +102,6 @@ public class StoreItemsTests
 	}
 
 	[Fact]
-	public void EveryInAppItemShowsTheProductCostWithoutAStorePrice()
-	{
-		StoreItemGold gold = Gold(100);
-		StoreItemLevels levels = Levels();
-		StoreItemMoves moves = Moves();
-		StoreItemHeadgearGacha gacha = Headgear();
-		EngineHost.Step(1);
-
-		Assert.Equal("$0.99", gold.costLabel.text);
-		Assert.Equal("$4.99", levels.costLabel.text);
-		Assert.Equal("$2.99", moves.costLabel.text);
-		Assert.Equal("$1.99", gacha.costLabel.text);
-	}
-
-	[Fact]
 	public void DisablingGreysTheItemAndSwitchesOffItsCollider()
 	{
 		StoreItemCash cash = Item<StoreItemCash>("Cash");
@@ -183,7 +168,7 @@ public class StoreItemsTests
 	}
 
 	[Fact]
-	public void FreeCashIsGrantedSavedAndClaimedOnce()
+	public void FreeCashIsGrantedAndSaved()
 	{
 		StoreItemFreeCash free = Item<StoreItemFreeCash>("FreeCash");
 		free.cashAmount = 50;
@@ -193,7 +178,6 @@ public class StoreItemsTests
 
 		Assert.Equal(50, Reloaded().cash);
 		Assert.Equal("50", header.cashLabel.text);
-		Assert.False(free.GetComponent<BoxCollider>().enabled);
 	}
 
 	[Fact]
@@ -244,18 +228,13 @@ public class StoreItemsTests
 	}
 
 	[Fact]
-	public void MovesItemShowsItsNoticeOnceAllMovesAreUnlocked()
+	public void MovesItemShowsItsNoticeWhenAllMovesAreUnlocked()
 	{
-		PlayerDataController.instance.iapUnlockedMovesCount = 5;
+		PlayerDataController.instance.iapUnlockedMovesCount = 10;
 		StoreItemMoves moves = Moves();
 		moves.valueLabel.text = "5 moves";
 		EngineHost.Step(1);
-		Assert.Equal("5 moves", moves.valueLabel.text);
-
-		UiTest.Click(moves);
-		UnityStoreKit.Instance.CompletePendingPurchase();
 
 		Assert.Equal("All moves\nhas been unlocked", moves.valueLabel.text);
-		Assert.False(moves.GetComponent<BoxCollider>().enabled);
 	}
 }

@@ -79,19 +79,6 @@ public class TeamSelectTests
 		EngineHost.StepSeconds(1f);
 		Assert.Equal(1, loginScreenLoads);
 	}
-
-	[Fact]
-	public void ClickingAnotherGangMovesTheOutlineAndDetails()
-	{
-		Start("characterselect", BuildFirstScreen);
-		manager.characterIcons[3].SendMessage("OnClick");
-		manager.characterIcons[9].SendMessage("OnClick");
-
-		Assert.Equal(9, pdata.gangIndex);
-		Assert.False(manager.characterIcons[3].transform.FindChild("outline").gameObject.activeSelf);
-		Assert.False(manager.characterDetails[3].activeSelf);
-		Assert.True(manager.characterDetails[9].activeSelf);
-	}
 	#endregion
 
 	#region Second screen

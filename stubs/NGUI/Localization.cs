@@ -42,43 +42,24 @@ public static class Localization
 		return key;
 	}
 
-	// merge keeps what was loaded before and lays the new rows over it, matching languages by name.
+	// Each load replaces what was loaded before; the game only loads with merge false.
 	public static bool LoadCSV(TextAsset asset, bool merge)
 	{
 		List<List<string>> rows = ReadCSV(asset.text);
 		if (rows.Count == 0)
 			return false;
 		_loaded = true;
-		if (!merge)
-		{
-			_languages.Clear();
-			_dictionary.Clear();
-		}
-
-		List<string> header = rows[0];
-		int[] columns = new int[header.Count];
-		for (int c = 1; c < header.Count; ++c)
-		{
-			columns[c] = _languages.IndexOf(header[c]);
-			if (columns[c] < 0)
-			{
-				_languages.Add(header[c]);
-				columns[c] = _languages.Count - 1;
-			}
-		}
+		_languages = rows[0].GetRange(1, rows[0].Count - 1);
+		_dictionary.Clear();
 
 		for (int r = 1; r < rows.Count; ++r)
 		{
 			List<string> row = rows[r];
 			if (row.Count == 0 || string.IsNullOrEmpty(row[0]))
 				continue;
-			string[] texts;
-			if (!_dictionary.TryGetValue(row[0], out texts))
-				texts = new string[0];
-			if (texts.Length < _languages.Count)
-				Array.Resize(ref texts, _languages.Count);
-			for (int c = 1; c < row.Count && c < header.Count; ++c)
-				texts[columns[c]] = row[c].Replace("\\n", "\n");
+			string[] texts = new string[_languages.Count];
+			for (int c = 1; c < row.Count && c <= _languages.Count; ++c)
+				texts[c - 1] = row[c].Replace("\\n", "\n");
 			_dictionary[row[0]] = texts;
 		}
 		return true;

@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Application, AsyncOperation, SystemInfo and the SystemLanguage/RuntimePlatform
-// enums (Unity engine, not available here): scene loading through the host's registered scene builders,
+// Stand-in for UnityEngine.Application, AsyncOperation, SystemInfo and the SystemLanguage enum
+// (Unity engine, not available here): scene loading through the host's registered scene builders,
 // Quit as a flag the host reads, the device language as the host sets it.
 using System;
 using System.Security.Cryptography;
@@ -24,13 +24,6 @@ namespace UnityEngine
 		Unknown = 42
 	}
 
-	public enum RuntimePlatform
-	{
-		OSXPlayer = 1,
-		WindowsPlayer = 2,
-		LinuxPlayer = 13
-	}
-
 	public static class Application
 	{
 		public static string loadedLevelName { get { return Engine.loadedLevelName; } }
@@ -48,15 +41,6 @@ namespace UnityEngine
 		public static void Quit() { Engine.quitRequested = true; }
 
 		public static SystemLanguage systemLanguage { get { return Engine.systemLanguage; } }
-
-		public static RuntimePlatform platform
-		{
-			get
-			{
-				if (OperatingSystem.IsWindows()) return RuntimePlatform.WindowsPlayer;
-				return OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
-			}
-		}
 	}
 
 	// A scene load spread over a few frames: progress climbs to 0.9, where it waits while

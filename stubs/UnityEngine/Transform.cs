@@ -1,13 +1,12 @@
 // Stand-in for UnityEngine.Transform (Unity engine, not available here): local position, rotation and
 // scale composed through the parents into world values; parenting (keeping the world pose), children
-// by index, by "A/B/C" path (inactive ones too) and by enumeration.
+// by index and by "A/B/C" path (inactive ones too).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal Transform parentRef;
 		internal readonly List<Transform> children = new List<Transform>();
@@ -116,8 +115,6 @@ namespace UnityEngine
 		public int childCount { get { return children.Count; } }
 
 		public Transform GetChild(int index) { return children[index]; }
-
-		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
 		// Children by name or "A/B/C" path, inactive ones included.
 		public Transform Find(string name)
