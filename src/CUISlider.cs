@@ -152,8 +152,9 @@ public class CUISlider : UISlider {
 
     void OnEnable()
     {
-        // Lines the trailing bar up with the main bar so no gap shows on enable.
-        this.value2 = this.value;
+        // Lines the trailing bar up with the main bar so no gap shows on enable; the shown value
+        // is the last requested one.
+        _trueValue = this.value2 = this.value;
     }
 
     float _preAdjustmentCurrentTime;

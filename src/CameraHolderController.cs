@@ -35,7 +35,7 @@ public class CameraHolderController : MonoBehaviour {
             if (touch.phase == TouchPhase.Began)
             {
                 
-                startPosition = touch.position;
+                stationaryPosition = startPosition = touch.position;
                 direction = 0;
             }
 

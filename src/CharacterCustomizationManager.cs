@@ -475,7 +475,7 @@ public class CharacterCustomizationManager : MonoBehaviour
 	/// <summary>
 	/// Records the character's uid against every non-"Default" equipped inventory ID for slots 0 to
 	/// 5, then saves the inventory. The pet owner is updated only if the pet ID is already a key in
-	/// petOwners.
+	/// petOwners; the owner table is saved either way, so a released pet stays released.
 	/// </summary>
 	void SaveCurrentCharacterEquippedItemsOnInventory()
 	{
@@ -493,8 +493,8 @@ public class CharacterCustomizationManager : MonoBehaviour
 		if (playerDataController.petOwners.ContainsKey(currentCharacterData.equippedPet))
 		{
 			playerDataController.petOwners[currentCharacterData.equippedPet] = currentCharacterData.uid;
-			playerDataController.SaveOwnedPets();
 		}
+		playerDataController.SaveOwnedPets();
 	}
 	#endregion
 	#region character shower functions

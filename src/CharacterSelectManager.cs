@@ -60,7 +60,7 @@ public class CharacterSelectManager : MonoBehaviour {
 			if (touch.phase == TouchPhase.Began)
 			{
 				
-				startPosition = touch.position;
+				stationaryPosition = startPosition = touch.position;
 				direction = 0;
 			}
 			

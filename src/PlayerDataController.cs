@@ -440,7 +440,8 @@ public class PlayerDataController {
 	void LevelUp(float exp) {
 		if(exp >= currentLevelRequiredExp) {
 			userExp -= currentLevelRequiredExp;
-			userLevel += 1;
+			// Raises the stored level, leaving out the bonus levels userLevel adds.
+			userLevel = _userLevel + 1;
 
 			// Each level gained adds 3 gold.
 			gold += 3;
@@ -540,11 +541,14 @@ public class PlayerDataController {
 	}
 
 	/// <summary>
-	/// This starts at -1 every run. The getter does not read it back from storage.
+	/// -1 when no point has been saved.
 	/// </summary>
 	private int _latestMapPointIndex = -1;
 	public int latestMapPointIndex {
 		get {
+			if(_latestMapPointIndex == -1) {
+				_latestMapPointIndex = saveData.GetInt("latestMapPointIndex", -1);
+			}
 			return _latestMapPointIndex;
 		}
 

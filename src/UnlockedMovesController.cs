@@ -82,10 +82,12 @@ public class UnlockedMovesController : MonoBehaviour {
             return _players;
         }
     }
+    private List<CPController> _unlockedPlayers;
     /// <summary>
-    /// Indexed by the checkpoint index that the sequence coroutine sets.
+    /// The member whose unlock is on screen: the sequence's players in unlock order, indexed by the
+    /// checkpoint index that the sequence coroutine sets.
     /// </summary>
-    protected CPController player { get { return players[_unlockedCheckpointIndex]; } }
+    protected CPController player { get { return _unlockedPlayers[_unlockedCheckpointIndex]; } }
 
     public bool isCharacterRotating = false;//Condition for allowing the character to rotate
     public Vector3 currMousePos = new Vector3(0, 0, 0);//Holder for saving the current mouse position
@@ -251,7 +253,7 @@ public class UnlockedMovesController : MonoBehaviour {
     {
         // Keys and Values enumerate in the same order, so ads[i] belongs to tplayers[i].
         List<AttackData> ads = new List<AttackData>(unlockedMovesMap.Values);
-        List<CPController> tplayers = new List<CPController>(unlockedMovesMap.Keys);
+        List<CPController> tplayers = _unlockedPlayers = new List<CPController>(unlockedMovesMap.Keys);
         tplayers[0].SetSpecialAttackElementsLayer(25);
         cbattleManager.activePlayer.SetSpecialAttackElementsLayer(25);
         yield return StartCoroutine("PreUnlockedCoroutine");

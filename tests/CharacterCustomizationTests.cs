@@ -144,8 +144,14 @@ public class CharacterCustomizationTests
 			ItemDisplayPet kitty = manager.itemDisplayPets.Single();
 			Assert.True(Selected(kitty));
 			Assert.True(kitty.petInstance.activeInHierarchy);
+
+			// Taking the pet off is saved like wearing it.
+			Click(manager, "BottomAnchor/UnEquipButton");
+			Click(manager, "BottomAnchor/BackButton");
 		});
 		Assert.DoesNotContain("Exception", log);
+		GameStart.Restart();
+		Assert.Equal(ItemListingData.NOT_EQUIPPED, PlayerDataController.instance.petOwners[petCopy]);
 	}
 
 	[Fact]

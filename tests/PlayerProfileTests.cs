@@ -38,6 +38,11 @@ public class PlayerProfileTests
 		Assert.Equal(0f, pdata.userExp);
 		Assert.Equal(1, pdata.prevLevel);
 		Assert.Equal(8, pdata.gold);
+
+		// Bonus levels from the level pack count once: a level-up raises the stored level alone.
+		pdata.bonusPlayerLevels = 2;
+		Assert.True(pdata.AddUserExp(460));
+		Assert.Equal(5, pdata.userLevel);
 	}
 
 	[Fact]

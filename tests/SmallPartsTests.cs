@@ -60,6 +60,10 @@ public class SmallPartsTests
 		Touch(340f, TouchPhase.Ended);
 		Touch(340f, TouchPhase.Stationary);				// after lifting, holding does nothing
 		Assert.Equal(7.8f, Yaw(holder.transform), 3);
+		Touch(100f, TouchPhase.Began);					// a new drag measures a reverse from its own start, not 340
+		Touch(200f, TouchPhase.Moved);
+		Touch(300f, TouchPhase.Moved);
+		Assert.Equal(12.8f, Yaw(holder.transform), 3);
 	}
 
 	[Fact]
@@ -97,6 +101,11 @@ public class SmallPartsTests
 		EngineHost.SetKey(KeyCode.E, true);
 		EngineHost.Step(1);
 		Assert.Equal(3f, Yaw(manager.characterList[1].transform), 3);
+		EngineHost.SetKey(KeyCode.E, false);
+		Touch(500f, TouchPhase.Began);					// a leftward drag with no pause keeps turning one way
+		Touch(420f, TouchPhase.Moved);
+		Touch(300f, TouchPhase.Moved);
+		Assert.Equal(7.6f, Yaw(manager.characterList[1].transform), 3);
 	}
 
 	[Fact]

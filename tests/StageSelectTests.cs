@@ -210,6 +210,8 @@ public class StageSelectTests
 		Assert.Equal(stage, TransitionManager.instance.sceneToBeLoaded);
 		Assert.Same(StageListingData.instance.GetStage(0), StageListingData.instance.GetCurrentStage());
 
+		GameStart.Restart();
+		EngineHost.RegisterScene("stageselect", BuildScreen);
 		OpenScreen();
 		Assert.Same(screen.mapPoints[0], screen.selectedPoint);
 		Assert.True(screen.betPopUp.activeSelf);

@@ -52,14 +52,13 @@ public class TwoBarSliderTests
 	public void LoweringDropsTheMainBarAndTheSecondBarTrails()
 	{
 		BuildSlider();
-		slider.SetValue(0.9f, false);
 		slider.SetValue(0.3f);
 		Assert.Equal(0.3f, mainBar.fillAmount);
-		Assert.Equal(0.9f, secondBar.fillAmount);
+		Assert.Equal(0.5f, secondBar.fillAmount);
 		EngineHost.StepSeconds(0.15f);
-		Assert.Equal(0.9f, secondBar.fillAmount);
+		Assert.Equal(0.5f, secondBar.fillAmount);
 		EngineHost.StepSeconds(0.1f);
-		Assert.InRange(secondBar.fillAmount, 0.31f, 0.89f);
+		Assert.InRange(secondBar.fillAmount, 0.31f, 0.49f);
 		EngineHost.StepSeconds(0.7f);
 		Assert.Equal(0.3f, secondBar.fillAmount, 4);
 		Assert.Equal(0.3f, mainBar.fillAmount);

@@ -182,6 +182,23 @@ public class UnlockedMovesTests
 	}
 
 	[Fact]
+	public void TheDragTurnsTheMemberWhoseUnlockIsShown()
+	{
+		// Rin levelled up to a level that unlocks nothing, ahead of Taro and Mika who unlocked.
+		CPController rin = Member("Rin", 7, true);
+		CPController taro = Member("Taro", 5, true);
+		CPController mika = Member("Mika", 10, true);
+		BuildScene(rin, taro, mika);
+
+		Assert.True(screen.CheckUnlockedMove2());
+		EngineHost.StepSeconds(4.5f);
+		Assert.Equal("Taro " + Localization.Get("UnlockedNewMove"), Label("message").text);
+		Drag(100, 80);
+		Assert.Equal(20f / 6f, taro.eulerAngles.y, 2);
+		Assert.Equal(0f, rin.eulerAngles.y);
+	}
+
+	[Fact]
 	public void AnotherMembersUnlockSwitchesToItBeforeShowing()
 	{
 		CPController alex = Member("Alex", 3, false);
