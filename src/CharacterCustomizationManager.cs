@@ -1338,6 +1338,19 @@ public class CharacterCustomizationManager : MonoBehaviour
 	/// </summary>
 	public void ReloadActiveTab()
 	{
+		StartCoroutine(ReloadActiveTabCoroutine());
+	}
+
+	/// <summary>
+	/// Loads what the newly added items need, as the screen's opening does, before the tab lists
+	/// them; isLoading blocks clicks meanwhile.
+	/// </summary>
+	IEnumerator ReloadActiveTabCoroutine()
+	{
+		isLoading = true;
+		yield return StartCoroutine(LoadRequiredAssets(currentCharacterData));
+		isLoading = false;
+
 		switch (activeTab)
 		{
 			case ActiveTab.Headgear:
@@ -1462,7 +1475,7 @@ public class CharacterCustomizationManager : MonoBehaviour
 	#endregion
 
 	/// <summary>
-	/// Gives the player one copy of every listed item and pet, and saves both.
+	/// Gives the player one copy of every listed item and pet, saves both and lists them.
 	/// </summary>
 	public void CheatAddAllItemsAndPets()
 	{
@@ -1477,5 +1490,6 @@ public class CharacterCustomizationManager : MonoBehaviour
 			playerDataController.AddPet(pet.Key);
 		}
 		playerDataController.SaveOwnedPets();
+		ReloadActiveTab();
 	}
 }

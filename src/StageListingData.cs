@@ -3,8 +3,9 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// Every stage of TextAssets/StageListing (one per gang), and the player's run of stages in the
-/// order PlayerDataController.stageArrangements gives.
+/// Every stage of TextAssets/StageListing (one per gang, and the recruitment stage 0, which belongs
+/// to no gang: gangIndex -1), and the player's run of stages in the order
+/// PlayerDataController.stageArrangements gives.
 /// </summary>
 public class StageListingData
 {

@@ -38,6 +38,11 @@ public class AssetBundleLoaderTests : IDisposable
 	void Boot()
 	{
 		GameStart.NewPlayer();
+		Launch();
+	}
+
+	void Launch()
+	{
 		BootScenes.Register();
 		EngineHost.LoadScene(BootScenes.FIRST_SCENE);
 	}
@@ -137,6 +142,29 @@ public class AssetBundleLoaderTests : IDisposable
 		Assert.Equal(2, PlayerDataController.instance.cachedAssetBundleManifestVersion);
 		GameStart.Restart();
 		Assert.Equal(2, PlayerDataController.instance.cachedAssetBundleManifestVersion);
+	}
+
+	[Fact]
+	public void J15_ALaterLaunchLoadsFromTheCacheAndAnAcceptedUpdateDownloadsAgain()
+	{
+		UseServerCopy();
+		Boot();
+		Assert.True(RunUntil(() => InScene("OpeningScreen")));
+
+		GameStart.Restart();
+		progress.Clear();
+		Launch();
+		Assert.True(RunUntil(() => InScene("OpeningScreen")));
+		Assert.Empty(BundlesShown("Downloading: "));
+		Assert.Contains("clan-logo-bundle", BundlesShown("Loading: "));
+
+		File.WriteAllText(Path.Combine(serverFolder, AssetBundleManager.DETAILS_FILE_NAME), "version,2\n");
+		GameStart.Restart();
+		Launch();
+		Assert.True(RunUntil(() => Popup() != null));
+		Press("Yes");
+		Assert.True(RunUntil(() => InScene("OpeningScreen")));
+		Assert.Contains("clan-logo-bundle", BundlesShown("Downloading: "));
 	}
 
 	[Fact]

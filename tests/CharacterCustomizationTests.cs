@@ -239,6 +239,9 @@ public class CharacterCustomizationTests
 		List<string> items = PlayerDataController.instance.inventory.Values.ToList();
 		List<string> pets = PlayerDataController.instance.ownedPets.Values.ToList();
 		manager.CheatAddAllItemsAndPets();
+		Assert.True(EngineHost.RunUntil(() => !manager.isLoading, 600));
+		Click(manager.itemDisplayHeadgears.Single(d => d.item.id == "HG0001"));
+		Assert.Equal("santa_hat_slot", Slot(manager, 5));
 
 		GameStart.Restart();
 		PlayerDataController pdata = PlayerDataController.instance;

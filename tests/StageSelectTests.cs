@@ -173,10 +173,12 @@ public class StageSelectTests
 
 		Click("StageSelect/Recruitment Yard/Mission:Recruitment");
 		Assert.Same(screen.mapZero, screen.selectedPoint);
+		BootScenes.Register();
 		screen.proceedButton.SendMessage("OnClick");
 		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == TransitionManager.LOADING_SCENE, 10));
 		Assert.Equal("Stage0-Recruitment", TransitionManager.instance.sceneToBeLoaded);
 		Assert.Equal(1, pdata.selectedStageDistrict);
+		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == "Stage0-Recruitment", 3000));
 	}
 
 	[Fact]

@@ -535,7 +535,6 @@ namespace UnityEngine
 			systemLanguage = SystemLanguage.English;
 			Input.Clear();
 			Resources.ClearCache();
-			Caching.CleanCache();
 			PlayerPrefs.Reload();
 		}
 	}

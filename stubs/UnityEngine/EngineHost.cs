@@ -9,8 +9,8 @@ namespace UnityEngine
 	public static class EngineHost
 	{
 		// A new run: destroys every object (DontDestroyOnLoad ones too) without messages; clears time,
-		// frame count, coroutines, invokes, input, loaded assets, pending destroys and scene loads, the
-		// bundle cache and the language; reloads PlayerPrefs from its file. Registered scenes stay.
+		// frame count, coroutines, invokes, input, loaded assets, pending destroys and scene loads and the
+		// language; reloads PlayerPrefs from its file. Registered scenes and the bundle cache's file stay.
 		public static void Reset() { Engine.Reset(); }
 
 		public static void Step(int frames = 1)

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.WWW and Caching (Unity engine, not available here): WWW reads a local path,
 // a file:// URL or an http URL on this machine (localhost/127.0.0.1, short timeout); anything else
-// fails as an unreachable host. Caching remembers in memory which (url, version) pairs were stored.
+// fails as an unreachable host. Caching keeps which (url, version) pairs were stored in a file beside the
+// PlayerPrefs file (its name plus ".cache"), so a later launch over the same file finds them cached.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -65,19 +66,27 @@ namespace UnityEngine
 
 	public static class Caching
 	{
-		static readonly HashSet<string> cached = new HashSet<string>();
+		static string path { get { return PlayerPrefs.path + ".cache"; } }
 
 		public static bool ready { get { return true; } }
 
-		public static bool IsVersionCached(string url, int version) { return cached.Contains(version + " " + url); }
+		public static bool IsVersionCached(string url, int version)
+		{
+			return File.Exists(path) && Array.IndexOf(File.ReadAllLines(path), version + " " + url) >= 0;
+		}
 
 		public static bool CleanCache()
 		{
-			cached.Clear();
+			File.Delete(path);
 			return true;
 		}
 
 		// For the asset-bundle stand-in: records a bundle as downloaded at that version.
-		internal static void MarkCached(string url, int version) { cached.Add(version + " " + url); }
+		internal static void MarkCached(string url, int version)
+		{
+			if (IsVersionCached(url, version)) return;
+			Directory.CreateDirectory(Path.GetDirectoryName(path));
+			File.AppendAllText(path, version + " " + url + "\n");
+		}
 	}
 }
