@@ -55,8 +55,9 @@ public class GachaTests
 		scene.Answer("OK");
 		Assert.False(scene.popup.isShown);
 		Assert.True(scene.viewCamera.activeSelf);
+		Assert.Contains(scene.customization.itemDisplayHeadgears, d => d.item.id == "HG0002");
 		// The won cap is worn at the first tap.
-		scene.customization.itemDisplayHeadgears.Single(d => d.item.id == "HG0002").gameObject.SendMessage("OnClick");
+		UiTest.Click(scene.customization.itemDisplayHeadgears.Single(d => d.item.id == "HG0002"));
 		Assert.Equal("baseball_cap_slot", scene.customization.currentUMACharacter.umaDynamicAvatar.builtSlots[5]);
 
 		GameStart.Restart();
