@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// The 14 gang leaders of TextAssets/CharacterListing, and the characters made from them.
@@ -57,7 +58,7 @@ public class CharacterListingData
 			leader.uid = values[2];
 			for (int j = 0; j < CharacterData.STAT_COUNT; j++)
 			{
-				leader.baseStats[j] = float.Parse(values[4 + j]);
+				leader.baseStats[j] = float.Parse(values[4 + j], CultureInfo.InvariantCulture);
 			}
 
 			modelGenders.Add(leader.modelName, (DBGender)Enum.Parse(typeof(DBGender), values[3]));

@@ -44,9 +44,8 @@ public class Conversation
       case ConversationType.INTRO:
         dialog += "INT";
         break;
-      // BOSS shares the "INT" code with INTRO, so both read the same localized keys.
       case ConversationType.BOSS:
-        dialog += "INT";
+        dialog += "BOS";
         break;
       case ConversationType.ENDING_WIN:
         dialog += "WIN";

@@ -267,9 +267,10 @@ public class GenericPopupManager : MonoSingleton<GenericPopupManager>
 		AnimatePopup(time);
 	}
 
-	public void ShowDailyRewardClaimWithSpritePopup(string header, string title, string name, string body, Sprite sprite, float time)
+	public void ShowDailyRewardClaimWithSpritePopup(string header, string title, string name, string body, Sprite sprite, float time, System.Action OnPopupClosed)
 	{
 		ResetPopupValues(header, Color.white, name + "\n" + body);
+		this.onPopupClosed = OnPopupClosed;
 
 		ShowTitle(title);
 		ShowItemSprite(sprite);

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Created with new instead of AddComponent, so it is used only as a plain data holder and its
@@ -90,9 +91,9 @@ public class ItemListingData : MonoBehaviour
       
       // Literal "\n" sequences in the effect text columns become real line breaks.
       item.SetItemEffects(
-        float.Parse(values[12]),
-        float.Parse(values[13]),
-        float.Parse(values[14]),
+        float.Parse(values[12], CultureInfo.InvariantCulture),
+        float.Parse(values[13], CultureInfo.InvariantCulture),
+        float.Parse(values[14], CultureInfo.InvariantCulture),
         values[15].Replace(@"\n", "\n"),
         values[16],
         values[17],

@@ -20,12 +20,13 @@ public class ItemPreviewPanel : MonoBehaviour
 
 	public void SetPreview(Item item)
 	{
-		// Reselecting the same item skips the rebuild; ClearPreview resets this so the next call
-		// always redraws.
+		// Reselecting the same item skips the rebuild; ClearPreview and a pet preview reset this so
+		// the next call always redraws.
 		if (currentItem == item)
 			return;
 
 		currentItem = item;
+		currentPet = null;
 
 		string path = string.Empty;
 		// Types outside the four outfit slots leave the path empty, so no sprite loads.
@@ -128,6 +129,7 @@ public class ItemPreviewPanel : MonoBehaviour
 			return;
 
 		currentPet = pet;
+		currentItem = null;
 
 		string path = "Textures/UI/" + pet.petManagerSpriteName;
 

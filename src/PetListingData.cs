@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Created with new, so, like ItemListingData, it serves only as a data holder.
@@ -54,12 +55,12 @@ public class PetListingData : MonoBehaviour
       );
       
       pet.SetPetEffects(
-        float.Parse(values[7]),
-        float.Parse(values[8]),
-        float.Parse(values[9]),
-        float.Parse(values[10]),
-        float.Parse(values[11]),
-        float.Parse(values[12]),
+        float.Parse(values[7], CultureInfo.InvariantCulture),
+        float.Parse(values[8], CultureInfo.InvariantCulture),
+        float.Parse(values[9], CultureInfo.InvariantCulture),
+        float.Parse(values[10], CultureInfo.InvariantCulture),
+        float.Parse(values[11], CultureInfo.InvariantCulture),
+        float.Parse(values[12], CultureInfo.InvariantCulture),
         values[13]
       );
       

@@ -468,7 +468,8 @@ public class PetManager : MonoBehaviour
 			Localization.Get(pets[currentPetIndex].name),
 			message,
 			pets[currentPetIndex].GetSprite(),
-			0.1f
+			0.1f,
+			OnPopupOKClosed
 		);
 	}
 	

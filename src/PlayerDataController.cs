@@ -193,12 +193,12 @@ public class PlayerDataController {
 	}
 
 	/// <summary>
-	/// Adds the uid to kTeamMembers only while it holds fewer than 3 entries. It neither saves the
-	/// list nor adds the character to teamMap.
+	/// Adds a new character only while fewer than 3 members are active, through AddMember, which
+	/// then makes it active.
 	/// </summary>
 	public CharacterData AddActiveMember(CharacterData cdata) {
-		if(kTeamMembers.Count < 3 && !kTeamMembers.Contains(cdata.uid)) {
-			kTeamMembers.Add(cdata.uid);
+		if(kActiveTeamMembers.Count < 3 && !kActiveTeamMembers.Contains(cdata.uid)) {
+			AddMember(cdata);
 		}
 
 		return cdata;
@@ -342,7 +342,7 @@ public class PlayerDataController {
 		do {
 			randomText = string.Empty;
 			for(int i=0; i<numUID; i++) {
-				randomText += allowedUIDText[UnityEngine.Random.Range(0, allowedUIDText.Length - 1)];
+				randomText += allowedUIDText[UnityEngine.Random.Range(0, allowedUIDText.Length)];
 			}
 		} while(kActiveTeamMembers.Contains(randomText));
 

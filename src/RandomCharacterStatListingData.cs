@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class RandomCharacterStatListingData
 {
@@ -51,18 +52,19 @@ public class RandomCharacterStatListingData
 		_characterStatInfoMap.Clear();
 		for (int i = 1; i < lines.Length; ++i)
 		{
+			if(string.IsNullOrEmpty(lines[i])) continue;
 			string[] values = lines[i].Split(',');
 
 			// The type name must match the enum exactly, because this parse is case-sensitive.
 			CharacterStatType type = (CharacterStatType) Enum.Parse(typeof(CharacterStatType), values[0]);
 			CharacterStatsInfo characterStatInfo = new CharacterStatsInfo(
 				type,
-				float.Parse(values[1]),
-				float.Parse(values[2]),
-				float.Parse(values[3]),
-				float.Parse(values[4]),
-				float.Parse(values[5]),
-				float.Parse(values[6])
+				float.Parse(values[1], CultureInfo.InvariantCulture),
+				float.Parse(values[2], CultureInfo.InvariantCulture),
+				float.Parse(values[3], CultureInfo.InvariantCulture),
+				float.Parse(values[4], CultureInfo.InvariantCulture),
+				float.Parse(values[5], CultureInfo.InvariantCulture),
+				float.Parse(values[6], CultureInfo.InvariantCulture)
 			);
 
 			_characterStatInfoMap.Add(type, characterStatInfo);

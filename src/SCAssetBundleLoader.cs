@@ -30,7 +30,6 @@ public class SCAssetBundleLoader : MonoBehaviour {
 	private bool hasLoadingError;
 	private string loadingErrorMsg;
 	private bool didClickYes;
-	private Action<GameObject> onCharacterLoaded;
 	
 	void Awake() {
 		// These two flags are inspector switches for resetting data. They act on every Awake,
@@ -531,6 +530,7 @@ public class SCAssetBundleLoader : MonoBehaviour {
 		// gang fetches only its own scene.
 		if(CharacterListingData.instance.GetCharacterByIndex(playerDataController.gangIndex).characterFirstName == "Ninja") {
 			for(int i = 0; i < 11; i++) {
+				startTime = Time.realtimeSinceStartup;
 				string firstName = CharacterListingData.instance.GetCharacterByIndex(i).characterFirstName;
 				assetBundleName = "gang-scene-" + firstName.ToLower() + "-bundle";
 				assetName = "Scene_" + firstName;
@@ -593,6 +593,7 @@ public class SCAssetBundleLoader : MonoBehaviour {
 		AssetBundleLoadAssetOperation request;
 		if(CharacterListingData.instance.GetCharacterByIndex(playerDataController.gangIndex).characterFirstName == "Ninja") {
 			for(int i = 0; i < 11; i++) {
+				startTime = Time.realtimeSinceStartup;
 				string firstName = CharacterListingData.instance.GetCharacterByIndex(i).characterFirstName;
 				assetBundleName = "gang-scene-" + firstName.ToLower() + "-bundle";
 				assetName = "Scene_" + firstName;
@@ -690,8 +691,8 @@ public class SCAssetBundleLoader : MonoBehaviour {
 		loadedAssetBundles.Clear();
 		for(int i = 0; i < playerDataController.GetActiveMembersCount; i++) {
 			startTime = Time.realtimeSinceStartup;
-			string assetBundleName = SCAssetBundleListingData.instance.GetAssetBundleName(playerDataController.GetMember(i).modelName);
-			string assetName = UMACharacterRecipeListingData.instance.GetDefaultSlotRecipe(playerDataController.GetMember(i).modelName, 0).slotName + "_Slot";
+			string assetBundleName = SCAssetBundleListingData.instance.GetAssetBundleName(playerDataController.GetActiveMember(i).modelName);
+			string assetName = UMACharacterRecipeListingData.instance.GetDefaultSlotRecipe(playerDataController.GetActiveMember(i).modelName, 0).slotName + "_Slot";
 			AssetBundleLoadAssetOperation request = AssetBundleManager.LoadAssetAsync(assetBundleName, assetName, typeof(SlotDataAsset), OnDownloadProgressChanged, OnLoadingProgressChanged, OnLoadingError);
 			
 			if(request == null) {
@@ -982,7 +983,7 @@ public class SCAssetBundleLoader : MonoBehaviour {
 		Application.Quit();
 	}
 
-	protected IEnumerator InstantiateGameObjectAsync(string assetBundleName, string assetName) {
+	protected IEnumerator InstantiateGameObjectAsync(string assetBundleName, string assetName, Action<GameObject> onCharacterLoaded) {
 		if(!isInitialized) {
 			yield return StartCoroutine(Initialize());
 		}
@@ -1003,7 +1004,7 @@ public class SCAssetBundleLoader : MonoBehaviour {
 			
 			if (onCharacterLoaded != null) {
 				onCharacterLoaded(instance);
-				// Cleared after one use so a later load cannot call it again.
+				// Cleared after its one use.
 				onCharacterLoaded = null;
 			}
 		}
@@ -1012,10 +1013,8 @@ public class SCAssetBundleLoader : MonoBehaviour {
 	}
 
 	public void LoadGangMember(string assetBundleName, string assetName, Action<GameObject> OnCharacterLoaded) {
-		// Only one callback is stored. Calling this again before the first load finishes replaces
-		// it, so the first result goes to the second caller and the second load calls nothing.
-		onCharacterLoaded = OnCharacterLoaded;
-		StartCoroutine(InstantiateGameObjectAsync(assetBundleName, assetName));
+		// Each load keeps its own callback, so loads that overlap each reach their own caller.
+		StartCoroutine(InstantiateGameObjectAsync(assetBundleName, assetName, OnCharacterLoaded));
 	}
 	
 	public IEnumerator LoadSlot(string assetBundleName, string slotName, Action<SlotDataAsset> onSlotLoaded) {

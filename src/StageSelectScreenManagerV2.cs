@@ -97,6 +97,9 @@ public class StageSelectScreenManagerV2 : MonoBehaviour
 
 		defaultPosition = transform.localPosition;
 		CheckArrows();
+		// Captured before the branch below. Move and ShowRecentMapPoint place the active dot 50
+		// units per page from this point.
+		dotStartPos = activeDot.transform.localPosition;
 
 		// A negative index means no map point has been chosen yet. That case, and a newly unlocked
 		// district, get the animated opening. Otherwise the last chosen point is restored at once.
@@ -109,9 +112,6 @@ public class StageSelectScreenManagerV2 : MonoBehaviour
 			ShowRecentMapPoint();
 		}
 
-		// Captured after the branch above. Move and ShowRecentMapPoint place the active dot 50
-		// units per page from this point.
-		dotStartPos = activeDot.transform.localPosition;
 		HideInactivePages();
 
 		// Resets the ad stat bonus to 1 each time this screen opens.
@@ -760,7 +760,7 @@ public class StageSelectScreenManagerV2 : MonoBehaviour
 	IEnumerator ShowBucksCoroutine()
 	{
 		header.EnableHeaderButtons(false);
-		FadeInCoroutine(storePopUp);
+		StartCoroutine(FadeInCoroutine(storePopUp));
 		MoveItemsRight();
 		goldPanel.SetActive(false);
 		bucksPanel.SetActive(true);
@@ -783,7 +783,7 @@ public class StageSelectScreenManagerV2 : MonoBehaviour
 	IEnumerator ShowGoldCoroutine()
 	{
 		header.EnableHeaderButtons(false);
-		FadeInCoroutine(storePopUp);
+		StartCoroutine(FadeInCoroutine(storePopUp));
 		MoveItemsRight();
 		bucksPanel.SetActive(false);
 		goldPanel.SetActive(true);
@@ -813,6 +813,7 @@ public class StageSelectScreenManagerV2 : MonoBehaviour
 			sprite.alpha = Mathf.Lerp(0, 1, t / duration);
 			yield return new WaitForEndOfFrame();
 		}
+		sprite.alpha = 1;
 	}
 
 	IEnumerator FadeOutCoroutine(GameObject go)
@@ -873,7 +874,7 @@ public class StageSelectScreenManagerV2 : MonoBehaviour
 			iTween.PunchScale(reward.gameObject, Vector3.one * 0.1f, 0.5f);
 		}
 
-		betAmount.text = pdataController.currentFightCost.ToString("#");
+		betAmount.text = currentBet.ToString("#");
 		selectedPoint.lblCost.text = currentBet.ToString("#");
 
 		upperBet.text = currentBet < upperLimit ? (currentBet + lowerLimit).ToString("#") : string.Empty;
@@ -901,7 +902,7 @@ public class StageSelectScreenManagerV2 : MonoBehaviour
 			iTween.PunchScale(reward.gameObject, Vector3.one * 0.1f, 0.5f);
 		}
 
-		betAmount.text = pdataController.currentFightCost.ToString("#");
+		betAmount.text = currentBet.ToString("#");
 		selectedPoint.lblCost.text = currentBet.ToString();
 		lowerBet.text = currentBet > upperLimit ? (currentBet - lowerLimit).ToString() : string.Empty;
 		upperBet.text = (currentBet + lowerLimit).ToString();

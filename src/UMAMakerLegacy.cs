@@ -391,7 +391,7 @@ public class UMAMakerLegacy : MonoBehaviour
             foreach (Material mat in r.sharedMaterials)
             {
                 //Check the shader and then apply it
-                if (mat.shader.name == "UMA/TransparentTwoSided")
+                if (mat.shader.name == "UMA/TransparentTwoSided" || mat.shader.name == "Legacy Shaders/Transparent/Diffuse")
                 {
                     // Shader.Find returns null when the shader is not included in the build.
                     mat.shader = Shader.Find("Legacy Shaders/Transparent/Diffuse");
@@ -722,9 +722,9 @@ public class UMAMakerLegacy : MonoBehaviour
             }
             else if (slotRecipe.slotNumber == 8 && slotRecipe.slotName.Contains("CatwomanMinion1"))
             {
-                // Shoes placed in slot 8 follow the current pants, which assumes slot 7 is already
-                // filled. CreateHuman sets lower body before footgear, so this order must be kept.
-                if (umaData.GetSlot(7).asset.slotName == "CatwomanMinion1_Pants")
+                // Shoes placed in slot 8 follow the current pants; with slot 7 empty they take the
+                // second variant. CreateHuman sets lower body before footgear, so this order must be kept.
+                if (umaData.GetSlot(7) != null && umaData.GetSlot(7).asset.slotName == "CatwomanMinion1_Pants")
                 {
                     SetSlot(umaData, 8, "CatwomanMinion1_Shoes");
                     AddOverlay(umaData, 8, "CatwomanMinion1");
@@ -773,7 +773,7 @@ public class UMAMakerLegacy : MonoBehaviour
             }
             else if (slotRecipe.slotNumber == 8 && slotRecipe.slotName.Contains("Ninja"))
             {
-                if (umaData.GetSlot(7).asset.slotName == "Ninja_Pants")
+                if (umaData.GetSlot(7) != null && umaData.GetSlot(7).asset.slotName == "Ninja_Pants")
                 {
                     SetSlot(umaData, 8, "Ninja_Shoes");
                     AddOverlay(umaData, 8, "Ninja");
@@ -977,7 +977,7 @@ public class UMAMakerLegacy : MonoBehaviour
                 else
                 {
                     UMACharacterSlotRecipe defaultSlotRecipe = UMACharacterRecipeListingData.instance.GetDefaultSlotRecipe(cdata.modelName, int.Parse(res[0]));
-                    if (IsSlotValid(defaultSlotRecipe))
+                    if (IsSlotValid(defaultSlotRecipe) && umaData.umaRecipe.slotDataList[defaultSlotRecipe.slotNumber] != null)
                     {
                         RemoveOverlay(umaData, defaultSlotRecipe.slotNumber, defaultSlotRecipe.overlayName);
                         RemoveSlot(umaData, defaultSlotRecipe.slotNumber);
@@ -1035,7 +1035,7 @@ public class UMAMakerLegacy : MonoBehaviour
                     else
                     {
                         UMACharacterSlotRecipe defaultSlotRecipe = UMACharacterRecipeListingData.instance.GetDefaultSlotRecipe(cdata.modelName, int.Parse(res[0]));
-                        if (IsSlotValid(defaultSlotRecipe))
+                        if (IsSlotValid(defaultSlotRecipe) && umaData.umaRecipe.slotDataList[defaultSlotRecipe.slotNumber] != null)
                         {
                             RemoveOverlay(umaData, defaultSlotRecipe.slotNumber, defaultSlotRecipe.overlayName);
                             RemoveSlot(umaData, defaultSlotRecipe.slotNumber);

@@ -391,6 +391,8 @@ public class UnlockedMovesController : MonoBehaviour {
                 player.eulerAngles = Vector3.Lerp(characterOrigRot, Vector3.zero, t/timeDur);
                 yield return new WaitForEndOfFrame();
             }
+            // The loop ends before t reaches timeDur, so the end values are set after it.
+            player.eulerAngles = Vector3.zero;
 
             #region show all widget
             t = 0;
@@ -415,6 +417,10 @@ public class UnlockedMovesController : MonoBehaviour {
                     
                 }
                 yield return new WaitForEndOfFrame();
+            }
+            for (int i = 0; i < widgets.Count; i++)
+            {
+                widgets[i].alpha = shadeSprite != widgets[i] ? 1f : 0.039215687f;
             }
             #endregion
         }

@@ -243,11 +243,27 @@ public class AssetBundleLoaderTests : IDisposable
 	public void J15_ToAStageLoadsTheTeamAndTheStageGangThenTheStageLevel(string from, string stage, string opponents)
 	{
 		BootToOpeningScreenWithATeam();
+		// The active members load, though the team lists another first.
+		CharacterData tyler = PlayerDataController.instance.AddMember(1);
+		PlayerDataController.instance.kActiveTeamMembers = new List<string> { tyler.uid };
 		GoTo(from);
 		StageListingData.instance.SetCurrentStage(stage);
 		TransitionManager.instance.TransitionTo(stage, true);
 		Assert.True(RunUntil(() => InScene(stage)));
-		Assert.Equal(new HashSet<string> { "char-alex-bundle", opponents }, BundlesShown("Loading: "));
+		Assert.Equal(new HashSet<string> { "char-tyler-bundle", opponents }, BundlesShown("Loading: "));
+	}
+
+	[Fact]
+	public void OverlappingGangMemberLoadsEachReachTheirOwnCaller()
+	{
+		BootToOpeningScreenWithATeam();
+		SCAssetBundleLoader loader = GameObject.Find("AssetBundleLoader").GetComponent<SCAssetBundleLoader>();
+		GameObject alex = null, tyler = null;
+		loader.LoadGangMember("gang-scene-alex-bundle", "Scene_Alex", loaded => alex = loaded);
+		loader.LoadGangMember("gang-scene-tyler-bundle", "Scene_Tyler", loaded => tyler = loaded);
+		Assert.True(RunUntil(() => alex != null && tyler != null, 600));
+		Assert.Equal("Scene_Alex(Clone)", alex.name);
+		Assert.Equal("Scene_Tyler(Clone)", tyler.name);
 	}
 
 	[Fact]

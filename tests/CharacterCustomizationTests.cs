@@ -6,7 +6,7 @@ using Xunit;
 
 public class CharacterCustomizationTests
 {
-	const int TYLER = 1, ALLIE = 4;
+	const int TYLER = 1, ALLIE = 4, NINJA = 13;
 
 	// The player opens the screen from the stats upgrade screen and waits for it to load.
 	static CharacterCustomizationManager Open(CharacterData character)
@@ -216,6 +216,9 @@ public class CharacterCustomizationTests
 		Click(jacket);
 		Assert.Equal("biker_jacket_slot", Slot(manager, 6));
 		Assert.Null(Slot(manager, 9));
+		// A piece whose condition "9|true" put the hands on comes off after the jacket took them off.
+		manager.currentUMACharacter.Unequip(ItemListingData.instance.GetSpecificItem("HG0002").slotRecipe, "9|true");
+		Assert.Null(Slot(manager, 9));
 
 		Click(manager, "BottomAnchor/UnEquipButton");
 		Assert.Equal("Tyler_Torso", Slot(manager, 6));
@@ -229,6 +232,15 @@ public class CharacterCustomizationTests
 		int builds = Model(manager).buildCount;
 		Click(manager, "BottomAnchor/UnEquipButton");
 		Assert.Equal(builds, Model(manager).buildCount);
+	}
+
+	[Fact]
+	public void NinjaShoesWithNoPantsTakeTheirSecondVariant()
+	{
+		GameStart.NewPlayer();
+		CharacterCustomizationManager manager = Open(PlayerDataController.instance.AddMember(NINJA, "Kage"));
+		Assert.Null(Slot(manager, 7));
+		Assert.Equal("Ninja_Shoes1", Slot(manager, 8));
 	}
 
 	[Fact]

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Xunit;
 
@@ -95,6 +96,8 @@ public class ListingsTests
 		Assert.Equal(Conversation.ConversationType.ENDING_WIN,
 			DialogListingData.instance.GetConversation("Harbor Docks", 1, Conversation.ConversationType.ENDING_WIN).conversationType);
 		Assert.Same(intro, DialogListingData.instance.GetConversation("Nowhere", 9, Conversation.ConversationType.BOSS));
+		// A boss conversation reads its own keys, not the intro's; with no text written the key comes back.
+		Assert.Equal("HarborBOSS1C0", new Conversation("Harbor Docks", 1, Conversation.ConversationType.BOSS, intro.dialogs).GetLocalizedDialogByIndex(0));
 	}
 
 	[Fact]
@@ -113,8 +116,13 @@ public class ListingsTests
 	public void J3_RandomStatProfilesScaleARandomMember()
 	{
 		GameStart.NewPlayer();
-		RandomCharacterStatListingData stats = RandomCharacterStatListingData.instance;
-		Assert.Equal(140f, stats.GetCharacterStatInfoPercentage(CharacterStatType.Loyalist, CharacterData.StatType.Loyalty));
+		// Read on a device whose decimal separator is a comma; the file ends with a line break.
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		RandomCharacterStatListingData stats;
+		try { stats = RandomCharacterStatListingData.instance; }
+		finally { CultureInfo.CurrentCulture = culture; }
+		Assert.Equal(137.5f, stats.GetCharacterStatInfoPercentage(CharacterStatType.Loyalist, CharacterData.StatType.Loyalty));
 		Assert.Equal(80f, stats.GetCharacterStatInfoPercentage(CharacterStatType.Loyalist, CharacterData.StatType.Bravery));
 		Assert.Equal(5, Enumerable.Range(0, 100).Select(i => stats.GetRandomCharacterStatInfo().type).Distinct().Count());
 

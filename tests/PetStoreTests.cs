@@ -88,7 +88,9 @@ public class PetStoreTests : IDisposable
 		Assert.Equal("You acquired a new pet!", scene.popup.TitleText.text);
 		Assert.Equal("Kitty\nAttack + 2, Loyalty + 2", scene.popup.BodyText.text);
 		Assert.Equal("pet_kitty", scene.popup.itemSprite.sprite2D.name);
+		Assert.False(View("Container/Camera").activeSelf);
 		scene.Answer("OK");
+		Assert.True(View("Container/Camera").activeSelf);
 
 		// The last pet: priced in gold, with a special effect; no arrow to its right.
 		Walk(5);

@@ -67,6 +67,17 @@ public class PlayerProfileTests
 	}
 
 	[Fact]
+	public void AddActiveMemberPutsANewCharacterInTheTeamAsActive()
+	{
+		GameStart.NewPlayer();
+		pdata.AddActiveMember(CharacterListingData.instance.CreateCharacter(0, pdata.GetRandomUID(), "Rookie"));
+
+		GameStart.Restart();
+		Assert.Equal(1, pdata.GetTeamMembersCount);
+		Assert.Equal("Rookie", pdata.GetActiveMember(0).userName);
+	}
+
+	[Fact]
 	public void InventoryAndPetsAreBookedEquippedAndUnequipped()
 	{
 		GameStart.NewPlayer();

@@ -15,6 +15,9 @@ public class StageSelectTests
 
 	PlayerDataController pdata { get { return PlayerDataController.instance; } }
 
+	// Where the scene puts the first page's dot.
+	static readonly Vector3 DOT_START = new Vector3(-25, -40, 0);
+
 	MapPoint Point(string name, Transform page, int lineupIndex, int trueSIndex, string cost)
 	{
 		MapPoint point = UiTest.Add<MapPoint>(name, page);
@@ -65,6 +68,7 @@ public class StageSelectTests
 		Transform t = s.transform;
 		s.pageDots = UiTest.Obj("PageDots", t);
 		s.activeDot = UiTest.Obj("ActiveDot", s.pageDots.transform);
+		s.activeDot.transform.localPosition = DOT_START;
 		s.arrows = UiTest.Obj("Arrows", t, false);
 		s.backButton = UiTest.Button("Back", t, s.ReturnToMainMenu).gameObject;
 		s.proceedButton = UiTest.Button("Proceed", t, s.Proceed).gameObject;
@@ -187,6 +191,7 @@ public class StageSelectTests
 		StartPlayer(3);
 		Assert.Equal("Harbor District", screen.districtName.text);
 		Assert.Same(district1Image, screen.districtImage.sprite2D);
+		Assert.Equal(DOT_START, screen.activeDot.transform.localPosition);
 
 		Select("Mission:Target");
 		Assert.True(screen.betPopUp.activeSelf && screen.proceedButton.activeSelf);
@@ -217,6 +222,7 @@ public class StageSelectTests
 		OpenScreen();
 		Assert.Same(screen.mapPoints[0], screen.selectedPoint);
 		Assert.True(screen.betPopUp.activeSelf);
+		Assert.Equal(DOT_START, screen.activeDot.transform.localPosition);
 	}
 
 	[Fact]
@@ -238,6 +244,17 @@ public class StageSelectTests
 		Assert.Equal("", screen.upperBet.text);
 		Assert.Equal("9000", screen.lowerBet.text);
 		Assert.Equal("20000", screen.reward.text);
+	}
+
+	[Fact]
+	public void APointWithNoCostKeepsTheBetLabelAtTheFloor()
+	{
+		StartPlayer(3);
+		screen.betAmount.text = "1000";
+		screen.mapPoints[2].lblCost.text = "0";
+		Select("Mission:Daily");
+		Click("StageSelect/BetPopUp/BetDown");
+		Assert.Equal("1000", screen.betAmount.text);
 	}
 
 	[Fact]
