@@ -1004,8 +1004,6 @@ public class SCAssetBundleLoader : MonoBehaviour {
 			
 			if (onCharacterLoaded != null) {
 				onCharacterLoaded(instance);
-				// Cleared after its one use.
-				onCharacterLoaded = null;
 			}
 		}
 
