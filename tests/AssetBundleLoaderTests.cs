@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J15: the boot from RequiredAssetBundlesDownloader and the transitions through the loading scene, run
+/// The boot from RequiredAssetBundlesDownloader and the transitions through the loading scene, run
 /// through the example's scenes against the asset-bundle server folder (or a temp copy of it).
 /// </summary>
 public class AssetBundleLoaderTests : IDisposable
@@ -112,7 +112,7 @@ public class AssetBundleLoaderTests : IDisposable
 	}
 
 	[Fact]
-	public void J15_BootLoadsEveryRequiredBundleWithProgressThenOpeningScreen()
+	public void BootLoadsEveryRequiredBundleWithProgressThenOpeningScreen()
 	{
 		Boot();
 		string message = null;
@@ -127,7 +127,7 @@ public class AssetBundleLoaderTests : IDisposable
 	}
 
 	[Fact]
-	public void J15_NewerVersionAsksFirstAndYesRaisesTheSavedVersion()
+	public void NewerVersionAsksFirstAndYesRaisesTheSavedVersion()
 	{
 		UseServerCopy();
 		File.WriteAllText(Path.Combine(serverFolder, AssetBundleManager.DETAILS_FILE_NAME), "version,2\nsize,48.5\ngame_event_version,1\n");
@@ -145,7 +145,7 @@ public class AssetBundleLoaderTests : IDisposable
 	}
 
 	[Fact]
-	public void J15_ALaterLaunchLoadsFromTheCacheAndAnAcceptedUpdateDownloadsAgain()
+	public void ALaterLaunchLoadsFromTheCacheAndAnAcceptedUpdateDownloadsAgain()
 	{
 		UseServerCopy();
 		Boot();
@@ -168,7 +168,7 @@ public class AssetBundleLoaderTests : IDisposable
 	}
 
 	[Fact]
-	public void J15_NewerVersionNoKeepsTheSavedVersionAndStillLoads()
+	public void NewerVersionNoKeepsTheSavedVersionAndStillLoads()
 	{
 		UseServerCopy();
 		File.WriteAllText(Path.Combine(serverFolder, AssetBundleManager.DETAILS_FILE_NAME), "version,2\n");
@@ -181,7 +181,7 @@ public class AssetBundleLoaderTests : IDisposable
 	}
 
 	[Fact]
-	public void J15_MissingBundleShowsTheErrorAndYesRetries()
+	public void MissingBundleShowsTheErrorAndYesRetries()
 	{
 		UseServerCopy();
 		string bundle = Path.Combine(serverFolder, "clan-logo-bundle");
@@ -198,7 +198,7 @@ public class AssetBundleLoaderTests : IDisposable
 	}
 
 	[Fact]
-	public void J15_MissingBundleNoQuitsOnTheFirstScene()
+	public void MissingBundleNoQuitsOnTheFirstScene()
 	{
 		UseServerCopy();
 		File.Delete(Path.Combine(serverFolder, "stage7-bundle"));
@@ -211,7 +211,7 @@ public class AssetBundleLoaderTests : IDisposable
 	}
 
 	[Fact]
-	public void J15_MissingBundleNoElsewhereReturnsToTheOpeningScreen()
+	public void MissingBundleNoElsewhereReturnsToTheOpeningScreen()
 	{
 		UseServerCopy();
 		BootToOpeningScreenWithATeam();
@@ -228,7 +228,7 @@ public class AssetBundleLoaderTests : IDisposable
 	[Theory]
 	[InlineData("OpeningScreen", "gang-scene-alex-bundle,char-alex-bundle")]
 	[InlineData("loginscreen", "gang-scene-alex-bundle")]
-	public void J15_ToMainMenuLoadsTheGangSceneAndFromTheOpeningScreenTheTeam(string from, string bundles)
+	public void ToMainMenuLoadsTheGangSceneAndFromTheOpeningScreenTheTeam(string from, string bundles)
 	{
 		BootToOpeningScreenWithATeam();
 		GoTo(from);
@@ -240,7 +240,7 @@ public class AssetBundleLoaderTests : IDisposable
 	[Theory]
 	[InlineData("stageselect", "Stage3", "char-joey-bundle")]
 	[InlineData("Stage3", "Stage4", "char-jiro-bundle")]
-	public void J15_ToAStageLoadsTheTeamAndTheStageGangThenTheStageLevel(string from, string stage, string opponents)
+	public void ToAStageLoadsTheTeamAndTheStageGangThenTheStageLevel(string from, string stage, string opponents)
 	{
 		BootToOpeningScreenWithATeam();
 		// The active members load, though the team lists another first.
@@ -267,7 +267,7 @@ public class AssetBundleLoaderTests : IDisposable
 	}
 
 	[Fact]
-	public void J15_StageSelectToADistrictLoadsTheMainMemberThenTheDistrictLevel()
+	public void StageSelectToADistrictLoadsTheMainMemberThenTheDistrictLevel()
 	{
 		BootToOpeningScreenWithATeam();
 		GoTo("stageselect");
@@ -277,7 +277,7 @@ public class AssetBundleLoaderTests : IDisposable
 	}
 
 	[Fact]
-	public void J15_ArenaToAStageLoadsTheTeamAndTheOpponentsTeam()
+	public void ArenaToAStageLoadsTheTeamAndTheOpponentsTeam()
 	{
 		BootToOpeningScreenWithATeam();
 		GoTo("arena");
@@ -290,7 +290,7 @@ public class AssetBundleLoaderTests : IDisposable
 	}
 
 	[Fact]
-	public void J15_APairNoBranchNamesLoadsNothing()
+	public void APairNoBranchNamesLoadsNothing()
 	{
 		BootToOpeningScreenWithATeam();
 		GoTo("stageselect");

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J13: the "boss incoming" banner shown before a boss fight.
+// The "boss incoming" banner shown before a boss fight.
 public class BossWarningTests
 {
 	BossWarning banner;

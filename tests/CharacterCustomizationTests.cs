@@ -58,7 +58,7 @@ public class CharacterCustomizationTests
 	}
 
 	[Fact]
-	public void J6_TheCharacterIsDressedFromItsItemsAndKeepsTheOutfitAfterARestart()
+	public void TheCharacterIsDressedFromItsItemsAndKeepsTheOutfitAfterARestart()
 	{
 		GameStart.NewPlayer();
 		PlayerDataController pdata = PlayerDataController.instance;

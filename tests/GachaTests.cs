@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J7: the outfit gacha button on the customization screen, driven through its popups.
+// The outfit gacha button on the customization screen, driven through its popups.
 public class GachaTests
 {
 	const string GACHA = "BottomAnchor/ItemGachaButton";
@@ -30,7 +30,7 @@ public class GachaTests
 	}
 
 	[Fact]
-	public void J7_ADrawTakesFiveGoldAndTheOutfitIsListedAfterThePopup()
+	public void ADrawTakesFiveGoldAndTheOutfitIsListedAfterThePopup()
 	{
 		Open(12);
 		Assert.DoesNotContain(scene.customization.itemDisplayHeadgears, d => d.item.id == "HG0002");

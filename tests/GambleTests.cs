@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// J8: the high/low card gamble opened from the main menu.
+// The high/low card gamble opened from the main menu.
 public class GambleTests
 {
 	GambleHighLowManager gamble;

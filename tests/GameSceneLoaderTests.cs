@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J16: a scene holding GameSceneLoader goes on to the current stage's scene behind a fade, or back to the
+/// A scene holding GameSceneLoader goes on to the current stage's scene behind a fade, or back to the
 /// main menu when no stage is chosen.
 /// </summary>
 public class GameSceneLoaderTests
@@ -14,7 +14,7 @@ public class GameSceneLoaderTests
 	}
 
 	[Fact]
-	public void J16_LoadsTheCurrentStageSceneWithTheFade()
+	public void LoadsTheCurrentStageSceneWithTheFade()
 	{
 		GameStart.NewPlayer();
 		StageListingData.instance.SetCurrentStage("Stage3");
@@ -33,7 +33,7 @@ public class GameSceneLoaderTests
 	}
 
 	[Fact]
-	public void J16_NoCurrentStageGoesBackToMainMenu()
+	public void NoCurrentStageGoesBackToMainMenu()
 	{
 		GameStart.NewPlayer();
 		LoadGameLoadingScene();

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// J10: the Mecha Bugman gift, shown on the main menu and answered through the popup's buttons.
+// The Mecha Bugman gift, shown on the main menu and answered through the popup's buttons.
 public class GiftsTests
 {
 	static readonly string[] SET = { "HG0010", "UB0010", "LB0010", "FG0010" };

@@ -9,7 +9,7 @@ public class ListingsTests
 	static readonly string[] Dracula = { "UB0011", "LB0011", "FG0011" };
 
 	[Fact]
-	public void J3_ItemsByIdByTypeAtRandomAndFromAnInventory()
+	public void ItemsByIdByTypeAtRandomAndFromAnInventory()
 	{
 		GameStart.NewPlayer();
 		ItemListingData items = ItemListingData.instance;
@@ -44,7 +44,7 @@ public class ListingsTests
 	}
 
 	[Fact]
-	public void J3_PetsByIdOwnedAndAtRandom()
+	public void PetsByIdOwnedAndAtRandom()
 	{
 		GameStart.NewPlayer();
 		PetListingData pets = PetListingData.instance;
@@ -63,7 +63,7 @@ public class ListingsTests
 	}
 
 	[Fact]
-	public void J3_DistrictTeamAndRandomNamesUniqueAgainstTheTeam()
+	public void DistrictTeamAndRandomNamesUniqueAgainstTheTeam()
 	{
 		GameStart.NewPlayer();
 		NameListingData names = NameListingData.instance;
@@ -80,7 +80,7 @@ public class ListingsTests
 	}
 
 	[Fact]
-	public void J3_ConversationForADistrictStageAndTypeWithThePlayersName()
+	public void ConversationForADistrictStageAndTypeWithThePlayersName()
 	{
 		GameStart.NewPlayer();
 		PlayerDataController.instance.name = "Max";
@@ -101,7 +101,7 @@ public class ListingsTests
 	}
 
 	[Fact]
-	public void J3_ARandomExerciseNotYetChosen()
+	public void ARandomExerciseNotYetChosen()
 	{
 		GameStart.NewPlayer();
 		ExerciseListingData exercises = ExerciseListingData.instance;
@@ -113,7 +113,7 @@ public class ListingsTests
 	}
 
 	[Fact]
-	public void J3_RandomStatProfilesScaleARandomMember()
+	public void RandomStatProfilesScaleARandomMember()
 	{
 		GameStart.NewPlayer();
 		// Read on a device whose decimal separator is a comma; the file ends with a line break.
@@ -139,7 +139,7 @@ public class ListingsTests
 	}
 
 	[Fact]
-	public void J3_MainMenuAnimationSets()
+	public void MainMenuAnimationSets()
 	{
 		GameStart.NewPlayer();
 		MainMenuCharacterAnimationListingData animations = MainMenuCharacterAnimationListingData.instance;

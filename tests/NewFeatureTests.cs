@@ -2,7 +2,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// J12: the popup that introduces a new feature once a run, until the player asks not to see it again.
+// The popup that introduces a new feature once a run, until the player asks not to see it again.
 public class NewFeatureTests
 {
 	NewFeatureManager manager;

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// J17: pets placed beside the "Player" follow it and wait within their stopping distance.
+// Pets placed beside the "Player" follow it and wait within their stopping distance.
 public class PetFollowTests
 {
 	public PetFollowTests()

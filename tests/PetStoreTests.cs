@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J9: the pet store opened from the customization screen's pet tab, driven through its buttons.
+// The pet store opened from the customization screen's pet tab, driven through its buttons.
 public class PetStoreTests : IDisposable
 {
 	const string BUY = "PetPanel/BottomAnchor/SetAsActivePetButton/SetAsActivePetLabel";
@@ -54,7 +54,7 @@ public class PetStoreTests : IDisposable
 	string ButtonLabel { get { return scene.petStore.transform.Find(BUY).GetComponent<UILabel>().text; } }
 
 	[Fact]
-	public void J9_BrowseBuyAndGoBack()
+	public void BrowseBuyAndGoBack()
 	{
 		Open(600, 5);
 		Assert.True(scene.PetShown(""));

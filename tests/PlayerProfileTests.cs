@@ -8,7 +8,7 @@ public class PlayerProfileTests
 	PlayerDataController pdata { get { return PlayerDataController.instance; } }
 
 	[Fact]
-	public void J2_NewPlayerLevelsUpAndBuildsATeamThatSurvivesARestart()
+	public void NewPlayerLevelsUpAndBuildsATeamThatSurvivesARestart()
 	{
 		GameStart.NewPlayer();
 		Assert.Equal(5, pdata.gold);

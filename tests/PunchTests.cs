@@ -2,7 +2,7 @@ using RootMotion.FinalIK;
 using UnityEngine;
 using Xunit;
 
-// J18: punch hits drive the FinalIK effector and aim by hand each frame.
+// Punch hits drive the FinalIK effector and aim by hand each frame.
 public class PunchTests
 {
 	Punch punch;

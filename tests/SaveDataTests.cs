@@ -7,7 +7,7 @@ public class SaveDataTests
 	SaveData saveData { get { return SaveData.instance; } }
 
 	[Fact]
-	public void J1_EachKindReadsBackAfterRestart()
+	public void EachKindReadsBackAfterRestart()
 	{
 		GameStart.NewPlayer();
 		DateTime date = new DateTime(2017, 3, 4, 5, 6, 7);

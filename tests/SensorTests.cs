@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// J22: a sensor passes on only the triggers from the layers in its filter.
+// A sensor passes on only the triggers from the layers in its filter.
 public class SensorTests
 {
 	public SensorTests()

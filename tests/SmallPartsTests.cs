@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// J19, J20, J23-J26: the small parts, each driven as Unity would (frames stepped, input set through
+// The small parts, each driven as Unity would (frames stepped, input set through
 // EngineHost), then the rules and branches they rest on.
 public class SmallPartsTests
 {
@@ -37,10 +37,10 @@ public class SmallPartsTests
 
 	#endregion
 
-	#region J19 drag and key rotation, video camera
+	#region Drag and key rotation, video camera
 
 	[Fact]
-	public void J19_DragTurnsHolderClampedKeepsTurningAndRebasesOnReverse()
+	public void DragTurnsHolderClampedKeepsTurningAndRebasesOnReverse()
 	{
 		CameraHolderController holder = new GameObject("CameraHolder").AddComponent<CameraHolderController>();
 		holder.canRotateHolder = true;
@@ -67,7 +67,7 @@ public class SmallPartsTests
 	}
 
 	[Fact]
-	public void J19_HolderIgnoresDragsUnlessAllowedToRotate()
+	public void HolderIgnoresDragsUnlessAllowedToRotate()
 	{
 		CameraHolderController holder = new GameObject("CameraHolder").AddComponent<CameraHolderController>();
 		EngineHost.Step();
@@ -80,7 +80,7 @@ public class SmallPartsTests
 	}
 
 	[Fact]
-	public void J19_LineupTurnsAgainstTheDragAndWithQAndE()
+	public void LineupTurnsAgainstTheDragAndWithQAndE()
 	{
 		CharacterSelectManager manager = new GameObject("CharacterSelectManager").AddComponent<CharacterSelectManager>();
 		manager.characterIcons = new List<GameObject>();
@@ -109,7 +109,7 @@ public class SmallPartsTests
 	}
 
 	[Fact]
-	public void J19_VideoCameraEasesUpWhileSpaceIsHeld()
+	public void VideoCameraEasesUpWhileSpaceIsHeld()
 	{
 		GameObject cam = new GameObject("VideoCam");
 		cam.transform.position = new Vector3(1f, 2f, 3f);
@@ -132,10 +132,10 @@ public class SmallPartsTests
 
 	#endregion
 
-	#region J20 editor model tool
+	#region Editor model tool
 
 	[Fact]
-	public void J20_SetupModelGivesItemsHidesVariantsAndPremiumPieces()
+	public void SetupModelGivesItemsHidesVariantsAndPremiumPieces()
 	{
 		GameObject model = new GameObject("MM_Model");
 		string[] names = { "Pants", "Pants_02", "Pants_Prem_01", "Shoes", "Shoes_Upper", "Shoes_03", "Torso", "Torso_04", "Prem_Headgear_01", "Body" };
@@ -169,7 +169,7 @@ public class SmallPartsTests
 	}
 
 	[Fact]
-	public void J20_SetupModelLeavesPiecesThatAlreadyHaveTheirItem()
+	public void SetupModelLeavesPiecesThatAlreadyHaveTheirItem()
 	{
 		GameObject model = new GameObject("MM_Model");
 		GameObject pants = UiTest.Obj("Pants_02", model.transform);
@@ -185,7 +185,7 @@ public class SmallPartsTests
 	}
 
 	[Fact]
-	public void J20_ApplyCopyTakesIdentityComponentsAndHeadgear()
+	public void ApplyCopyTakesIdentityComponentsAndHeadgear()
 	{
 		GameObject source = new GameObject("Player_Alex");
 		source.tag = "Player";
@@ -241,7 +241,7 @@ public class SmallPartsTests
 	}
 
 	[Fact]
-	public void J20_ApplyCopyWithoutPrefabLogsTheErrorAndKeepsTheModel()
+	public void ApplyCopyWithoutPrefabLogsTheErrorAndKeepsTheModel()
 	{
 		GameObject model = new GameObject("MM_Model");
 		model.AddComponent<BoxCollider>();
@@ -261,10 +261,10 @@ public class SmallPartsTests
 
 	#endregion
 
-	#region J23 head attachment
+	#region Head attachment
 
 	[Fact]
-	public void J23_TattooAttachesUnderTheHeadWithItsOffsets()
+	public void TattooAttachesUnderTheHeadWithItsOffsets()
 	{
 		GameObject character = new GameObject("Player");
 		Transform head = UiTest.At(character, RIG_HEAD).transform;
@@ -286,10 +286,10 @@ public class SmallPartsTests
 
 	#endregion
 
-	#region J24 mouse-button events
+	#region Mouse-button events
 
 	[Fact]
-	public void J24_SButtonSendsPressAndClickEventsAndResetDropsSubscribers()
+	public void SButtonSendsPressAndClickEventsAndResetDropsSubscribers()
 	{
 		GameObject cam = new GameObject("Main Camera");
 		cam.AddComponent<Camera>();
@@ -332,10 +332,10 @@ public class SmallPartsTests
 
 	#endregion
 
-	#region J25 sorting layer
+	#region Sorting layer
 
 	[Fact]
-	public void J25_SortingLayerSetsItsRendererAtStart()
+	public void SortingLayerSetsItsRendererAtStart()
 	{
 		GameObject sprite = new GameObject("Backdrop");
 		SkinnedMeshRenderer renderer = sprite.AddComponent<SkinnedMeshRenderer>();
@@ -355,7 +355,7 @@ public class SmallPartsTests
 
 	#endregion
 
-	#region J26 friend status
+	#region Friend status
 
 	// Photon fills these from the server; a derived class may set them.
 	private class Friend : FriendInfo
@@ -369,7 +369,7 @@ public class SmallPartsTests
 	}
 
 	[Fact]
-	public void J26_FriendStatusReadsOfflineOnMasterOrPlaying()
+	public void FriendStatusReadsOfflineOnMasterOrPlaying()
 	{
 		Assert.Equal("Jiro\t is: on master", new Friend("Jiro", true, "").ToString());
 		Assert.Equal("Jiro\t is: playing", new Friend("Jiro", true, "Stage3").ToString());

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J5: the stage select screen with two district pages (four points on the first), the district
+/// The stage select screen with two district pages (four points on the first), the district
 /// popup, bet popup, store popup, stat upgrade panel and the generic popup, as its scene holds them.
 /// Taps on the map come through the mouse; buttons get NGUI's OnClick.
 /// </summary>
@@ -167,7 +167,7 @@ public class StageSelectTests
 	}
 
 	[Fact]
-	public void J5_NewPlayerOpensOnTheFirstDistrictAndStage0GoesThroughLoading()
+	public void NewPlayerOpensOnTheFirstDistrictAndStage0GoesThroughLoading()
 	{
 		StartPlayer(0, true);
 		Assert.True(screen.districtPopUp.activeSelf);
@@ -186,7 +186,7 @@ public class StageSelectTests
 	}
 
 	[Fact]
-	public void J5_SelectBetTapBackAndProceedToTheTargetStageWhichIsSelectedNextTime()
+	public void SelectBetTapBackAndProceedToTheTargetStageWhichIsSelectedNextTime()
 	{
 		StartPlayer(3);
 		Assert.Equal("Harbor District", screen.districtName.text);

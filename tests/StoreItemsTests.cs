@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J11 store items, driven as the player does: the store's buttons get NGUI's OnClick, frames step,
+// Store items, driven as the player does: the store's buttons get NGUI's OnClick, frames step,
 // and purchases reach the billing stand-in, which answers unpaid unless a test completes one.
 public class StoreItemsTests
 {
@@ -75,7 +75,7 @@ public class StoreItemsTests
 	}
 
 	[Fact]
-	public void J11_StoreShowsPricesTradesGoldAndGrantsOnlyPaidPurchases()
+	public void StoreShowsPricesTradesGoldAndGrantsOnlyPaidPurchases()
 	{
 		PlayerDataController.instance.gold = 30;
 		StoreItemCash cash = Item<StoreItemCash>("Cash");

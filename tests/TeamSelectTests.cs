@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J4: the two team select screens, clicked as NGUI delivers clicks (OnClick on the button's object).
+/// The two team select screens, clicked as NGUI delivers clicks (OnClick on the button's object).
 /// </summary>
 public class TeamSelectTests
 {
@@ -49,7 +49,7 @@ public class TeamSelectTests
 	}
 
 	[Fact]
-	public void J4_FirstScreenPicksTheClickedGangAndSelectPlaysAClipThenGoesToLogin()
+	public void FirstScreenPicksTheClickedGangAndSelectPlaysAClipThenGoesToLogin()
 	{
 		Start("characterselect", BuildFirstScreen);
 		manager.characterIcons[3].SendMessage("OnClick");
@@ -120,7 +120,7 @@ public class TeamSelectTests
 	}
 
 	[Fact]
-	public void J4_SecondScreenTypesTheHeadingSlidesInTheTeamsAndAClickGoesToLogin()
+	public void SecondScreenTypesTheHeadingSlidesInTheTeamsAndAClickGoesToLogin()
 	{
 		Start("characterselectv2", BuildSecondScreen);
 		string heading = Localization.Get("ChooseTeam");

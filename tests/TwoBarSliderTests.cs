@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J21: the slider with a second bar that shows how a value changed (main bar plus trailing bar).
+// The slider with a second bar that shows how a value changed (main bar plus trailing bar).
 public class TwoBarSliderTests
 {
 	CUISlider slider;

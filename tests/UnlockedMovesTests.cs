@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J14: after a battle, each levelled-up field member whose new level unlocks a move is shown with it.
+// After a battle, each levelled-up field member whose new level unlocks a move is shown with it.
 public class UnlockedMovesTests
 {
 	Light sceneLight;
