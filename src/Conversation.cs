@@ -36,31 +36,31 @@ public class Conversation
   /// </summary>
   public string GetLocalizedDialogByIndex(int index)
   {
-    string dialog = string.Empty;
-    dialog += districtOwner1stName;
+    string dialogKey = string.Empty;
+    dialogKey += districtOwner1stName;
     
     switch (_conversationType)
     {
       case ConversationType.INTRO:
-        dialog += "INT";
+        dialogKey += "INT";
         break;
       case ConversationType.BOSS:
-        dialog += "BOS";
+        dialogKey += "BOS";
         break;
       case ConversationType.ENDING_WIN:
-        dialog += "WIN";
+        dialogKey += "WIN";
         break;
       case ConversationType.ENDING_LOSE:
-        dialog += "LOS";
+        dialogKey += "LOS";
         break;
     }
     
-    dialog += "S" + _stage;
-    dialog += "C" + index;
+    dialogKey += "S" + _stage;
+    dialogKey += "C" + index;
     
-    string d = DialogueFilter.Instance.FilterDialogue(Localization.Get(dialog));
-    d = d.Replace("<NAME>", PlayerDataController.instance.name);
-    return d;
+    string localizedDialog = DialogueFilter.Instance.FilterDialogue(Localization.Get(dialogKey));
+    localizedDialog = localizedDialog.Replace("<NAME>", PlayerDataController.instance.name);
+    return localizedDialog;
   }
   
   // Members

@@ -39,10 +39,10 @@ public class DialogListingData
       // Each row is district, stage and conversation type, then pairs of speaker and line; any
       // "<COMMA>" placeholders are restored only after the split on commas.
       string[] values = lines[i].Split(',');
-      string _district = values[0];
-      int _stage = int.Parse(values[1]);
-      Conversation.ConversationType _conversationType = (Conversation.ConversationType)Enum.Parse(typeof(Conversation.ConversationType), values[2], true);
-      List<Dialog> _dialogs = new List<Dialog>();
+      string district = values[0];
+      int stage = int.Parse(values[1]);
+      Conversation.ConversationType conversationType = (Conversation.ConversationType)Enum.Parse(typeof(Conversation.ConversationType), values[2], true);
+      List<Dialog> dialogs = new List<Dialog>();
       
       // The loop steps two columns per dialog, the j++ at the bottom adding the second step; an
       // empty speaker column ends the row.
@@ -52,12 +52,12 @@ public class DialogListingData
         // even for a trailing empty speaker column.
         ReadTags(ref values[j+1]);
         if (values[j] == string.Empty) { break; }
-        _dialogs.Add(new Dialog(values[j], DialogueFilter.Instance.FilterDialogue(values[j+1])));
+        dialogs.Add(new Dialog(values[j], DialogueFilter.Instance.FilterDialogue(values[j+1])));
         
         j++;
       }
 
-      conversations.Add(new Conversation(_district, _stage, _conversationType, _dialogs));
+      conversations.Add(new Conversation(district, stage, conversationType, dialogs));
     }
   }
   
@@ -77,7 +77,7 @@ public class DialogListingData
       }
     }
     
-    return c ?? (c = conversations[0]); 
+    return c ?? conversations[0]; 
   }
   
   /// <summary>

@@ -68,14 +68,14 @@ public sealed class ExerciseListingData
   {
     // Assumes the pool keys are exactly "0" to Count-1, because a random index is turned into a
     // key.
-    ExerciseData temp = _exercisePool[UnityEngine.Random.Range(0, _exercisePool.Count).ToString()];
+    ExerciseData exercise = _exercisePool[UnityEngine.Random.Range(0, _exercisePool.Count).ToString()];
     
-    while (eDataList.Contains(temp))
+    while (eDataList.Contains(exercise))
     {
-      temp = _exercisePool[UnityEngine.Random.Range(0, _exercisePool.Count).ToString()];
+      exercise = _exercisePool[UnityEngine.Random.Range(0, _exercisePool.Count).ToString()];
     }
     
-    return temp;
+    return exercise;
   }
   #endregion
 }

@@ -72,7 +72,7 @@ public class ItemListingData : MonoBehaviour
       // would otherwise fail to parse.
       if(string.IsNullOrEmpty(lines[i])) continue;
       
-      string[] values = lines[i].Split(',');
+      string[] values = lines[i].Split(DELIMITER);
       ItemType type = (ItemType)Enum.Parse(typeof(ItemType), values[2], true);
       Item item = new Item(
         values[0], 
@@ -372,7 +372,6 @@ public class Item
   {
     // The material path and name are joined directly, so materialPath must end with its own
     // separator.
-    Material mat = Resources.Load<Material>(materialPath + materialName);
-    return mat;
+    return Resources.Load<Material>(materialPath + materialName);
   }
 }

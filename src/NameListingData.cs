@@ -53,8 +53,7 @@ public class NameListingData
 	  teamNames.Add(team.gangIndex, team);
 	}
 	districtNames = new Dictionary<int, string>(); 
-	// MAX_RANDOM_RETRY is 16, which is also the first district row.
-	for (int i = MAX_RANDOM_RETRY; i < 25; ++i)
+	for (int i = 16; i < 25; ++i)
 	{
 	  string[] values = lines[i].Split(',');
 	  districtNames.Add(int.Parse(values[0]), values[1]);
@@ -82,18 +81,18 @@ public class NameListingData
 	for (int i = 42; i < lines.Length; )
 	{
 	  int districtIndex = 0;
-    List<string> fNames2 = new List<string>();
-    List<string> lNames2 = new List<string>();
+    List<string> districtFirstNames = new List<string>();
+    List<string> districtLastNames = new List<string>();
       for (int j = 0; j < 8; j ++)
       {
         string[] values = lines[i].Split(',');
-        fNames2.Add(values[0]);
-        lNames2.Add(values[1]);
+        districtFirstNames.Add(values[0]);
+        districtLastNames.Add(values[1]);
         districtIndex = int.Parse(values[3]);
         i ++;
       }
-      firstNamesPerDistrict.Add(districtIndex, fNames2);
-      lastNamesPerDistrict.Add(districtIndex, lNames2);
+      firstNamesPerDistrict.Add(districtIndex, districtFirstNames);
+      lastNamesPerDistrict.Add(districtIndex, districtLastNames);
 	  }
 
 	// Initialize random default names
@@ -233,15 +232,13 @@ public class NameListingData
   	// Exact, case-sensitive comparison with the user names of team and reserve members.
   	for (int i=0;i<pDataController.GetTeamMembersCount;i++)
 	{
-	  string tempName = pDataController.GetMember(i).userName;
-	  if (name.Equals(tempName))
+	  if (name.Equals(pDataController.GetMember(i).userName))
 	  	return true;
 	}
 
 	for (int i=0;i<pDataController.GetReserveMembersCount;i++)
 	{
-	  string tempName = pDataController.GetReserveMember(i).userName;
-	  if (name.Equals(tempName))
+	  if (name.Equals(pDataController.GetReserveMember(i).userName))
 		return true;
 	}
 	

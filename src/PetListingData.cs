@@ -43,7 +43,7 @@ public class PetListingData : MonoBehaviour
       // Skipping empty lines tolerates a trailing newline.
       if(string.IsNullOrEmpty(lines[i])) continue;
       
-      string[] values = lines[i].Split(',');
+      string[] values = lines[i].Split(DELIMITER);
       Companion pet = new Companion(
         values[0], 
         values[1], 
@@ -116,10 +116,10 @@ public class PetListingData : MonoBehaviour
   /// </summary>
   public Companion GetRandomPet()
   {
-    List<Companion> keys = new List<Companion>(pets.Values);
+    List<Companion> petList = new List<Companion>(pets.Values);
 	// Each pet is equally likely; throws when the table is empty.
-	int petIndex = UnityEngine.Random.Range(0, keys.Count);
-    return keys[petIndex];
+	int petIndex = UnityEngine.Random.Range(0, petList.Count);
+    return petList[petIndex];
   }
   
   /// <summary>

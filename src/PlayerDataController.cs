@@ -197,7 +197,7 @@ public class PlayerDataController {
 	/// then makes it active.
 	/// </summary>
 	public CharacterData AddActiveMember(CharacterData cdata) {
-		if(kActiveTeamMembers.Count < 3 && !kActiveTeamMembers.Contains(cdata.uid)) {
+		if(kActiveTeamMembers.Count < MAX_ALLOWED_ACTIVE_MEMBERS && !kActiveTeamMembers.Contains(cdata.uid)) {
 			AddMember(cdata);
 		}
 
@@ -336,12 +336,12 @@ public class PlayerDataController {
 		// Builds 7 symbols from a 36-character alphabet. It re-rolls only when the result matches
 		// an active member's uid, so other callers check their own maps for collisions.
 		string allowedUIDText = "ABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789";
-		int numUID = 7;
+		int uidLength = 7;
 
 		string randomText = string.Empty;
 		do {
 			randomText = string.Empty;
-			for(int i=0; i<numUID; i++) {
+			for(int i=0; i<uidLength; i++) {
 				randomText += allowedUIDText[UnityEngine.Random.Range(0, allowedUIDText.Length)];
 			}
 		} while(kActiveTeamMembers.Contains(randomText));
@@ -647,7 +647,7 @@ public class PlayerDataController {
 			}
 			// A stored 0 means off and any other value means on. The default of 1 leaves sound on
 			// for new players.
-			return _bgmState == 0 ? false : true;
+			return _bgmState != 0;
 		}
 
 		set {
@@ -662,7 +662,7 @@ public class PlayerDataController {
 			if(_sfxState == -1) {
 				_sfxState = saveData.GetInt("sfxState", 1);
 			}
-			return _sfxState == 0 ? false : true;
+			return _sfxState != 0;
 		}
 
 		set {
@@ -677,7 +677,7 @@ public class PlayerDataController {
 			if(_vibrationState == -1) {
 				_vibrationState = saveData.GetInt("vibrationState", 1);
 			}
-			return _vibrationState == 0 ? false : true;
+			return _vibrationState != 0;
 		}
 
 		set {
@@ -790,8 +790,7 @@ public class PlayerDataController {
 	}
 
 	void LoadLocalizationFile() {
-		TextAsset localization =  Resources.Load<TextAsset>("Localization");
-		Localization.LoadCSV(localization, false);	
+		Localization.LoadCSV(Resources.Load<TextAsset>("Localization"), false);	
 	}
 	#endregion
 
@@ -1002,7 +1001,7 @@ public class PlayerDataController {
 
 	#region Daily Reward
 	private float _statBonus = -1;
-	public float statBonusMultipler {
+	public float statBonusMultiplier {
 		get {
 			if(_statBonus == -1) {
 				_statBonus = saveData.GetFloat("dailyRewardStatBonus", 1f);
@@ -1030,7 +1029,7 @@ public class PlayerDataController {
 				// SetGachaStat runs.
 				if(_gachaStatMap.Count == 0) {
 					_gachaStatMap = new Dictionary<string, float>();
-					for(int i=0; i<6; i++) {
+					for(int i=0; i<CharacterData.STAT_COUNT; i++) {
 						_gachaStatMap.Add(string.Format("{0}", (CharacterData.StatType)i), 0);
 					}
 				}
@@ -1071,8 +1070,7 @@ public class PlayerDataController {
 				_mainmenuUnlockableCharacterMap = saveData.GetDictionary<string, bool>("mainmenuUnlockableCharacterMap");
 				if(_mainmenuUnlockableCharacterMap.Count == 0) {
 					_mainmenuUnlockableCharacterMap.Clear();
-					Dictionary<string, MainMenuManager.UnlockableCharacterData> unlockableCharacterDataMap = MainMenuManager.instance.unlockableCharacterDataMap;
-					foreach(MainMenuManager.UnlockableCharacterData data in unlockableCharacterDataMap.Values) {
+					foreach(MainMenuManager.UnlockableCharacterData data in MainMenuManager.instance.unlockableCharacterDataMap.Values) {
 						_mainmenuUnlockableCharacterMap.Add(data.name, false);
 					}
 					

@@ -44,7 +44,7 @@ public class SaveData{
 	public bool GetBool(string key, bool defaultVal){
 		// Stored as 1 or 0; any other stored integer reads as false.
 		int val = PlayerPrefs.GetInt(key, defaultVal?1:0);
-		return (val == 1)?true:false;	
+		return val == 1;	
 	}
     	
 	/// <summary>
@@ -68,17 +68,17 @@ public class SaveData{
 		}
 		
         List<T> retVal = new List<T>();
-		string arr = PlayerPrefs.GetString(key);
-		string[] vals = arr.Split(SEPARATOR);
+		string val = PlayerPrefs.GetString(key);
+		string[] vals = val.Split(SEPARATOR);
 		if(vals.Length > 0){
 			for (int i = 0; i < vals.Length; i++){
 				retVal.Add (this.ConvertString<T>(vals[i]));
 			}
 		}
-        else if (arr != string.Empty && arr != null)
+        else if (val != string.Empty && val != null)
         {
             //Only one element available
-            retVal.Add(this.ConvertString<T>(arr));
+            retVal.Add(this.ConvertString<T>(val));
         }
 		
 		return retVal;
