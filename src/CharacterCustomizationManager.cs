@@ -297,16 +297,16 @@ public class CharacterCustomizationManager : MonoBehaviour
 		{
 			if (!ownedItems.ContainsKey(item.Value))
 			{
-				Item tmpItem = itemListing.GetSpecificItem(item.Value);
-				ownedItems.Add(item.Value, tmpItem);
+				Item ownedItem = itemListing.GetSpecificItem(item.Value);
+				ownedItems.Add(item.Value, ownedItem);
 
 				// Owning "UB0009" or "UB0010" also loads "GL0009" or "GL0010" respectively,
 				// whether or not that item is in the inventory itself.
-				if (tmpItem.id == "UB0009" && !ownedItems.ContainsKey("GL0009"))
+				if (ownedItem.id == "UB0009" && !ownedItems.ContainsKey("GL0009"))
 				{
 					ownedItems.Add("GL0009", itemListing.GetSpecificItem("GL0009"));
 				}
-				else if (tmpItem.id == "UB0010" && !ownedItems.ContainsKey("GL0010"))
+				else if (ownedItem.id == "UB0010" && !ownedItems.ContainsKey("GL0010"))
 				{
 					ownedItems.Add("GL0010", itemListing.GetSpecificItem("GL0010"));
 				}
@@ -510,12 +510,12 @@ public class CharacterCustomizationManager : MonoBehaviour
 		if(currentCharacterItems[itemDisplay.itemType.ToString()] != null)
 		{
 			UMACharacterSlotRecipe umaSlotRecipe = currentCharacterItems[itemDisplay.itemType.ToString()].item.slotRecipe;
-			string speciaConditions = currentCharacterItems[itemDisplay.itemType.ToString()].item.specialConditions;
+			string specialConditions = currentCharacterItems[itemDisplay.itemType.ToString()].item.specialConditions;
 			// Resetting first marks the old inventory ID as "NE" in the item-character map and
 			// sets the slot on the character data to "Default".
 			ResetCurrentCharacterItem(itemDisplay.itemType);
 
-			currentUMACharacter.Equip(itemDisplay.item.slotRecipe, itemDisplay.item.specialConditions, umaSlotRecipe, speciaConditions);
+			currentUMACharacter.Equip(itemDisplay.item.slotRecipe, itemDisplay.item.specialConditions, umaSlotRecipe, specialConditions);
 		}
 		else
 		{

@@ -130,7 +130,7 @@ public class GiftsManager: MonoBehaviour
             }
             string setString = Localization.Get("Set") + ": " + receivedItem.localizedSetName;
             // If the localized text still contains the raw set ID, the lookup is treated as
-            // untranslated and the plain setName is shown. The item name at 125 works the same way
+            // untranslated and the plain setName is shown. The item name below works the same way
             // with the item id.
             if (setString.Contains(receivedItem.setID))
             {

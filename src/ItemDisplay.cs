@@ -132,8 +132,8 @@ public class ItemDisplay : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Shows the item's shop sprite from "Textures/UI/" + the item type's folder (the fragment's
-	/// ItemDisplayUpperBody does the same for its own slot).
+	/// Shows the item's shop sprite from "Textures/UI/" + the item type's folder (ItemDisplayUpperBody
+	/// does the same for its own slot).
 	/// </summary>
 	protected virtual void SetDisplaySprite()
 	{

@@ -13,8 +13,8 @@ public class ItemDisplayUpperBody:ItemDisplay
     {
         // Sprite name comes from the item data; a missing asset leaves the widget with no sprite
         // and the sizing below works on whatever size it then has.
-        Sprite sprite = Resources.Load<Sprite>(UPPERBODY_DISPLAY_SPRITE_PATH+item.shopSpriteName);
-        this.sprite.sprite2D = sprite;
+        Sprite displaySprite = Resources.Load<Sprite>(UPPERBODY_DISPLAY_SPRITE_PATH+item.shopSpriteName);
+        this.sprite.sprite2D = displaySprite;
         // Aspect must be free before MakePixelPerfect so the widget takes the sprite's native
         // size; the longer side is then pinned to 75 and the other side follows the locked ratio.
         this.sprite.keepAspectRatio = UIWidget.AspectRatioSource.Free;

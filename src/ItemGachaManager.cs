@@ -83,14 +83,14 @@ public class ItemGachaManager : MonoBehaviour
 			case ItemType.Footgear: itemSpritePaths.Add("Textures/UI/Footgear/" + resultItem.shopSpriteName); break;
 		}
 
-		Item i = itemListing.GetRandomItem(ItemType.Headgear);
-		itemSpritePaths.Add("Textures/UI/Headgear/" + i.shopSpriteName);
-		i = itemListing.GetRandomItem(ItemType.UpperBody);
-		itemSpritePaths.Add("Textures/UI/UpperBody/" + i.shopSpriteName);
-		i = itemListing.GetRandomItem(ItemType.LowerBody);
-		itemSpritePaths.Add("Textures/UI/LowerBody/" + i.shopSpriteName);
-		i = itemListing.GetRandomItem(ItemType.Footgear);
-		itemSpritePaths.Add("Textures/UI/Footgear/" + i.shopSpriteName);
+		Item extraItem = itemListing.GetRandomItem(ItemType.Headgear);
+		itemSpritePaths.Add("Textures/UI/Headgear/" + extraItem.shopSpriteName);
+		extraItem = itemListing.GetRandomItem(ItemType.UpperBody);
+		itemSpritePaths.Add("Textures/UI/UpperBody/" + extraItem.shopSpriteName);
+		extraItem = itemListing.GetRandomItem(ItemType.LowerBody);
+		itemSpritePaths.Add("Textures/UI/LowerBody/" + extraItem.shopSpriteName);
+		extraItem = itemListing.GetRandomItem(ItemType.Footgear);
+		itemSpritePaths.Add("Textures/UI/Footgear/" + extraItem.shopSpriteName);
 
 		string itemEffect = string.Empty;
 
@@ -178,14 +178,14 @@ public class ItemGachaManager : MonoBehaviour
 		List<string> itemSpritePaths = new List<string>();
 		itemSpritePaths.Add("Textures/UI/" + resultPet.petManagerSpriteName);
 
-		Item i = itemListing.GetRandomItem(ItemType.Headgear);
-		itemSpritePaths.Add("Textures/UI/Headgear/" + i.shopSpriteName);
-		i = itemListing.GetRandomItem(ItemType.UpperBody);
-		itemSpritePaths.Add("Textures/UI/UpperBody/" + i.shopSpriteName);
-		i = itemListing.GetRandomItem(ItemType.LowerBody);
-		itemSpritePaths.Add("Textures/UI/LowerBody/" + i.shopSpriteName);
-		i = itemListing.GetRandomItem(ItemType.Footgear);
-		itemSpritePaths.Add("Textures/UI/Footgear/" + i.shopSpriteName);
+		Item extraItem = itemListing.GetRandomItem(ItemType.Headgear);
+		itemSpritePaths.Add("Textures/UI/Headgear/" + extraItem.shopSpriteName);
+		extraItem = itemListing.GetRandomItem(ItemType.UpperBody);
+		itemSpritePaths.Add("Textures/UI/UpperBody/" + extraItem.shopSpriteName);
+		extraItem = itemListing.GetRandomItem(ItemType.LowerBody);
+		itemSpritePaths.Add("Textures/UI/LowerBody/" + extraItem.shopSpriteName);
+		extraItem = itemListing.GetRandomItem(ItemType.Footgear);
+		itemSpritePaths.Add("Textures/UI/Footgear/" + extraItem.shopSpriteName);
 
 		string petEffect = string.Empty;
 

@@ -105,14 +105,14 @@ public class ItemPreviewPanel : MonoBehaviour
 		// untranslated" fallback applies.
 		if (item.setEffect != "NA")
 		{
-			string setEffectMesage = "\n" + Localization.Get("SetEffect") + ":\n" +  item.localizedSetEffect;
-			if(setEffectMesage.Contains(item.setID))
+			string setEffectMessage = "\n" + Localization.Get("SetEffect") + ":\n" +  item.localizedSetEffect;
+			if(setEffectMessage.Contains(item.setID))
 			{
 				setMessage += "\n" + Localization.Get("SetEffect") + ":\n" +  item.setEffect;
 			}
 			else
 			{
-				setMessage += setEffectMesage;
+				setMessage += setEffectMessage;
 			}
 		}
 		setEffects.text = setMessage;
@@ -193,9 +193,8 @@ public class ItemPreviewPanel : MonoBehaviour
 		}
 		itemEffects.text = petEffect;
 
-		string setMessage = string.Empty;
 		// Pets have no set, so the set text is cleared rather than left from a previous item.
-		setEffects.text = setMessage;
+		setEffects.text = string.Empty;
 
 		CharacterCustomizationManager.instance.itemToCharacterStatDetailsPanel.SetPetGivenStat(currentPet);
 	}

@@ -171,7 +171,7 @@ public class MainMenuModelSetupAndComponentCopier : MonoBehaviour
 				Transform match = CheckIfHasChild(playerHeadgear, targetHeadgear[i].name);
 				if (match == null)
 				{
-					GameObject go = (GameObject)Instantiate(targetHeadgear[i].gameObject);
+					GameObject go = Instantiate(targetHeadgear[i].gameObject);
 					go.transform.SetParent(StaticUtilities.FindDeepChild(transform, targetHeadgear[i].parent.name));
 					StaticUtilities.CopyLocalTransformValues(go.transform, targetHeadgear[i]);
 					// Name restored so later name matches and the Prem checks still find it.

@@ -17,12 +17,12 @@ public class PetManager : MonoBehaviour
 	private GameObject petViewCamera = null;
 	private Transform petCylinder = null;
 	private GameObject petPanel = null;
-	private UILabel setAsActivePetButton = null;
+	private UILabel setAsActivePetLabel = null;
 	private UIButton backButton = null;
 	private UIButton leftArrowButton = null;
 	private UIButton rightArrowButton = null;
 	private GameObject petDetails = null;
-	private UILabel name = null;
+	private UILabel petName = null;
 	private UILabel attack = null;
 	private UILabel defence = null;
 	private UILabel health = null;
@@ -66,14 +66,14 @@ public class PetManager : MonoBehaviour
 		}
 		
 		petPanel = transform.Find("PetPanel").gameObject;
-		setAsActivePetButton = transform.Find("PetPanel/BottomAnchor/SetAsActivePetButton/SetAsActivePetLabel").GetComponent<UILabel>();
+		setAsActivePetLabel = transform.Find("PetPanel/BottomAnchor/SetAsActivePetButton/SetAsActivePetLabel").GetComponent<UILabel>();
 		backButton = transform.Find("PetPanel/BottomAnchor/CloseButton/CloseButtonIcon").GetComponent<UIButton>();
 		leftArrowButton = transform.Find("PetPanel/RightAnchor/Arrows/ArrowLeft").GetComponent<UIButton>();
 		rightArrowButton = transform.Find("PetPanel/RightAnchor/Arrows/ArrowRight").GetComponent<UIButton>();
 		leftArrowCollider = leftArrowButton.GetComponent<Collider>();
 		rightArrowCollider = rightArrowButton.GetComponent<Collider>();
 		petDetails = transform.Find("PetPanel/LeftAnchor/PetDetails").gameObject;
-		name = transform.Find("PetPanel/LeftAnchor/PetDetails/Name").GetComponent<UILabel>();
+		petName = transform.Find("PetPanel/LeftAnchor/PetDetails/Name").GetComponent<UILabel>();
 		attack = transform.Find("PetPanel/LeftAnchor/PetDetails/BonusStat/Attack").GetComponent<UILabel>();
 		defence = transform.Find("PetPanel/LeftAnchor/PetDetails/BonusStat/Defence").GetComponent<UILabel>();
 		health = transform.Find("PetPanel/LeftAnchor/PetDetails/BonusStat/Health").GetComponent<UILabel>();
@@ -91,7 +91,7 @@ public class PetManager : MonoBehaviour
 		// it. ShowPetPanel reads pets[0], so an empty listing throws there.
 		pets = new List<Companion>(PetListingData.instance.GetPets().Values);
 		
-		EventDelegate.Add(setAsActivePetButton.GetComponent<UIButton>().onClick, OnClickSetAsActivePet);
+		EventDelegate.Add(setAsActivePetLabel.GetComponent<UIButton>().onClick, OnClickSetAsActivePet);
 		EventDelegate.Add(backButton.onClick, OnClickBack);
 		EventDelegate.Add(leftArrowButton.onClick, OnClickLeft);
 		EventDelegate.Add(rightArrowButton.onClick, OnClickRight);
@@ -101,7 +101,7 @@ public class PetManager : MonoBehaviour
 	
 	private void OnDestroy()
 	{
-		EventDelegate.Remove(setAsActivePetButton.GetComponent<UIButton>().onClick, OnClickSetAsActivePet);
+		EventDelegate.Remove(setAsActivePetLabel.GetComponent<UIButton>().onClick, OnClickSetAsActivePet);
 		EventDelegate.Remove(backButton.onClick, OnClickBack);
 		EventDelegate.Remove(leftArrowButton.onClick, OnClickLeft);
 		EventDelegate.Remove(rightArrowButton.onClick, OnClickRight);
@@ -168,7 +168,7 @@ public class PetManager : MonoBehaviour
 	{
 		petDetails.SetActive(true);
 
-		name.text = Localization.Get(pet.name);
+		petName.text = Localization.Get(pet.name);
 		attack.text = pet.attack.ToString("n0");
 		defence.text = pet.defence.ToString("n0");
 		health.text = pet.health.ToString("n0");
@@ -232,9 +232,7 @@ public class PetManager : MonoBehaviour
 
 	private void RotateLeft()
 	{
-		Quaternion to = Quaternion.Euler(new Vector3(0, petCylinder.transform.eulerAngles.y - 15, 0));
-
-		petCylinder.transform.rotation = to;
+		petCylinder.transform.rotation = Quaternion.Euler(new Vector3(0, petCylinder.transform.eulerAngles.y - 15, 0));
 
 		// The rotation is instant, so the details and arrow colliders come back in the same call.
 		OnFinishRotation();
@@ -242,9 +240,7 @@ public class PetManager : MonoBehaviour
 	
 	private void RotateRight()
 	{
-		Quaternion to = Quaternion.Euler(new Vector3(0, petCylinder.transform.eulerAngles.y + 15, 0));
-
-		petCylinder.transform.rotation = to;
+		petCylinder.transform.rotation = Quaternion.Euler(new Vector3(0, petCylinder.transform.eulerAngles.y + 15, 0));
 
 		OnFinishRotation();
 	}
@@ -284,11 +280,11 @@ public class PetManager : MonoBehaviour
 		{
 			// Priced pets are bought. Free pets can only be unlocked, and their button shows the
 			// unlock method instead.
-			setAsActivePetButton.text = Localization.Get("Buy");
+			setAsActivePetLabel.text = Localization.Get("Buy");
 		}
 		else
 		{
-			setAsActivePetButton.text = Localization.Get("Unlock");
+			setAsActivePetLabel.text = Localization.Get("Unlock");
 		}
 	}
 	

@@ -94,12 +94,12 @@ public class StoreItemHeadgearGacha: StoreItem
         // Every candidate's sprite is listed, and itemIndex marks the drawn one. If an ID appears
         // more than once, the last match wins.
         int itemIndex = 0;
-        List<string> spriteToDisplay = new List<string>();
+        List<string> spritePaths = new List<string>();
         for (int i = 0; i < headgearIDsForGacha.Count; ++i)
         {
-            var tempItem = ItemListingData.instance.GetSpecificItem(headgearIDsForGacha[i]);
-            spriteToDisplay.Add("Textures/UI/Headgear/" + tempItem.shopSpriteName);
-            if (tempItem.id == item.id)
+            var candidateItem = ItemListingData.instance.GetSpecificItem(headgearIDsForGacha[i]);
+            spritePaths.Add("Textures/UI/Headgear/" + candidateItem.shopSpriteName);
+            if (candidateItem.id == item.id)
             {
                 itemIndex = i;
             }
@@ -109,7 +109,7 @@ public class StoreItemHeadgearGacha: StoreItem
         GenericPopupManager.instance.ShowItemGachaAcquiredPopup("OPENING GACHA",
                                                                 item.name,
                                                                 string.Empty,
-                                                                spriteToDisplay,
+                                                                spritePaths,
                                                                 itemIndex,
                                                                 null,
                                                                 0.1f);

@@ -233,8 +233,7 @@ public class UMAMakerLegacy : MonoBehaviour
     {
         foreach (KeyValuePair<string, Item> item in items)
         {
-            UMACharacterSlotRecipe slotRecipe = item.Value.slotRecipe;
-            yield return StartCoroutine(LoadSlotAndOverlay(slotRecipe, item.Value.assetBundleName));
+            yield return StartCoroutine(LoadSlotAndOverlay(item.Value.slotRecipe, item.Value.assetBundleName));
         }
     }
 
@@ -327,9 +326,9 @@ public class UMAMakerLegacy : MonoBehaviour
         // throws in SetSlot.
         umaData.umaRecipe.slotDataList = new SlotData[numberOfSlots];
         UMADnaHumanoid umaDNA = new UMADnaHumanoid();
-        UMADnaTutorial umaDNA2 = new UMADnaTutorial();
+        UMADnaTutorial umaTutorialDna = new UMADnaTutorial();
         umaData.umaRecipe.AddDna(umaDNA);
-        umaData.umaRecipe.AddDna(umaDNA2);
+        umaData.umaRecipe.AddDna(umaTutorialDna);
 
         // The recipe must be fully built before UpdateNewRace, which generates the mesh from it.
         CreateHuman(umaDynamicAvatar, umaData, cdata, isOverlayShared);
@@ -346,8 +345,7 @@ public class UMAMakerLegacy : MonoBehaviour
         // The text before the first '_' in the object name picks the character component. For
         // example "Player_1" gives UMACharacterGameScene, and a name with no '_' uses the whole
         // name as the tag.
-        string[] tags = gameobjectName.Split(new char[] { '_' });
-        string tag = tags[0];
+        string tag = gameobjectName.Split(new char[] { '_' })[0];
 
         //Add the UMACharacter script
         if (tag == "MM")
@@ -542,11 +540,11 @@ public class UMAMakerLegacy : MonoBehaviour
     /// Sets the slot information for Umadata without color
     /// </summary>
     /// <param name="umaData">Uma data.</param>
-    /// <param name="slotnumber">Slotnumber.</param>
-    /// <param name="SlotName">Slot name.</param>
-    public void SetSlot(UMAData umaData, int slotnumber, string SlotName)
+    /// <param name="slotNumber">Slot number.</param>
+    /// <param name="slotName">Slot name.</param>
+    public void SetSlot(UMAData umaData, int slotNumber, string slotName)
     {
-        umaData.umaRecipe.slotDataList[slotnumber] = slotLibraray.InstantiateSlot(SlotName);
+        umaData.umaRecipe.slotDataList[slotNumber] = slotLibraray.InstantiateSlot(slotName);
     }
 
     /// <summary>
@@ -789,12 +787,12 @@ public class UMAMakerLegacy : MonoBehaviour
         // Special conditions are '+'-separated rules, each '|'-separated as
         // "slotIndex|value[|extra...]". For example "5|false+9|true" removes default slot 5 and
         // then restores default slot 9, applied left to right.
-        string[] betweenRes = specialConditions.Split(new char[] { '+' });
+        string[] rules = specialConditions.Split(new char[] { '+' });
 
         // "NA" as the whole string means no rules. An empty string does not take this exit: it
         // splits to one empty rule that matches no branch, so nothing changes apart from the
         // optional update.
-        if (betweenRes.Length == 1 && betweenRes[0] == "NA")
+        if (rules.Length == 1 && rules[0] == "NA")
         {
             if (willUpdateAvatar)
             {
@@ -804,17 +802,17 @@ public class UMAMakerLegacy : MonoBehaviour
             return;
         }
 
-        for (int i = 0; i < betweenRes.Length; i++)
+        for (int i = 0; i < rules.Length; i++)
         {
-            string[] res = betweenRes[i].Split(new char[] { '|' });
+            string[] ruleParts = rules[i].Split(new char[] { '|' });
             // Two parts: "true" puts the model's default slot at that index back on, "false"
             // strips it. bool.Parse throws on any other text, and int.Parse throws on a
             // non-numeric index.
-            if (res.Length == 2)
+            if (ruleParts.Length == 2)
             {
-                if (bool.Parse(res[1]))
+                if (bool.Parse(ruleParts[1]))
                 {
-                    UMACharacterSlotRecipe defaultSlotRecipe = UMACharacterRecipeListingData.instance.GetDefaultSlotRecipe(cdata.modelName, int.Parse(res[0]));
+                    UMACharacterSlotRecipe defaultSlotRecipe = UMACharacterRecipeListingData.instance.GetDefaultSlotRecipe(cdata.modelName, int.Parse(ruleParts[0]));
                     if (IsSlotValid(defaultSlotRecipe))
                     {
                         SetSlot(umaData, defaultSlotRecipe.slotNumber, defaultSlotRecipe.slotName);
@@ -823,7 +821,7 @@ public class UMAMakerLegacy : MonoBehaviour
                 }
                 else
                 {
-                    UMACharacterSlotRecipe defaultSlotRecipe = UMACharacterRecipeListingData.instance.GetDefaultSlotRecipe(cdata.modelName, int.Parse(res[0]));
+                    UMACharacterSlotRecipe defaultSlotRecipe = UMACharacterRecipeListingData.instance.GetDefaultSlotRecipe(cdata.modelName, int.Parse(ruleParts[0]));
                     if (IsSlotValid(defaultSlotRecipe))
                     {
                         // The slot may already be empty when an earlier rule or item cleared it.
@@ -836,16 +834,16 @@ public class UMAMakerLegacy : MonoBehaviour
                     }
                 }
             }
-            else if (res.Length >= 3)
+            else if (ruleParts.Length >= 3)
             {
                 // Three parts whose middle is not a boolean means a named replacement: "6|Base|x"
                 // loads the model's base mesh for slot 6, and "6|SlotName|OverlayName" places that
                 // slot and overlay directly.
-                if (res.Length == 3 && res[1] != "true" && res[1] != "false")
+                if (ruleParts.Length == 3 && ruleParts[1] != "true" && ruleParts[1] != "false")
                 {
-                    if (res[1].Contains("Base"))
+                    if (ruleParts[1].Contains("Base"))
                     {
-                        UMACharacterSlotRecipe defaultSlotRecipe = UMACharacterRecipeListingData.instance.GetBaseMeshSlotRecipe(cdata.modelName, int.Parse(res[0]));
+                        UMACharacterSlotRecipe defaultSlotRecipe = UMACharacterRecipeListingData.instance.GetBaseMeshSlotRecipe(cdata.modelName, int.Parse(ruleParts[0]));
                         if (IsSlotValid(defaultSlotRecipe))
                         {
                             SetSlot(umaData, defaultSlotRecipe.slotNumber, defaultSlotRecipe.slotName);
@@ -854,8 +852,8 @@ public class UMAMakerLegacy : MonoBehaviour
                     }
                     else
                     {
-                        SetSlot(umaData, int.Parse(res[0]), res[1]);
-                        AddOverlay(umaData, int.Parse(res[0]), res[2]);
+                        SetSlot(umaData, int.Parse(ruleParts[0]), ruleParts[1]);
+                        AddOverlay(umaData, int.Parse(ruleParts[0]), ruleParts[2]);
                     }
                 }
                 else
@@ -863,17 +861,17 @@ public class UMAMakerLegacy : MonoBehaviour
                     // Three or more parts with a boolean middle list model names after the flag.
                     // For example "5|false|Alex|Ninja" yields subItems {"Alex","Ninja"}, and those
                     // models skip the rule.
-                    string[] subItems = new string[res.Length - 2];
-                    Array.Copy(res, 2, subItems, 0, res.Length - 2);
+                    string[] subItems = new string[ruleParts.Length - 2];
+                    Array.Copy(ruleParts, 2, subItems, 0, ruleParts.Length - 2);
 
                     if (IsExemptedFromSpecialCondition(subItems, cdata.modelName))
                     {
                         continue;
                     }
 
-                    if (bool.Parse(res[1]))
+                    if (bool.Parse(ruleParts[1]))
                     {
-                        UMACharacterSlotRecipe defaultSlotRecipe = UMACharacterRecipeListingData.instance.GetDefaultSlotRecipe(cdata.modelName, int.Parse(res[0]));
+                        UMACharacterSlotRecipe defaultSlotRecipe = UMACharacterRecipeListingData.instance.GetDefaultSlotRecipe(cdata.modelName, int.Parse(ruleParts[0]));
                         if (IsSlotValid(defaultSlotRecipe))
                         {
                             SetSlot(umaData, defaultSlotRecipe.slotNumber, defaultSlotRecipe.slotName);
@@ -882,7 +880,7 @@ public class UMAMakerLegacy : MonoBehaviour
                     }
                     else
                     {
-                        UMACharacterSlotRecipe defaultSlotRecipe = UMACharacterRecipeListingData.instance.GetDefaultSlotRecipe(cdata.modelName, int.Parse(res[0]));
+                        UMACharacterSlotRecipe defaultSlotRecipe = UMACharacterRecipeListingData.instance.GetDefaultSlotRecipe(cdata.modelName, int.Parse(ruleParts[0]));
                         if (IsSlotValid(defaultSlotRecipe))
                         {
                             if (umaData.umaRecipe.slotDataList[defaultSlotRecipe.slotNumber] != null)
@@ -948,9 +946,9 @@ public class UMAMakerLegacy : MonoBehaviour
 
         // Same rule format as SetCloth but with the effects reversed. Taking the item off restores
         // the slots it hid and removes the ones it added.
-        string[] betweenRes = specialConditions.Split(new char[] { '+' });
+        string[] rules = specialConditions.Split(new char[] { '+' });
 
-        if (betweenRes.Length == 1 && betweenRes[0] == "NA")
+        if (rules.Length == 1 && rules[0] == "NA")
         {
             if (willUpdateAvatar)
             {
@@ -960,14 +958,14 @@ public class UMAMakerLegacy : MonoBehaviour
             return;
         }
 
-        for (int i = 0; i < betweenRes.Length; i++)
+        for (int i = 0; i < rules.Length; i++)
         {
-            string[] res = betweenRes[i].Split(new char[] { '|' });
-            if (res.Length == 2)
+            string[] ruleParts = rules[i].Split(new char[] { '|' });
+            if (ruleParts.Length == 2)
             {
-                if (!bool.Parse(res[1]))
+                if (!bool.Parse(ruleParts[1]))
                 {
-                    UMACharacterSlotRecipe defaultSlotRecipe = UMACharacterRecipeListingData.instance.GetDefaultSlotRecipe(cdata.modelName, int.Parse(res[0]));
+                    UMACharacterSlotRecipe defaultSlotRecipe = UMACharacterRecipeListingData.instance.GetDefaultSlotRecipe(cdata.modelName, int.Parse(ruleParts[0]));
                     if (IsSlotValid(defaultSlotRecipe))
                     {
                         SetSlot(umaData, defaultSlotRecipe.slotNumber, defaultSlotRecipe.slotName);
@@ -976,7 +974,7 @@ public class UMAMakerLegacy : MonoBehaviour
                 }
                 else
                 {
-                    UMACharacterSlotRecipe defaultSlotRecipe = UMACharacterRecipeListingData.instance.GetDefaultSlotRecipe(cdata.modelName, int.Parse(res[0]));
+                    UMACharacterSlotRecipe defaultSlotRecipe = UMACharacterRecipeListingData.instance.GetDefaultSlotRecipe(cdata.modelName, int.Parse(ruleParts[0]));
                     if (IsSlotValid(defaultSlotRecipe) && umaData.umaRecipe.slotDataList[defaultSlotRecipe.slotNumber] != null)
                     {
                         RemoveOverlay(umaData, defaultSlotRecipe.slotNumber, defaultSlotRecipe.overlayName);
@@ -984,21 +982,21 @@ public class UMAMakerLegacy : MonoBehaviour
                     }
                 }
             }
-            else if (res.Length >= 3)
+            else if (ruleParts.Length >= 3)
             {
                 // For named-replacement rules, the model's default slot at that index is restored
                 // first. The base mesh or named slot is only removed when no valid default exists.
-                if (res.Length == 3 && res[1] != "true" && res[1] != "false")
+                if (ruleParts.Length == 3 && ruleParts[1] != "true" && ruleParts[1] != "false")
                 {
-                    UMACharacterSlotRecipe defaultSlotRecipe = UMACharacterRecipeListingData.instance.GetDefaultSlotRecipe(cdata.modelName, int.Parse(res[0]));
+                    UMACharacterSlotRecipe defaultSlotRecipe = UMACharacterRecipeListingData.instance.GetDefaultSlotRecipe(cdata.modelName, int.Parse(ruleParts[0]));
                     if (IsSlotValid(defaultSlotRecipe))
                     {
                         SetSlot(umaData, defaultSlotRecipe.slotNumber, defaultSlotRecipe.slotName);
                         AddOverlay(umaData, defaultSlotRecipe.slotNumber, defaultSlotRecipe.overlayName);
                     }
-                    else if (res[1].Contains("Base"))
+                    else if (ruleParts[1].Contains("Base"))
                     {
-                        UMACharacterSlotRecipe baseSlotRecipe = UMACharacterRecipeListingData.instance.GetBaseMeshSlotRecipe(cdata.modelName, int.Parse(res[0]));
+                        UMACharacterSlotRecipe baseSlotRecipe = UMACharacterRecipeListingData.instance.GetBaseMeshSlotRecipe(cdata.modelName, int.Parse(ruleParts[0]));
                         if (IsSlotValid(baseSlotRecipe))
                         {
                             RemoveOverlay(umaData, baseSlotRecipe.slotNumber, baseSlotRecipe.overlayName);
@@ -1007,25 +1005,25 @@ public class UMAMakerLegacy : MonoBehaviour
                     }
                     else
                     {
-                        RemoveOverlay(umaData, int.Parse(res[0]), res[2]);
-                        RemoveSlot(umaData, int.Parse(res[0]));
+                        RemoveOverlay(umaData, int.Parse(ruleParts[0]), ruleParts[2]);
+                        RemoveSlot(umaData, int.Parse(ruleParts[0]));
                     }
                 }
                 else
                 {
-                    // The exempt model names start at index 2, so res.Length - 2 entries are
+                    // The exempt model names start at index 2, so ruleParts.Length - 2 entries are
                     // filled. The array is one larger, and its last element stays null.
-                    string[] subItems = new string[res.Length - 1];
-                    Array.Copy(res, 2, subItems, 0, res.Length - 2);
+                    string[] subItems = new string[ruleParts.Length - 1];
+                    Array.Copy(ruleParts, 2, subItems, 0, ruleParts.Length - 2);
 
                     if (IsExemptedFromSpecialCondition(subItems, cdata.modelName))
                     {
                         continue;
                     }
 
-                    if (!bool.Parse(res[1]))
+                    if (!bool.Parse(ruleParts[1]))
                     {
-                        UMACharacterSlotRecipe defaultSlotRecipe = UMACharacterRecipeListingData.instance.GetDefaultSlotRecipe(cdata.modelName, int.Parse(res[0]));
+                        UMACharacterSlotRecipe defaultSlotRecipe = UMACharacterRecipeListingData.instance.GetDefaultSlotRecipe(cdata.modelName, int.Parse(ruleParts[0]));
                         if (IsSlotValid(defaultSlotRecipe))
                         {
                             SetSlot(umaData, defaultSlotRecipe.slotNumber, defaultSlotRecipe.slotName);
@@ -1034,7 +1032,7 @@ public class UMAMakerLegacy : MonoBehaviour
                     }
                     else
                     {
-                        UMACharacterSlotRecipe defaultSlotRecipe = UMACharacterRecipeListingData.instance.GetDefaultSlotRecipe(cdata.modelName, int.Parse(res[0]));
+                        UMACharacterSlotRecipe defaultSlotRecipe = UMACharacterRecipeListingData.instance.GetDefaultSlotRecipe(cdata.modelName, int.Parse(ruleParts[0]));
                         if (IsSlotValid(defaultSlotRecipe) && umaData.umaRecipe.slotDataList[defaultSlotRecipe.slotNumber] != null)
                         {
                             RemoveOverlay(umaData, defaultSlotRecipe.slotNumber, defaultSlotRecipe.overlayName);
