@@ -41,7 +41,7 @@ public class CameraHolderController : MonoBehaviour {
 
             if (touch.phase == TouchPhase.Moved)
             {
-                currVelocity = ((Vector3)(touch.position - startPosition));
+                currVelocity = touch.position - startPosition;
                 // A 50 pixel dead zone from the drag start before rotation begins.
                 if (Mathf.Abs(currVelocity.x) > 50)
                 {

@@ -48,19 +48,19 @@ public class CharacterSelectButtonScript : MonoBehaviour {
                 {
                     hasSelected = true;
                     // clips must be non-empty or indexing fails.
-                    var randomClip = Random.Range(0, clips.Length);
+                    var randomClipIndex = Random.Range(0, clips.Length);
 
-                    if (anim[clips[randomClip].name] == null)
+                    if (anim[clips[randomClipIndex].name] == null)
                     {
-                        anim.AddClip(clips[randomClip], clips[randomClip].name);
+                        anim.AddClip(clips[randomClipIndex], clips[randomClipIndex].name);
                     }
 
-                    anim.CrossFade(clips[randomClip].name, 0.3f);
+                    anim.CrossFade(clips[randomClipIndex].name, 0.3f);
 
-                    GetComponent<SoundController>().PlayAttackSound(clips[randomClip].name);
+                    GetComponent<SoundController>().PlayAttackSound(clips[randomClipIndex].name);
 
                     // The scene changes only after the chosen clip's full length.
-                    Invoke("GoToStageSelect", clips[randomClip].length);
+                    Invoke("GoToStageSelect", clips[randomClipIndex].length);
                 }
                 
                 break;

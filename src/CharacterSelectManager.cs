@@ -66,7 +66,7 @@ public class CharacterSelectManager : MonoBehaviour {
 			
 			if (touch.phase == TouchPhase.Moved)
 			{
-				currVelocity = ((Vector3)(touch.position - startPosition));
+				currVelocity = touch.position - startPosition;
 				if (Mathf.Abs(currVelocity.x) > 50)
 				{
 					Rotate(currVelocity.x);

@@ -68,14 +68,14 @@ public class SCAssetBundleLoader : MonoBehaviour {
 	IEnumerator CheckRequirements() {
 		SetDownloadScreen();
 
-		var timeSinceWaitingForCache = Time.realtimeSinceStartup;
+		var cacheWaitStartTime = Time.realtimeSinceStartup;
 		// realtimeSinceStartup is used because it keeps counting when timeScale is 0.
 		while (!Caching.ready) {
 			yield return new WaitForEndOfFrame();
 
 			// Waits at most about 16 real seconds for the cache. A timeout falls through to the
 			// Caching.ready check below and quits the game.
-			if (Time.realtimeSinceStartup - timeSinceWaitingForCache > 16) {
+			if (Time.realtimeSinceStartup - cacheWaitStartTime > 16) {
 				break;
 			}
 		}
@@ -1000,19 +1000,19 @@ public class SCAssetBundleLoader : MonoBehaviour {
 		// The callback runs only when the asset loads. On failure it is never called, and the
 		// caller gets no signal.
 		if(prefab != null) {
-			GameObject instance = UnityEngine.Object.Instantiate(prefab) as GameObject;
+			GameObject clone = UnityEngine.Object.Instantiate(prefab);
 			
 			if (onCharacterLoaded != null) {
-				onCharacterLoaded(instance);
+				onCharacterLoaded(clone);
 			}
 		}
 
 		float elapsedTime = Time.realtimeSinceStartup - startTime;
 	}
 
-	public void LoadGangMember(string assetBundleName, string assetName, Action<GameObject> OnCharacterLoaded) {
+	public void LoadGangMember(string assetBundleName, string assetName, Action<GameObject> onCharacterLoaded) {
 		// Each load keeps its own callback, so loads that overlap each reach their own caller.
-		StartCoroutine(InstantiateGameObjectAsync(assetBundleName, assetName, OnCharacterLoaded));
+		StartCoroutine(InstantiateGameObjectAsync(assetBundleName, assetName, onCharacterLoaded));
 	}
 	
 	public IEnumerator LoadSlot(string assetBundleName, string slotName, Action<SlotDataAsset> onSlotLoaded) {

@@ -246,8 +246,8 @@ public class StageSelectScreenManagerV2 : MonoBehaviour
 					if (mapPoints [i].gameObject.name.Contains("Match"))
 					{
 						var matchTime = pdataController.dailyMatchTime;
-						var ellapsedTime = System.DateTime.Now.Subtract(matchTime);
-						mapPoints [i].gameObject.SetActive((ellapsedTime >= System.TimeSpan.FromDays(1)));
+						var elapsedTime = System.DateTime.Now.Subtract(matchTime);
+						mapPoints [i].gameObject.SetActive((elapsedTime >= System.TimeSpan.FromDays(1)));
 					}
 				} 
 				// Glows fade on every point except the selected one, whether or not the point is
@@ -429,15 +429,15 @@ public class StageSelectScreenManagerV2 : MonoBehaviour
 		// GDAP mode always loads Stage3, whatever point is selected.
 		if (pdataController.isGDAPMode)
 		{
-			string targetstage = "Stage3";
-			StageListingData.instance.SetCurrentStage(targetstage);
-			TransitionManager.instance.TransitionTo(targetstage, true);
+			string targetStage = "Stage3";
+			StageListingData.instance.SetCurrentStage(targetStage);
+			TransitionManager.instance.TransitionTo(targetStage, true);
 		}
 		else if (pdataController.isStage0)
 		{
-			string targetstage = "Stage0-Recruitment";
-			StageListingData.instance.SetCurrentStage(targetstage);
-			TransitionManager.instance.TransitionTo(targetstage, true);
+			string targetStage = "Stage0-Recruitment";
+			StageListingData.instance.SetCurrentStage(targetStage);
+			TransitionManager.instance.TransitionTo(targetStage, true);
 		}
 		else
 		{
@@ -459,9 +459,9 @@ public class StageSelectScreenManagerV2 : MonoBehaviour
 					break;
 				default:
 					// Named mission points resolve their scene through trueSIndex.
-					string targetstage = StageListingData.instance.GetStage(selectedPoint.trueSIndex).sceneName;
-					StageListingData.instance.SetCurrentStage(targetstage);
-					TransitionManager.instance.TransitionTo(targetstage, true);
+					string targetStage = StageListingData.instance.GetStage(selectedPoint.trueSIndex).sceneName;
+					StageListingData.instance.SetCurrentStage(targetStage);
+					TransitionManager.instance.TransitionTo(targetStage, true);
 					break;
 			}
 		}
@@ -770,7 +770,7 @@ public class StageSelectScreenManagerV2 : MonoBehaviour
 			// Gold items are pushed off to x = 2.5 while bucks are shown.
 			goldItems [i].transform.position = new Vector3(2.5f, goldItems [i].transform.position.y, goldItems [i].transform.position.z);
 			iTween.MoveTo(bucksItems [i], itemPositions [i].position, 0);
-			StartCoroutine(MakeOpaque2Coroutine(bucksItems [i].GetComponent<UI2DSprite>()));
+			StartCoroutine(MakeOpaqueCoroutine(bucksItems [i].GetComponent<UI2DSprite>()));
 		}
 		float t = 0;
 		while ((t += Time.deltaTime) < 0.2f)
@@ -791,7 +791,7 @@ public class StageSelectScreenManagerV2 : MonoBehaviour
 		{
 			goldItems [i].GetComponent<UI2DSprite>().alpha = 0.25f;
 			iTween.MoveTo(goldItems [i], itemPositions [i].position, 0);
-			StartCoroutine(MakeOpaque2Coroutine(goldItems [i].GetComponent<UI2DSprite>()));
+			StartCoroutine(MakeOpaqueCoroutine(goldItems [i].GetComponent<UI2DSprite>()));
 		}
 		float t = 0;
 		while ((t += Time.deltaTime) < 0.2f)
@@ -838,7 +838,7 @@ public class StageSelectScreenManagerV2 : MonoBehaviour
 		}
 	}
 
-	IEnumerator MakeOpaque2Coroutine(UI2DSprite sprite)
+	IEnumerator MakeOpaqueCoroutine(UI2DSprite sprite)
 	{
 		while (sprite.alpha < 1)
 		{
@@ -862,11 +862,11 @@ public class StageSelectScreenManagerV2 : MonoBehaviour
 		// Bets go up in steps of 1000 with a cap of 10000. At the cap, the value stays and the
 		// upper label is blank.
 		int upperLimit = 10000;
-		int lowerLimit = 1000;
+		int betStep = 1000;
 		int currentBet = int.Parse(betAmount.text);
 		if (currentBet < upperLimit)
 		{
-			currentBet += lowerLimit;
+			currentBet += betStep;
 			pdataController.currentFightCost = currentBet;
 			iTween.PunchPosition(betAmount.gameObject, betAmount.transform.up * -0.1f, 0.25f);
 			iTween.PunchPosition(lowerBet.gameObject, lowerBet.transform.up * -0.1f, 0.25f);
@@ -877,8 +877,8 @@ public class StageSelectScreenManagerV2 : MonoBehaviour
 		betAmount.text = currentBet.ToString("#");
 		selectedPoint.lblCost.text = currentBet.ToString("#");
 
-		upperBet.text = currentBet < upperLimit ? (currentBet + lowerLimit).ToString("#") : string.Empty;
-		lowerBet.text = (currentBet - lowerLimit).ToString();
+		upperBet.text = currentBet < upperLimit ? (currentBet + betStep).ToString("#") : string.Empty;
+		lowerBet.text = (currentBet - betStep).ToString();
 
 		// Challenges pay double the bet, and other matches pay 1.5 times. A 3000 bet gives 6000 or
 		// 4500.
@@ -889,12 +889,12 @@ public class StageSelectScreenManagerV2 : MonoBehaviour
 	public void DecreaseBetAmount()
 	{
 		// The floor is 1000. At the floor, the bet stays and the lower label is blank.
-		int upperLimit = 1000;
 		int lowerLimit = 1000;
+		int betStep = 1000;
 		int currentBet = int.Parse(betAmount.text);
-		if (currentBet > upperLimit)
+		if (currentBet > lowerLimit)
 		{
-			currentBet -= lowerLimit;
+			currentBet -= betStep;
 			pdataController.currentFightCost = currentBet;
 			iTween.PunchPosition(betAmount.gameObject, betAmount.transform.up * 0.1f, 0.25f);
 			iTween.PunchPosition(lowerBet.gameObject, lowerBet.transform.up * 0.1f, 0.25f);
@@ -904,8 +904,8 @@ public class StageSelectScreenManagerV2 : MonoBehaviour
 
 		betAmount.text = currentBet.ToString("#");
 		selectedPoint.lblCost.text = currentBet.ToString();
-		lowerBet.text = currentBet > upperLimit ? (currentBet - lowerLimit).ToString() : string.Empty;
-		upperBet.text = (currentBet + lowerLimit).ToString();
+		lowerBet.text = currentBet > lowerLimit ? (currentBet - betStep).ToString() : string.Empty;
+		upperBet.text = (currentBet + betStep).ToString();
 
 		pdataController.currentFightReward = Mathf.RoundToInt(currentBet * (pdataController.matchType == PlayerDataController.MatchType.Challenge ? 2.0f : 1.5f));
 		reward.text = pdataController.currentFightReward.ToString("#");
@@ -978,9 +978,9 @@ public class StageSelectScreenManagerV2 : MonoBehaviour
 	}
 	#endregion
 	
-	public void SetButtonEnable(UIButton button, bool flag)
+	public void SetButtonEnable(UIButton button, bool enable)
 	{
-		if (flag)
+		if (enable)
 		{	
 			button.GetComponent<BoxCollider>().enabled = true;
 			button.SetState(UIButtonColor.State.Normal, true);
@@ -1011,10 +1011,10 @@ public class StageSelectScreenManagerV2 : MonoBehaviour
 
 	public bool CheckIfStatIsWithinRecommended()
 	{
-		string targetstage = StageListingData.instance.GetStage(selectedPoint.trueSIndex).sceneName;
+		string targetStage = StageListingData.instance.GetStage(selectedPoint.trueSIndex).sceneName;
 		// Also sets the current stage and selectedStage, which the recommended-stat popup text
 		// reads.
-		StageListingData.instance.SetCurrentStage(targetstage);
+		StageListingData.instance.SetCurrentStage(targetStage);
 		selectedStage = StageListingData.instance.GetCurrentStage();
 		int maxValue = GetMaxSpecificStatFromActivePlayers(selectedStage.recommendedStatType);
 
