@@ -85,7 +85,7 @@ public class BossWarning : MonoBehaviour {
     }
 
     public float colorFadeCycle;
-    private float _cft;
+    private float _colorFadeTimer;
 
     public float warningBossBattleShowDuration;
     public float waitDuration;
@@ -105,7 +105,7 @@ public class BossWarning : MonoBehaviour {
 
     void OnEnable()
     {
-        _cft = 0;
+        _colorFadeTimer = 0;
         // Restores the starting colors so a re-enabled banner does not begin from whatever faded
         // color it had when it was turned off.
         moistSprite.color = _originalMoistColor;
@@ -192,26 +192,26 @@ public class BossWarning : MonoBehaviour {
     {
         // With colorFadeCycle at zero or below the pulse never runs and the timer just resets each
         // frame.
-        if ((_cft += Time.deltaTime) < colorFadeCycle)
+        if ((_colorFadeTimer += Time.deltaTime) < colorFadeCycle)
         {
             // Triangle wave from 0 to 1 and back per cycle, e.g. cycle 1 s: at 0.25 s the value is
             // 0.5, at 0.5 s it is 1, at 0.75 s back to 0.5.
-            float formularValue = _cft / colorFadeCycle * 2f;
+            float fadeAmount = _colorFadeTimer / colorFadeCycle * 2f;
 
-            if (formularValue > 1f)
+            if (fadeAmount > 1f)
             {
-                formularValue = 2f - formularValue;
+                fadeAmount = 2f - fadeAmount;
             }
 
-            moistSprite.color = Color.Lerp(Color.clear, _originalMoistColor, formularValue);
-            warningSprite.color = Color.Lerp(Color.black, _originalWarningColor, formularValue);
-            bossBattleSprite.color = Color.Lerp(Color.black, _originalBossBattleColor, formularValue);
+            moistSprite.color = Color.Lerp(Color.clear, _originalMoistColor, fadeAmount);
+            warningSprite.color = Color.Lerp(Color.black, _originalWarningColor, fadeAmount);
+            bossBattleSprite.color = Color.Lerp(Color.black, _originalBossBattleColor, fadeAmount);
             warningLabel.color = warningSprite.color;
             bossBattleLabel.color = bossBattleSprite.color;
         }
         else
         {
-            _cft = 0;
+            _colorFadeTimer = 0;
         }
     }
 }

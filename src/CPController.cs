@@ -11,11 +11,11 @@ public class CPController : CBaseCharacterController
 	/// <summary>
 	/// Turns the scripts that drive this character on or off, e.g. while a screen takes over.
 	/// </summary>
-	public void SetControllersEnabled(bool flag)
+	public void SetControllersEnabled(bool enable)
 	{
 		for (int i = 0; i < controllers.Length; i++)
 		{
-			controllers[i].enabled = flag;
+			controllers[i].enabled = enable;
 		}
 	}
 	#endregion

@@ -201,11 +201,10 @@ public class CUISlider : UISlider {
 
     public void SetValue(float val, bool animated)
     {
-        float t;
         if (animated)
         {
             _valueDirty = true;
-            _foregroundAdjustmentCurrentTime = _preAdjustmentCurrentTime = t = 0;
+            _foregroundAdjustmentCurrentTime = _preAdjustmentCurrentTime = 0;
 
             // Direction is judged against the last requested value, not the value currently
             // displayed mid-animation.
@@ -223,9 +222,8 @@ public class CUISlider : UISlider {
         {
             // Without animation both bars jump together and any running animation stops at its
             // next target only through the new values.
-            t = val;
-            value = t;
-            this.value2 = t;
+            value = val;
+            this.value2 = val;
         }
         _trueValue = val;
     }

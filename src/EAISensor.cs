@@ -26,9 +26,9 @@ public class EAISensor : AIBaseSensor {
 	protected override void OnTriggerEnter(Collider c)
 	{
 		// Colliders whose layer bit is not in filterMask never reach the base handler.
-		int layer = filterMask.value & 1 << c.gameObject.layer ;
+		int layerBit = filterMask.value & 1 << c.gameObject.layer ;
 
-		if(layer > 0){
+		if(layerBit > 0){
 			base.OnTriggerEnter(c);	
 		}
 	}

@@ -441,19 +441,19 @@ public class GambleHighLowManager : MonoBehaviour
 
 	public void OnClickQuitGamble()
 	{
-		string study = null;
+		string message = null;
 
 		// The message depends on the state: mid-bet, holding winnings, or holding none.
-		if (isBetting) study = Localization.Get ("QuitGambleMsg1");
+		if (isBetting) message = Localization.Get ("QuitGambleMsg1");
 		else 
 		{
-			if (totalGoldWinnings > 0) study = Localization.Get ("QuitGambleMsg2");
-			else study = Localization.Get ("QuitGambleMsg3");
+			if (totalGoldWinnings > 0) message = Localization.Get ("QuitGambleMsg2");
+			else message = Localization.Get ("QuitGambleMsg3");
 		}
 
 		GamblePopupManager.instance.ShowGenericYesNoPopup (
 			Localization.Get ("Exit"),
-			study,
+			message,
 			OnClickQuitGamblePopupYes, null, OnClickQuitGamblePopupClose, Color.yellow);
 	}
 

@@ -164,13 +164,13 @@ public class GamblePopupManager : MonoBehaviour
 	/// The OK handler is set before the shared overload runs, because ResetPopupValues does not
 	/// clear handlers.
 	/// </summary>
-	public void ShowGenericOKPopup(string header, string lower, Color headerColor, System.Action OnClickOK, float time = DEFAULT_POPUP_TIME)
+	public void ShowGenericOKPopup(string header, string body, Color headerColor, System.Action OnClickOK, float time = DEFAULT_POPUP_TIME)
 	{
 		this.onClickOK = OnClickOK;
-		ShowGenericOKPopup (header, lower, headerColor, time);
+		ShowGenericOKPopup (header, body, headerColor, time);
 	}
 
-	public void ShowGenericOKPopup(string header, string lower, Color headerColor, float time = DEFAULT_POPUP_TIME)
+	public void ShowGenericOKPopup(string header, string body, Color headerColor, float time = DEFAULT_POPUP_TIME)
 	{		
 		ResetPopupValues ();
 
@@ -178,7 +178,7 @@ public class GamblePopupManager : MonoBehaviour
 		HeaderText.fontSize = 52;
 		HeaderText.color = headerColor;
 		
-		BodyText.text = lower;
+		BodyText.text = body;
 		BodyText.fontSize = 40;
 		BodyText.color = Color.white;
 
@@ -197,7 +197,7 @@ public class GamblePopupManager : MonoBehaviour
 	}
 
 	//OnPopupClosed uses onPopupClosed as a Continuation event and always invokes the event when the popup is closed.
-	public void ShowGenericYesNoPopup(string header, string lower, System.Action OnClickYes, System.Action OnClickNo, System.Action OnPopupClosed, Color headerColor, float time = DEFAULT_POPUP_TIME)
+	public void ShowGenericYesNoPopup(string header, string body, System.Action OnClickYes, System.Action OnClickNo, System.Action OnPopupClosed, Color headerColor, float time = DEFAULT_POPUP_TIME)
 	{		
 		// Passing null for a button leaves its default hide-on-click in place.
 		ResetPopupValues ();
@@ -210,7 +210,7 @@ public class GamblePopupManager : MonoBehaviour
 		HeaderText.fontSize = 52;
 		HeaderText.color = headerColor;
 		
-		BodyText.text = lower;
+		BodyText.text = body;
 		BodyText.fontSize = 36;
 		BodyText.color = Color.white;
 		

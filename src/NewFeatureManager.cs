@@ -33,7 +33,7 @@ public class NewFeatureManager: MonoBehaviour
             {
                 _canShowAgain = saveData.GetInt("NewFeatureCanShowAgain", 1);
             }
-            return(_canShowAgain == 1 ? true : false);
+            return _canShowAgain == 1;
         }
         
         set

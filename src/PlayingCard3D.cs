@@ -78,7 +78,7 @@ public class PlayingCard3D : MonoBehaviour
 		// angle outright.
 		iTween.RotateAdd (gameObject, flippedDownRot, 0.8f);
 		// Lifts 0.03 while turning so the card doesn't clip the table, then drops back.
-		iTween.MoveTo (gameObject, iTween.Hash ("y", 0.03f, "time", 0.4f, "islocal", true));
+		iTween.MoveTo (gameObject, iTween.Hash ("y", flippedTopPos.y, "time", 0.4f, "islocal", true));
 		yield return new WaitForSeconds (0.4f);
 		iTween.MoveTo (gameObject, iTween.Hash ("y", 0f, "time", 0.4f, "islocal", true));
 	}

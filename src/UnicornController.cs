@@ -7,18 +7,18 @@ public class UnicornController : PetController
 	void Awake()
 	{
         // find the player
-        GameObject g = GameObject.FindGameObjectWithTag("Player");
+        GameObject player = GameObject.FindGameObjectWithTag("Player");
        
         // if found
-        if (g)
+        if (player)
         {
             // target the player
-            targetCharacter = g.transform;
+            targetCharacter = player.transform;
             targetCharacterController = targetCharacter.GetComponent<CPController>();
             
             // Places the unicorn one unit to the player's left, facing the same direction.
-            transform.position = g.transform.position + -g.transform.right;
-            transform.rotation = g.transform.rotation;
+            transform.position = player.transform.position + -player.transform.right;
+            transform.rotation = player.transform.rotation;
         }
         else
         {

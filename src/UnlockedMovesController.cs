@@ -175,10 +175,10 @@ public class UnlockedMovesController : MonoBehaviour {
         set { messageLabel.text = value; }
     }
 
-    void OnPressRotateCharacter(bool flag)
+    void OnPressRotateCharacter(bool isPressed)
     {
-        isCharacterRotating = flag;
-        if (flag)
+        isCharacterRotating = isPressed;
+        if (isPressed)
         {
             // Sampled at press so the first drag frame starts from a zero delta.
             currMousePos = Input.mousePosition;
@@ -188,7 +188,7 @@ public class UnlockedMovesController : MonoBehaviour {
     protected void Update()
     {
         float multiplier = 10f;
-        float dThreshold = 100f;
+        float decayPerSecond = 100f;
         if (isCharacterRotating)
         {
             // Yaw per frame is the horizontal pixel delta × deltaTime × 10; a 20 px move at 0.016
@@ -203,12 +203,12 @@ public class UnlockedMovesController : MonoBehaviour {
             // out; a delta of 50 stops after 0.5 s.
             if (deltaRatio > 0)
             {
-                deltaRatio = Mathf.Max(deltaRatio - dThreshold * Time.deltaTime, 0);
+                deltaRatio = Mathf.Max(deltaRatio - decayPerSecond * Time.deltaTime, 0);
                 player.eulerAngles += new Vector3(0, deltaRatio * Time.deltaTime * multiplier, 0);
             }
             else if (deltaRatio < 0)
             {
-                deltaRatio = Mathf.Min(deltaRatio + dThreshold * Time.deltaTime, 0);
+                deltaRatio = Mathf.Min(deltaRatio + decayPerSecond * Time.deltaTime, 0);
                 player.eulerAngles += new Vector3(0, deltaRatio * Time.deltaTime * multiplier, 0);
             }
         }
